@@ -1,0 +1,11 @@
+namespace Newtonsoft.Json.Linq
+{
+	/// <summary>
+	/// Load records line positions on the loaded tokens.
+	/// </summary>
+	public enum LineInfoHandling
+	{
+		Ignore,
+		Load
+	}
+}

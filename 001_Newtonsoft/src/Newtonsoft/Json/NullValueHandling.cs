@@ -1,0 +1,11 @@
+namespace Newtonsoft.Json
+{
+	/// <summary>
+	/// Ignore leaves out null members when writing.
+	/// </summary>
+	public enum NullValueHandling
+	{
+		Include,
+		Ignore
+	}
+}

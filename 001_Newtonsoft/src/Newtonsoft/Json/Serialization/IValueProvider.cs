@@ -1,0 +1,12 @@
+namespace Newtonsoft.Json.Serialization
+{
+	/// <summary>
+	/// Reads and writes one member's value on a target object.
+	/// </summary>
+	public interface IValueProvider
+	{
+		void SetValue(object target, object value);
+
+		object GetValue(object target);
+	}
+}

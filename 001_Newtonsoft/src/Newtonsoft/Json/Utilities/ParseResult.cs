@@ -1,0 +1,13 @@
+namespace Newtonsoft.Json.Utilities
+{
+	/// <summary>
+	/// Overflow means the digits are valid but out of range.
+	/// </summary>
+	internal enum ParseResult
+	{
+		None,
+		Success,
+		Overflow,
+		Invalid
+	}
+}

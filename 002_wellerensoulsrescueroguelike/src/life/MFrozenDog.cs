@@ -1,0 +1,31 @@
+using welleren.troll;
+using welleren.troll.intergal;
+
+namespace welleren.soulsrescue.roguelike.life
+{
+	class MFrozenDog : Monster
+	{
+		/// <summary>
+		/// Melee ice monster.
+		/// </summary>
+		public MFrozenDog()
+		{
+			sprite.init( Sprite.get_m("monsters_ice.dog_ice") );
+			sprite.set_default_animation("idle", false);
+			set_ai(new AI(this));
+			
+			// Life starts at the maximum of 25.
+			this["life"] = new Attribut("life", (double)25, (double)0, (double)25);
+			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			
+			name = "Frozen Dog";
+			breed = "frozen dog";
+			article = "a";
+			
+			loot_families.Add("basic02");
+			
+			// Category 2.
+			category = 2;
+		}
+	}
+}

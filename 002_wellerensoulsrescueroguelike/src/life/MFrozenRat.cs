@@ -1,0 +1,30 @@
+using welleren.troll;
+using welleren.troll.intergal;
+
+namespace welleren.soulsrescue.roguelike.life
+{
+	/// <summary>
+	/// Melee ice monster using the basic loot family of set 02.
+	/// </summary>
+	class MFrozenRat : Monster
+	{
+		public MFrozenRat()
+		{
+			sprite.init( Sprite.get_m("monsters_ice.rat_ice") );
+			sprite.set_default_animation("idle", false);
+			set_ai(new AI(this));
+			
+			this["life"] = new Attribut("life", (double)25, (double)0, (double)25);
+			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			
+			name = "Frozen Rat";
+			breed = "frozen rat";
+			article = "a";
+			
+			loot_families.Add("basic02");
+			
+			// Category 1, the lowest tier used here.
+			category = 1;
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using welleren.troll;
+using welleren.troll.intergal;
+using welleren.soulsrescue.roguelike.classic;
+
+namespace welleren.soulsrescue.roguelike.life
+{
+	/// <summary>
+	/// Melee void monster using basic loot.
+	/// </summary>
+	class MHarpy : Monster
+	{
+		public MHarpy()
+		{	
+			sprite.init( Sprite.get_m("monsters_void.harpy") );
+			sprite.set_default_animation("idle", false);
+
+			set_ai(new AI(this));
+
+			// Life starts at the maximum of 30.
+			this["life"] = new Attribut("life", (double)30, (double)0, (double)30);
+			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			
+			name = "Harpy";
+			breed = "harpy";
+			article = "a";
+			
+			loot_families.Add("basic03");
+			
+			// Category 2.
+			category = 2;
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using welleren.troll;
+using welleren.troll.intergal;
+using welleren.soulsrescue.roguelike.classic;
+
+namespace welleren.soulsrescue.roguelike.life
+{
+	// ============================================ JAGUAR
+	class MJaguar : Monster
+	{
+		/// <summary>
+		/// Melee tropical monster.
+		/// </summary>
+		public MJaguar()
+		{	
+			sprite.init( Sprite.get_m("monsters_tropical.jaguar") );
+			sprite.set_default_animation("idle", false);
+
+			set_ai(new AI(this));
+
+			// Life starts at the maximum of 50.
+			this["life"] = new Attribut("life", (double)50, (double)0, (double)50);
+			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			
+			name = "Jaguar";
+			breed = "jaguar";
+			article = "a";
+			
+			loot_families.Add("basic01");
+			
+			// Category 2.
+			category = 2;
+		}
+	}
+}

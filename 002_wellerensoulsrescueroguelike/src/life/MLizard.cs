@@ -1,0 +1,32 @@
+using welleren.troll;
+using welleren.troll.intergal;
+
+namespace welleren.soulsrescue.roguelike.life
+{
+	class MLizard : Monster
+	{
+		/// <summary>
+		/// Melee tropical monster.
+		/// </summary>
+		public MLizard()
+		{
+			sprite.init( Sprite.get_m("monsters_tropical.lizard") );
+			sprite.set_default_animation("idle", false);
+
+			set_ai(new AI(this));
+			
+			// Life starts at the maximum of 50.
+			this["life"] = new Attribut("life", (double)50, (double)0, (double)50);
+			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			
+			name = "Lizard Man";
+			breed = "lizard man";
+			article = "a";
+			
+			loot_families.Add("humanoid01");
+			
+			// Category 3.
+			category = 3;
+		}
+	}
+}

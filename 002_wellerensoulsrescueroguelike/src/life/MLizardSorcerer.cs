@@ -1,0 +1,41 @@
+using welleren.troll;
+using welleren.troll.intergal;
+
+namespace welleren.soulsrescue.roguelike.life
+{
+	class MLizardSorcerer : Monster
+	{
+		/// <summary>
+		/// Tropical caster that keeps its distance, with attack and life scaled by 0.75.
+		/// </summary>
+		public MLizardSorcerer()
+		{
+			sprite.init( Sprite.get_m("monsters_tropical.lizard_sorcerer") );
+			sprite.set_default_animation("idle", false);
+			
+			attack_range_min = 18;
+            attack_range_max = 80;
+            ranged_attack_type = 1; // sorcerer's fireball
+            view_range = 7;
+			try_keep_distance = true;
+			atk_mul = 0.75f;
+			life_mul = 0.75f;
+
+			set_ai(new AI(this));
+			
+			// Life starts at the maximum of 75.
+			this["life"] = new Attribut("life", (double)75, (double)0, (double)75);
+			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			
+			name = "Lizard Sorcerer";
+			// The breed is shared with the other lizard men.
+			breed = "lizard man";
+			article = "a";
+			
+			loot_families.Add("humanoid01");
+			
+			// Category 4.
+			category = 4;
+		}
+	}
+}

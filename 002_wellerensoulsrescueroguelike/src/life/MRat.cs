@@ -1,0 +1,36 @@
+using welleren.troll;
+using welleren.troll.intergal;
+using welleren.soulsrescue.roguelike.classic;
+
+namespace welleren.soulsrescue.roguelike.life
+{
+	// ======================================= RAT
+	class MRat : Monster
+	{
+		/// <summary>
+		/// Melee crypt monster.
+		/// </summary>
+		public MRat()
+		{	
+			sprite.init( Sprite.get_m("monsters_crypt.rat") );
+			sprite.set_default_animation("idle", false);
+
+			set_ai(new AI(this));
+
+			// Life starts at the maximum of 25.
+			this["life"] = new Attribut("life", (double)25, (double)0, (double)25);
+			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			
+			name = "Rat";
+			breed = "rat";
+			article = "a";
+			
+			// Uses basic loot of set 00.
+			loot_families.Add("basic00");
+			
+			classic_tile = new ClassicTile(Sprite.get_m("classic.rat00"));
+			// Category 1, and it has a classic tile.
+			category = 1;
+		}
+	}
+}
