@@ -6,7 +6,6 @@ using welleren.soulsrescue.roguelike.life;
 using welleren.soulsrescue.roguelike.gui;
 using welleren.troll.gui;
 using welleren.soulsrescue.roguelike.zone;
-using welleren.soulsrescue.roguelike.levels;
 namespace welleren.soulsrescue.roguelike
 {
     class ControllerGame : Controller
@@ -90,24 +89,24 @@ namespace welleren.soulsrescue.roguelike
             bind(Keys.B, USERINPUT.FULLSCREEN);
 
             // gamepad
-            bind(GamePadElement.X, USERINPUT.RECIPE_SHOW);
-            bind(GamePadElement.B, USERINPUT.MENU_SHOW);
-            bind(GamePadElement.Y, USERINPUT.INVENTORY_SHOW);
-            bind(GamePadElement.A, USERINPUT.INTERACT);
-            bind(GamePadElement.UP, USERINPUT.MOVE_N);
-            bind(GamePadElement.STICK_PRESS, USERINPUT.NEXT_TURN);
-            bind(GamePadElement.RIGHT, USERINPUT.MOVE_E);
-            bind(GamePadElement.DOWN, USERINPUT.MOVE_S);
-            bind(GamePadElement.LEFT, USERINPUT.MOVE_W);
-            bind(GamePadElement.LB, USERINPUT.WAIT_LONG);
-            bind(GamePadElement.RB, USERINPUT.STAIRS_UP);
-            bind(GamePadElement.DPAD_LEFT, USERINPUT.CAMERA_SHIFT);
-            bind(GamePadElement.DPAD_RIGHT, USERINPUT.CAMERA);
-            bind(GamePadElement.DPAD_UP, USERINPUT.ENTER);
-            bind(GamePadElement.DPAD_DOWN, USERINPUT.SHORTCUT_USE);
-            bind(GamePadElement.LT, USERINPUT.SELECT_MONSTER);
-            bind(GamePadElement.RT, USERINPUT.SELECT_MONSTER);
-            bind(GamePadElement.Start, USERINPUT.MENU_SHOW);
+            bind(GamePadElement.button_x, USERINPUT.RECIPE_SHOW);
+            bind(GamePadElement.button_b, USERINPUT.MENU_SHOW);
+            bind(GamePadElement.button_y, USERINPUT.INVENTORY_SHOW);
+            bind(GamePadElement.button_a, USERINPUT.INTERACT);
+            bind(GamePadElement.lstick_up, USERINPUT.MOVE_N);
+            bind(GamePadElement.lstick_click, USERINPUT.NEXT_TURN);
+            bind(GamePadElement.lstick_right, USERINPUT.MOVE_E);
+            bind(GamePadElement.lstick_down, USERINPUT.MOVE_S);
+            bind(GamePadElement.lstick_left, USERINPUT.MOVE_W);
+            bind(GamePadElement.button_lshoulder, USERINPUT.WAIT_LONG);
+            bind(GamePadElement.button_rshoulder, USERINPUT.STAIRS_UP);
+            bind(GamePadElement.cross_left, USERINPUT.CAMERA_SHIFT);
+            bind(GamePadElement.cross_right, USERINPUT.CAMERA);
+            bind(GamePadElement.cross_up, USERINPUT.ENTER);
+            bind(GamePadElement.cross_down, USERINPUT.SHORTCUT_USE);
+            bind(GamePadElement.ltrigger, USERINPUT.SELECT_MONSTER);
+            bind(GamePadElement.rtrigger, USERINPUT.SELECT_MONSTER);
+            bind(GamePadElement.button_start, USERINPUT.MENU_SHOW);
 
             // generic keys
             bind(Keys.D1, USERINPUT.SHORTCUT_1);
@@ -202,7 +201,7 @@ namespace welleren.soulsrescue.roguelike
                     }
                     break;
                 case (int)USERINPUT.DEBUG:
-                    win = Gui.instance.get_Item("windebug");
+                    win = Gui.instance["windebug"];
                     (win as welleren.troll.gui.Window).switch_visibility();
                     break;
                 case (int)USERINPUT.MAP_ALL:
@@ -230,7 +229,7 @@ namespace welleren.soulsrescue.roguelike
                 // SHORTCUT_1..SHORTCUT_8 map to slots 0..7.
                 if (action_code >= (int)USERINPUT.SHORTCUT_1 && action_code <= (int)USERINPUT.SHORTCUT_8)
                 {
-                    var win = Gui.instance.get_Item("winshortcut") as WinShortcut;
+                    var win = Gui.instance["winshortcut"] as WinShortcut;
                     var type = win.get_type(action_code - (int)USERINPUT.SHORTCUT_1);
                     bool used = Player.instance.use_shortcut(type);
                     win.check_qty();
@@ -239,7 +238,7 @@ namespace welleren.soulsrescue.roguelike
             switch (action_code)
             {
                 case (int)USERINPUT.MENU_SHOW:
-                    var menu = Gui.instance.get_Item("menu");
+                    var menu = Gui.instance["menu"];
                     (menu as welleren.troll.gui.Window).show_dialog();
                     break;
                 case (int)USERINPUT.BATTLE_MODE:
@@ -262,7 +261,7 @@ namespace welleren.soulsrescue.roguelike
                     }
                     break;
                 case (int)USERINPUT.INTERACT:
-                    var wcell = Gui.instance.get_Item("cellitems") as WinCellItems;
+                    var wcell = Gui.instance["cellitems"] as WinCellItems;
                     bool loot_one = wcell.loot_one();
                     if (!loot_one) Player.instance.interact_by_actionkey();
                     break;
@@ -270,13 +269,13 @@ namespace welleren.soulsrescue.roguelike
                     Player.instance.next_turn();
                     break;
                 case (int)USERINPUT.LOOT_ALL:
-                    var wcell2 = Gui.instance.get_Item("cellitems") as WinCellItems;
+                    var wcell2 = Gui.instance["cellitems"] as WinCellItems;
                     wcell2.loot_all();
                     break;
                 case (int)USERINPUT.INVENTORY_SHOW:
-                    var winv = Gui.instance.get_Item("inventory");
+                    var winv = Gui.instance["inventory"];
                     (winv as WinInventory).show_dialog(INVENTORY_BAG);
-                    var whero = Gui.instance.get_Item("hero");
+                    var whero = Gui.instance["hero"];
                     (whero as welleren.soulsrescue.roguelike.gui.WinHero).hide();
                     break;
                 case (int)USERINPUT.SELECT_MONSTER:
@@ -288,32 +287,32 @@ namespace welleren.soulsrescue.roguelike
                     break;
                 case (int)USERINPUT.RECIPE_SHOW:
 
-                    var winv2 = Gui.instance.get_Item("inventory");
+                    var winv2 = Gui.instance["inventory"];
                     (winv2 as WinInventory).show_dialog(INVENTORY_RECIPE);
-                    var wrecipe2 = Gui.instance.get_Item("recipes");
+                    var wrecipe2 = Gui.instance["recipes"];
                     (wrecipe2 as WinRecipe2).hide();
                     break;
                 case (int)USERINPUT.CAMERA:
-                    var wsh = Gui.instance.get_Item("winshortcut") as WinShortcut;
+                    var wsh = Gui.instance["winshortcut"] as WinShortcut;
                     // Wheel direction is passed both as the step and as the search direction of
                     // the selected shortcut slot.
                     wsh.set_selected(wsh.get_selected_idx(1) + 1, 1);
                     break;
                 case (int)USERINPUT.CAMERA_SHIFT:
-                    var wsh2 = Gui.instance.get_Item("winshortcut") as WinShortcut;
+                    var wsh2 = Gui.instance["winshortcut"] as WinShortcut;
                     wsh2.set_selected(wsh2.get_selected_idx(-1) - 1, -1);
                     break;
                 case (int)USERINPUT.ENTER:
                 case (int)USERINPUT.SHORTCUT_USE:
-                    var wsh3 = Gui.instance.get_Item("winshortcut") as WinShortcut;
+                    var wsh3 = Gui.instance["winshortcut"] as WinShortcut;
                     wsh3.use_selected();
                     break;
             }
         }
         void menu_mode(int action_code)
         {
-            var menu = Gui.instance.get_Item("menu");
-            var portrait = Gui.instance.get_Item("winportrait");
+            var menu = Gui.instance["menu"];
+            var portrait = Gui.instance["winportrait"];
             if (menu.Visible) (menu as WinGameMenu).action(action_code);
             else if (portrait.Visible) (portrait as WinPortrait).action(action_code);
         }
@@ -323,9 +322,9 @@ namespace welleren.soulsrescue.roguelike
             switch (action_code)
             {
                 case (int)USERINPUT.SELECT_MONSTER:
-                    var whero = Gui.instance.get_Item("hero") as welleren.troll.gui.Window;
-                    var wrecipe = Gui.instance.get_Item("recipes") as welleren.troll.gui.Window;
-                    var winv = Gui.instance.get_Item("inventory") as welleren.troll.gui.Window;
+                    var whero = Gui.instance["hero"] as welleren.troll.gui.Window;
+                    var wrecipe = Gui.instance["recipes"] as welleren.troll.gui.Window;
+                    var winv = Gui.instance["inventory"] as welleren.troll.gui.Window;
 
                     // Cycles focus: from the inventory to recipes, else the hero window; from
                     // either back to the inventory.
@@ -340,47 +339,47 @@ namespace welleren.soulsrescue.roguelike
                     }
                     break;
                 case (int)USERINPUT.INVENTORY_SHOW:
-                    var whero2 = Gui.instance.get_Item("hero") ;
+                    var whero2 = Gui.instance["hero"] ;
                     // Inventory key swaps hero for recipes when the hero window is open, and
                     // closes the inventory otherwise.
                     if(whero2.Visible)
                     {
                         (whero2 as welleren.troll.gui.Window).hide();
-                        var wcraft = Gui.instance.get_Item("recipes") ;
+                        var wcraft = Gui.instance["recipes"] ;
                         (wcraft as welleren.troll.gui.Window).show_dialog();
                     }
-                    else (Gui.instance.get_Item("inventory") as welleren.troll.gui.Window).hide();
+                    else (Gui.instance["inventory"] as welleren.troll.gui.Window).hide();
 
                     break;
                 case (int)USERINPUT.RECIPE_SHOW:
-                    var wcontrol = Gui.instance.get_Item("recipes")  ;
+                    var wcontrol = Gui.instance["recipes"]  ;
                     if (wcontrol.Visible)
                     {
                         (wcontrol as welleren.troll.gui.Window).hide();
-                        var wherocont = Gui.instance.get_Item("hero") ;
+                        var wherocont = Gui.instance["hero"] ;
                         (wherocont as welleren.troll.gui.Window).show_dialog();
                     }
-                    else (Gui.instance.get_Item("inventory") as welleren.troll.gui.Window).hide();
+                    else (Gui.instance["inventory"] as welleren.troll.gui.Window).hide();
                     break;
             }
             // Whatever the switch did, the inventory window still gets the action while it stays
             // visible.
-            if(Gui.instance.get_Item("inventory").Visible)
-                (Gui.instance.get_Item("inventory") as welleren.troll.gui.Window).action(action_code);
+            if(Gui.instance["inventory"].Visible)
+                (Gui.instance["inventory"] as welleren.troll.gui.Window).action(action_code);
         }
         void craft_mode(int action_code)
         {
             switch (action_code)
             {
                 case (int)USERINPUT.INVENTORY_SHOW:
-                    var wcraft = Gui.instance.get_Item("craft");
+                    var wcraft = Gui.instance["craft"];
                     (wcraft as welleren.troll.gui.Window).hide();
-                    var winv = Gui.instance.get_Item("inventory");
+                    var winv = Gui.instance["inventory"];
                     (winv as welleren.troll.gui.Window).show_dialog();
                     break;
                 case (int)USERINPUT.MENU_SHOW:
                 case (int)USERINPUT.CRAFT_SHOW:
-                    var wcraft2 = Gui.instance.get_Item("craft");
+                    var wcraft2 = Gui.instance["craft"];
                     (wcraft2 as welleren.troll.gui.Window).hide();
                     break;
 
@@ -388,7 +387,7 @@ namespace welleren.soulsrescue.roguelike
         }
         void death_mode(int action_code)
         {
-            var wdeath = Gui.instance.get_Item("windeath");
+            var wdeath = Gui.instance["windeath"];
             if (wdeath.Visible) (wdeath as WinDeath).action(action_code);
         }
         public override void scroll_wheel(int x, int y, int scroll)

@@ -29,6 +29,7 @@ namespace welleren.soulsrescue.roguelike
 
 		private BitmapFont font = null;
 		private LightSystem light_system = null;
+		private FogSystem fog_system = null;
 		private Player player = null;
 		public bool ask_to_die = false;
 		public Classic classic = null;
@@ -93,12 +94,13 @@ namespace welleren.soulsrescue.roguelike
 
 			light_system = new LightSystem();
 			light_system.ambient = Color.FromNonPremultiplied(40, 40, 40, 255);
+			fog_system = new FogSystem();
 
 			// Layer 5 of the sprite batch is sorted, which the light and shadow layer depends on
 			// for draw order.
 			sb.set_layer_sort(5, true);
 
-			Window win_menu = (Window)gui.get_Item("menu");
+			Window win_menu = (Window)gui["menu"];
 			win_menu.show_dialog();
 		}
 
@@ -106,6 +108,51 @@ namespace welleren.soulsrescue.roguelike
 		{
 			float factor = 0.25f;
 			this.BackgroundColor = Color.Black;
+		}
+
+		/// <summary>
+		/// One frame: input and HUD; while a game runs, the dungeon, the player and the camera,
+		/// then the view's sprites (or the classic tiles) under the fog and light maps.
+		/// </summary>
+		public override void update()
+		{
+			controller.update();
+			gui.update();
+
+			sb.begin();
+			if (ingame && Dungeon.instance != null)
+			{
+				light_system.clear_lights();
+				fog_system.clear_lights();
+				dungeon.update();
+				player.update();
+				player.update_scrolling();
+
+				if (Dungeon.classic) classic.draw(sb);
+				else
+				{
+					sb.add(dungeon.get_sprites());
+					sb.add(player.Sprite);
+					fog_system.add_fogs(dungeon.get_fogs());
+					fog_system.update();
+					sb.add(fog_system);
+					if (!no_light)
+					{
+						light_system.add_lights(dungeon.get_lights());
+						light_system.add_lights(player.lights);
+						light_system.update();
+						sb.add(light_system);
+					}
+				}
+			}
+			sb.end();
+
+			if (ask_to_die)
+			{
+				ask_to_die = false;
+				ingame = false;
+				stop_game();
+			}
 		}
 
 		public override void draw()
@@ -117,7 +164,7 @@ namespace welleren.soulsrescue.roguelike
 
 		public virtual void screenshot_map()
 		{
-			WinMiniMap win_minimap = (WinMiniMap)gui.get_Item("minimap");
+			WinMiniMap win_minimap = (WinMiniMap)gui["minimap"];
 			if (win_minimap != null)
 				win_minimap.savepng();
 		}
@@ -368,7 +415,7 @@ namespace welleren.soulsrescue.roguelike
 		public void stop_game()
 		{
 			Dungeon.instance = null;
-			Control win_death = Gui.instance.get_Item("windeath");
+			Control win_death = Gui.instance["windeath"];
 			((Window)win_death).show_dialog();
 		}
 

@@ -37,7 +37,7 @@ namespace welleren.soulsrescue.roguelike.classic
             set { light_intensity = value; }
         }
 
-        public ClassicTile(SpriteModel smfront, Cell cell)
+        public ClassicTile(SpriteModel smfront, Cell cell = null)
         {
             this.cell = cell;
 
@@ -73,11 +73,11 @@ namespace welleren.soulsrescue.roguelike.classic
         void init()
         {
             back = new SpriteScaled(smback);
-            back.color = cback;
+            back.set_color(cback);
             back.set_world_xy(x * 16, y * 16);
 
             front = new SpriteScaled(smfront);
-            front.color = cfront;
+            front.set_color(cfront);
             front.set_world_xy(x * 16, y * 16);
 
         }
@@ -86,7 +86,7 @@ namespace welleren.soulsrescue.roguelike.classic
         {
             if (back != null)
             {
-                back.colormul = light_intensity;
+                back.set_colormul(light_intensity);
                 back.update_all();
                 sb.add(back);
             }
@@ -94,11 +94,11 @@ namespace welleren.soulsrescue.roguelike.classic
             if (front != null)
             {
                 if (change_tempo_front)
-                    front.color = ctempo_front;
+                    front.set_color(ctempo_front);
                 else
-                    front.color = cfront;
+                    front.set_color(cfront);
 
-                front.colormul = light_intensity;
+                front.set_colormul(light_intensity);
                 front.update_all();
                 sb.add(front);
                 change_tempo_front = false;
@@ -110,8 +110,8 @@ namespace welleren.soulsrescue.roguelike.classic
 
             this.cback = cback;
             this.cfront = cfront;
-            back.color = cback;
-            front.color = cfront;
+            back.set_color(cback);
+            front.set_color(cfront);
         }
 
         public void change_color_back(Microsoft.Xna.Framework.Color cback)

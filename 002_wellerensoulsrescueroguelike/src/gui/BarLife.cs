@@ -27,22 +27,22 @@ namespace welleren.soulsrescue.roguelike.gui
             back_life = new Image("gui.back_life");
             back_life.Location = new PointF(2, 0);
 
-            child += back_life;
+            add_child(back_life);
 
             bar_life = new Image("gui.bar_life");
             bar_life.Location = new PointF(2, 4);
-            bar_life.color = Microsoft.Xna.Framework.Color.Red;
+            bar_life.set_color(Microsoft.Xna.Framework.Color.Red);
 
             // Full bar height in pixels, taken from the sprite so apply_ratio can scale against
             // it.
             full = bar_life.sprite.WH;
 
-            child += bar_life;
+            add_child(bar_life);
 
             glass_life = new Image("gui.glass_life");
             glass_life.Location = back_life.Location;
 
-            child += glass_life;
+            add_child(glass_life);
 
             // Sizes the bar before the first update so it starts full (ratio 1).
             apply_ratio();

@@ -30,10 +30,10 @@ namespace welleren.soulsrescue.roguelike.gui
             img.Location = new PointF(0, 0);
             img.Size = new SizeF(8, 8);
 
-            child += img;
+            add_child(img);
 
             lb = new Label("", 9, 2, 20, 8, 10);
-            child += lb;
+            add_child(lb);
         }
 
         /// <summary>
@@ -43,12 +43,12 @@ namespace welleren.soulsrescue.roguelike.gui
         {
             if (buff != null)
             {
-                img.image = buff.Model;
+                img.set_image(buff.Model);
                 lb.Text = buff.TurnCount.ToString();
             }
             else
             {
-                img.image = null;
+                img.set_image((SpriteModel)null);
                 lb.Text = "";
             }
 

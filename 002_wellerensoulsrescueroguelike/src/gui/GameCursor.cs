@@ -23,12 +23,12 @@ namespace welleren.soulsrescue.roguelike.gui
 
                 if (value == null)
                 {
-                    image_item.image = null;
+                    image_item.set_image((SpriteModel)null);
                     image_item.Visible = false;
                 }
                 else
                 {
-                    image_item.image = value.Model;
+                    image_item.set_image(value.Model);
                     image_item.Visible = true;
                 }
             }
@@ -47,7 +47,7 @@ namespace welleren.soulsrescue.roguelike.gui
             image_item.bypass_mouseup = true;
             image_item.Visible = false;
 
-            child += image_item;
+            add_child(image_item);
         }
 
         public override void draw(SpriteBuffer sb)

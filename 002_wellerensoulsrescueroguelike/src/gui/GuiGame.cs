@@ -50,27 +50,27 @@ namespace welleren.soulsrescue.roguelike.gui
 
             win_debug = new WinDebug();
             win_debug.Visible = false;
-            control += win_debug;
+            add_control(win_debug);
 
             win_info = new WinInfo();
             win_info.Visible = true;
-            control += win_info;
+            add_control(win_info);
 
             win_gamemenu = new WinGameMenu();
             win_gamemenu.Visible = false;
-            control += win_gamemenu;
+            add_control(win_gamemenu);
 
             win_portrait = new WinPortrait();
             win_portrait.Visible = false;
-            control += win_portrait;
+            add_control(win_portrait);
 
             win_death = new WinDeath();
             win_death.Visible = false;
-            control += win_death;
+            add_control(win_death);
 
             win_help = new WinHelp();
             win_help.Visible = false;
-            control += win_help;
+            add_control(win_help);
 
 
             // Buff slots stack upward, 10 pixels apart, above the bottom of the screen.
@@ -79,19 +79,19 @@ namespace welleren.soulsrescue.roguelike.gui
                 var img = (buffimage[i] = new BuffImage());
                 img.Location = new PointF(20, Troll.UIHeight - 90 - i * 10);
                 img.Visible = false;
-                control += img;
+                add_control(img);
             }
 
             ixp = new Image("gui.white");
             ixp.Location = new PointF(0, 0);
-            ixp.color = Microsoft.Xna.Framework.Color.Green;
+            ixp.set_color(Microsoft.Xna.Framework.Color.Green);
             ixp.Size = new SizeF(0, 0);
             ixp.Visible = false;
-            control += ixp;
+            add_control(ixp);
 
             cursor = new GameCursor();
 
-            control += cursor;
+            add_control(cursor);
 
             font = new BitmapFont("font", Troll.path_res + "fonts8.png", sb, 8, 8);
             font.linked_ui_scale = true; 
@@ -118,11 +118,11 @@ namespace welleren.soulsrescue.roguelike.gui
         {
             if (win_minimap != null) rmv_control(win_minimap);
             win_minimap = new WinMiniMap(true);
-            control += win_minimap;
+            add_control(win_minimap);
 
             if (win_npcattack != null) rmv_control(win_npcattack);
             win_npcattack = new WinNpcAttack();
-            control += win_npcattack;
+            add_control(win_npcattack);
             win_npcattack.clear();
 
             if (win_inventory != null) 
@@ -135,22 +135,22 @@ namespace welleren.soulsrescue.roguelike.gui
             win_inventory = new WinInventory(true);
            
             win_inventory.Visible = false;
-            control += win_inventory;
+            add_control(win_inventory);
             win_inventory.set_winchildren();
 
             if (win_ui != null) rmv_control(win_ui);
             win_ui = new WinUI();
             win_ui.Visible = true;
-            control += win_ui;
+            add_control(win_ui);
 
             if (win_cellitems != null) rmv_control(win_cellitems);
             win_cellitems = new WinCellItems();
             win_cellitems.Visible = true;
-            control += win_cellitems;
+            add_control(win_cellitems);
 
             if (barlife != null) rmv_control(barlife);
             barlife = new BarLife(life.particles.BloodParticle.init_particle_func);
-            control += barlife;
+            add_control(barlife);
 
             if(portrait != null) rmv_control(portrait);
             // Portrait art cycles through three frames by soul id; PadLeft gives two digits, for
@@ -158,7 +158,7 @@ namespace welleren.soulsrescue.roguelike.gui
             portrait = new Image("gui.portrait" + (id_soul % 3).ToString().PadLeft(2, '0'));
             portrait.Location = new PointF(-2, Troll.param.UIHeight - 85);
 
-            control += portrait;
+            add_control(portrait);
 
             if (portrait_head != null)
             {
@@ -171,11 +171,11 @@ namespace welleren.soulsrescue.roguelike.gui
             portrait_head = new Image(head[id_soul]);
             portrait_head.Location = new PointF(6, Troll.param.UIHeight - 85 + 9);
 
-            portrait_head.default_animation = "idle";
+            portrait_head.set_default_animation("idle");
             portrait_head.set_animation("idle", false, false, true);
             portrait_head.sprite.AnimationController.on_animation_finished += new AnimationController.d_on_animatin_finished(AnimationController_on_animation_finished);
 
-            control += portrait_head;
+            add_control(portrait_head);
 
             if (win_shortcuts != null) rmv_control(win_shortcuts);
 
@@ -184,13 +184,13 @@ namespace welleren.soulsrescue.roguelike.gui
             else win_shortcuts = new WinShortcut();
             next_shortcut = null;
 
-            control += win_shortcuts;
+            add_control(win_shortcuts);
             add_control_by_name(win_shortcuts.Name, win_shortcuts);
 
             // Help is removed and added again so that it sits after the new windows, on top of
             // them.
             rmv_control(win_help);
-            control += win_help;
+            add_control(win_help);
             add_control_by_name(win_help.Name, win_help);
 
             // Forces collection of the old game's windows once the rebuild is finished.

@@ -44,7 +44,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 slot.lostover += new d_event_basic(slot_lostover);
                 slot.itemchange += new SlotButton.d_item_change(slot_itemchange);
 
-                child += slot;
+                add_child(slot);
                 slots[i] = slot;
 
                 x++;
@@ -60,7 +60,7 @@ namespace welleren.soulsrescue.roguelike.gui
             this.Size = new SizeF(columns_count * 25, (list.Count / columns_count) * 25);
 
             tooltip = new ToolTip(false);
-            child += tooltip;
+            add_child(tooltip);
         }
 
         void slot_itemchange(Control control)

@@ -58,8 +58,8 @@ namespace welleren.soulsrescue.roguelike.gui
             bypass_mousemove = false;
 
             background_image = new Image(Sprite.get_m("gui.white"));
-            background_image.color = Microsoft.Xna.Framework.Color.Black;
-            child += background_image;
+            background_image.set_color(Microsoft.Xna.Framework.Color.Black);
+            add_child(background_image);
 
             this.recipe = recipe;
 
@@ -67,16 +67,16 @@ namespace welleren.soulsrescue.roguelike.gui
 
             image = new Image(recipe.Model);
             image.Y = 2;
-            child += image;
+            add_child(image);
 
             string[] str_items = recipe.elements;
             int gap_x = 0;
 
             lnom = new Label(recipe.ItemType.Name, 18, 2, 999, 8, 10);
-            child += lnom;
+            add_child(lnom);
 
             lqty = new Label("", 0, (int)h-8, 16, 8, 21);
-            child += lqty;
+            add_child(lqty);
 
             int ictype = -1;
 
@@ -97,7 +97,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
                     iimage.tag = it;
 
-                    child += iimage;
+                    add_child(iimage);
 
                     iimage.gotover += new d_event_basic(item_gotover);
                     iimage.lostover += new d_event_basic(item_lostover);
@@ -107,7 +107,7 @@ namespace welleren.soulsrescue.roguelike.gui
             }
 
             tooltip = new ToolTip(false);
-            child += tooltip;
+            add_child(tooltip);
         }
 
         void item_gotover(Control control)
@@ -138,7 +138,7 @@ namespace welleren.soulsrescue.roguelike.gui
         {
             base.update();
 
-            background_image.color = this.BackColor;
+            background_image.set_color(this.BackColor);
 
             background_image.W = w + 5;
             background_image.H = h;
@@ -160,19 +160,19 @@ namespace welleren.soulsrescue.roguelike.gui
             {
                 if (qty == 0)
                 {
-                    image.color = disabled_color;
+                    image.set_color(disabled_color);
                     lnom.ForeColor = disabled_color;
 
-                    for (int i = 0; i < items.Length; i++) if (items[i] != null) items[i].color = disabled_color;
+                    for (int i = 0; i < items.Length; i++) if (items[i] != null) items[i].set_color(disabled_color);
 
                     disabled = true;
                 }
                 else
                 {
-                    image.color = Microsoft.Xna.Framework.Color.White;
+                    image.set_color(Microsoft.Xna.Framework.Color.White);
                     lnom.ForeColor = lnom.default_text_color;
 
-                    for (int i = 0; i < items.Length; i++) if(items[i]!=null) items[i].color = Microsoft.Xna.Framework.Color.White;
+                    for (int i = 0; i < items.Length; i++) if(items[i]!=null) items[i].set_color(Microsoft.Xna.Framework.Color.White);
 
                     disabled = false;
                 }

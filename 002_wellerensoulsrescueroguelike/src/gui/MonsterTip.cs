@@ -1,5 +1,6 @@
 using welleren.troll;
 using welleren.troll.gui;
+using Frame = welleren.troll.gui.Frame;
 
 namespace welleren.soulsrescue.roguelike.gui
 {
@@ -35,36 +36,36 @@ namespace welleren.soulsrescue.roguelike.gui
 
             lname = new Label("", 18,4,100, 8,10);
             lname.LayerID = 1; 
-            child += lname;
+            add_child(lname);
 
             image = new Image();
             image.Location = new PointF(1, 4);
             image.Size = new SizeF(16, 16);
             image.LayerID = 1;
-            child += image;
+            add_child(image);
 
             llvl = new Label("", 1, 16, 16, 8, 21);
             llvl.LayerID = 1;
             llvl.ForeColor = Microsoft.Xna.Framework.Color.White;
             llvl.shadow = true;
-            child += llvl;
+            add_child(llvl);
 
 
             ilifeback = new Image("gui.white");
             ilifeback.Location = new PointF(18, 16);
             ilifeback.Size = new SizeF(70, 2);
             ilifeback.LayerID = 1;
-            ilifeback.color = Microsoft.Xna.Framework.Color.FromNonPremultiplied(50, 50, 50, 255);
-            child += ilifeback;
+            ilifeback.set_color(Microsoft.Xna.Framework.Color.FromNonPremultiplied(50, 50, 50, 255));
+            add_child(ilifeback);
 
             ilife = new Image("gui.white");
             ilife.Location = new PointF(18, 16);
             ilife.Size = new SizeF(70, 2);
             ilife.LayerID = 1;
-            ilife.color = Microsoft.Xna.Framework.Color.DarkRed;
-            child += ilife;
+            ilife.set_color(Microsoft.Xna.Framework.Color.DarkRed);
+            add_child(ilife);
 
-            image.image = "";
+            image.set_image("");
 
             this.image.BypassAll = true;
             this.ilife.BypassAll = true;
@@ -97,7 +98,7 @@ namespace welleren.soulsrescue.roguelike.gui
                     last_text = entity.Name;
                 }
 
-                this.image.image = entity. Sprite.Model;
+                this.image.set_image(entity. Sprite.Model);
 
                 //rend intelligent
                 float wend = base.Font.measure(entity.Name, true);
@@ -117,7 +118,7 @@ namespace welleren.soulsrescue.roguelike.gui
             else
             {
                 lname.Text = "";
-                this.image.image = null;
+                this.image.set_image((SpriteModel)null);
 
                 base.Visible = false;
             }

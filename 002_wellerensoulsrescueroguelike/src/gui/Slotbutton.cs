@@ -3,9 +3,7 @@ using System.Linq;
 using welleren.soulsrescue.roguelike.item;
 using welleren.troll;
 using welleren.troll.gui;
-using welleren.troll.scenes;
 using welleren.soulsrescue.roguelike.life;
-using welleren.soulsrescue.roguelike.action;
 using welleren.soulsrescue.roguelike.zone;
 using Microsoft.Xna.Framework;
 
@@ -40,9 +38,9 @@ namespace welleren.soulsrescue.roguelike.gui
             {
                 slot_item = value;
                 if (slot_item != null)
-                    image.image = slot_item.Model;
+                    image.set_image(slot_item.Model);
                 else
-                    image.image = null;
+                    image.set_image((SpriteModel)null);
 
                 show_star();
             } 
@@ -99,14 +97,14 @@ namespace welleren.soulsrescue.roguelike.gui
             image.Y = 4;
             image.LayerID = 3;
 
-            child += image;
+            add_child(image);
 
             star = new Image();
             star.X = 12;
             star.Y = 12;
             star.Size = new SizeF(8,8);
 
-            child += star;
+            add_child(star);
             // The star is decoration only and must not take mouse input meant for the slot.
             star.BypassAll = true;
         }
@@ -317,9 +315,9 @@ namespace welleren.soulsrescue.roguelike.gui
                 }
             }
             if (slot_item != null)
-                image.image = slot_item.Model;
+                image.set_image(slot_item.Model);
             else
-                image.image = null;
+                image.set_image((SpriteModel)null);
 
             show_star();
         }
@@ -346,11 +344,11 @@ namespace welleren.soulsrescue.roguelike.gui
                 if (Item.ItemType.Quality > 0)
                 {
                     if (Item.ItemType.Quality == 1)
-                        star.image = "items.quality01";
+                        star.set_image("items.quality01");
                     else if (Item.ItemType.Quality == 2)
-                        star.image = "items.quality02";
+                        star.set_image("items.quality02");
                     else if (Item.ItemType.Quality == 3)
-                        star.image = "items.quality03";
+                        star.set_image("items.quality03");
 
                     star.Visible = true;
                 }

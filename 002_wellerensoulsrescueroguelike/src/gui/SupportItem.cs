@@ -3,11 +3,8 @@ using Microsoft.Xna.Framework;
 using welleren.troll.gui;
 using welleren.troll;
 using welleren.soulsrescue.roguelike.life;
-using welleren.soulsrescue.roguelike.action;
 using welleren.soulsrescue.roguelike.item;
 using welleren.soulsrescue.roguelike.zone;
-using welleren.troll.scenes;
-using welleren.soulsrescue.procedural;
 
 namespace welleren.soulsrescue.roguelike.gui
 {
@@ -42,10 +39,10 @@ namespace welleren.soulsrescue.roguelike.gui
                 // A stack emptied to 0 shows no icon even though the item is kept.
                 if (item == null || item.Qty == 0)
                 {
-                    iitem.image = "";
+                    iitem.set_image("");
                 }
                 else
-                    iitem.image = item.ItemType.Model;
+                    iitem.set_image(item.ItemType.Model);
 
                 lqty.Visible = false;
                 if (item != null)
@@ -53,11 +50,11 @@ namespace welleren.soulsrescue.roguelike.gui
                     if (item.ItemType.Quality > 0)
                     {
                         if (item.ItemType.Quality == 1)
-                            istar.image = "items.quality01";
+                            istar.set_image("items.quality01");
                         else if (item.ItemType.Quality == 2)
-                            istar.image = "items.quality02";
+                            istar.set_image("items.quality02");
                         else if (item.ItemType.Quality == 3)
-                            istar.image = "items.quality03";
+                            istar.set_image("items.quality03");
                         istar.Visible = true;
                     }
                     else
@@ -99,7 +96,7 @@ namespace welleren.soulsrescue.roguelike.gui
             iback.Location = new PointF(-8, -5);
             iback.BypassAll = true;
             iback.Visible = false;
-            child += iback;
+            add_child(iback);
 
             if (support_type == 0)
                 isupport = new Image("gui.support_item");
@@ -107,33 +104,33 @@ namespace welleren.soulsrescue.roguelike.gui
                 isupport = new Image("gui.support_weapon");
             isupport.Location = new PointF(0, 16);
             isupport.BypassAll = true;
-            child += isupport;
+            add_child(isupport);
 
             iitem = new Image();
             iitem.Location = new PointF(0, 3);
             iitem.Size = new SizeF(16, 16);
             iitem.BypassAll = true;
-            child += iitem;
+            add_child(iitem);
 
             istar = new Image();
             istar.Location = new PointF(8, 11);
             istar.Size = new SizeF(8, 8);
             istar.BypassAll = true;
-            child += istar;
+            add_child(istar);
 
             // Key hint image depends on id, so ids are expected to start at 0 for key 1.
             ikey = new Image("gui.shortcut_" + (id + 1));
             ikey.Location = new PointF(4, 15);
             ikey.Size = new SizeF(8, 8);
             ikey.BypassAll = true;
-            child += ikey;
+            add_child(ikey);
 
             if (support_type == 1) ikey.Visible = false;
 
             lqty = new Label("", 0, -3, (int)w, 8, 11);
             lqty.Visible = false;
             lqty.BypassAll = true;
-            child += lqty;
+            add_child(lqty);
 
             BorderColor = Color.Gray;
             set_mode(0);
@@ -235,7 +232,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 float off = (float)Math.Cos(z_countdown) + 1;
                 iitem.Location = new PointF(0-off, 3-off);
                 iitem.Size = new SizeF(16 + off * 2, 16 + off * 2);
-                ikey.color = Color.FromNonPremultiplied(255, 0, 255, 255);
+                ikey.set_color(Color.FromNonPremultiplied(255, 0, 255, 255));
             }
             else if (zoom)
             {
@@ -243,13 +240,13 @@ namespace welleren.soulsrescue.roguelike.gui
                 float off = (float)Math.Cos(z_countdown) + 1;
                 ikey.Location = new PointF(4 - off, 15 - off);
                 ikey.Size = new SizeF(8 + off * 2, 8 + off*2);
-                ikey.color = Color.FromNonPremultiplied(255, 0, 255, 255);
+                ikey.set_color(Color.FromNonPremultiplied(255, 0, 255, 255));
             }
             else
             {
                 ikey.Location = new PointF(4, 15);
                 ikey.Size = new SizeF(8, 8);
-                ikey.color = Color.White;
+                ikey.set_color(Color.White);
             }
 
             base.update();

@@ -4,6 +4,7 @@ using welleren.soulsrescue.roguelike.item;
 using welleren.soulsrescue.roguelike.life;
 using welleren.troll;
 using Microsoft.Xna.Framework;
+using Frame = welleren.troll.gui.Frame;
 
 namespace welleren.soulsrescue.roguelike.gui
 {
@@ -30,15 +31,15 @@ namespace welleren.soulsrescue.roguelike.gui
                 buttons[i].Rect = new RectangleF(Troll.UIWidth - 250 + i * 25, 0, 23, 23);
                 buttons[i].TextAlign = 22;
                 buttons[i].Visible = false;
-                buttons[i].color_mode = 1;
+                buttons[i].set_color_mode(1);
                 buttons[i].gotover += WinCellItems_gotover;
                 buttons[i].lostover += WinCellItems_lostover;
-                this.child += buttons[i];
+                this.add_child(buttons[i]);
                 buttons[i].click += WinCellItems_click;
             }
 
             tooltip = new ToolTip(true);
-            this.child += tooltip;
+            this.add_child(tooltip);
         }
 
         private void WinCellItems_lostover(Control control)

@@ -90,7 +90,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 sb.gotover += sb_gotover;
                 sb.lostover += sb_lostover;
                 sb.itemchange += Sb_itemchange;
-                this.child += sb; ;
+                this.add_child(sb); ;
             }
             for (int i = 0; i < sitems.Length; i++)
             {
@@ -104,7 +104,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 sb.gotover += sb_gotover;
                 sb.lostover += sb_lostover; ;
                 sb.itemchange += Sb_itemchange;
-                this.child += sb;
+                this.add_child(sb);
             }
             for (int i = 0; i < srunes.Length; i++)
             {
@@ -113,7 +113,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 b.Location = new PointF(55 + 25 * i, 72);
                 b.Size = new SizeF(24, 24);
                 b.id1 = i;
-                this.child += b;
+                this.add_child(b);
                 b.gotover += brunes_gotover;
                 b.lostover += brunes_lostover;
                 b.click += brunes_click;
@@ -130,7 +130,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 b.margin_right -= 1;
                 b.gotover += b_gotover;
                 b.lostover += b_lostover;
-                this.child += b;
+                this.add_child(b);
                 b.Visible = false;
                 b.click += b_click;
             }
@@ -138,23 +138,23 @@ namespace welleren.soulsrescue.roguelike.gui
 
             //create
             bcreate = new ButtonCraft((int)w - 48 - 4, 36);
-            child += bcreate;
+            add_child(bcreate);
             bcreate.click += bcreate_click;
 
 
             ltools = new Label("Tools", 8, 22, 32, 25, 10);
-            child += ltools;
+            add_child(ltools);
             litems = new Label("Items", 8, 47, 32, 25, 10);
-            child += litems;
+            add_child(litems);
             lrunes = new Label("Runes", 8, 72, 32, 25, 10);
-            child += lrunes;
+            add_child(lrunes);
 
 
             lname = new Label("", (int)bcreate.X - 76, (int)bcreate.Y - 8, 123, 8, Font.Left);
-            child += lname;
+            add_child(lname);
 
             lqty = new Label("", (int)bcreate.X - 35, (int)bcreate.Y - 16, 81, 8, Font.Left);
-            child += lqty;
+            add_child(lqty);
 
 
 
@@ -162,12 +162,12 @@ namespace welleren.soulsrescue.roguelike.gui
             //reset
             breset = new Button("Reset", (int)bcreate.X, (int)bcreate.B + 4, (int)bcreate.W, 16);
             breset.click += breset_click;
-            this.child += breset;
+            this.add_child(breset);
 
 
             //tooltip
             tooltip = new ToolTip(false);
-            child += tooltip;
+            add_child(tooltip);
 
 
             winrecipes = new WinRecipe2();
@@ -290,9 +290,9 @@ namespace welleren.soulsrescue.roguelike.gui
             update_bag();
             reset();
             if (Parent != null && winrecipes.Parent == null)
-                Parent.child += winrecipes;
+                Parent.add_child(winrecipes);
             if (Parent != null && wininventory.Parent == null)
-                Parent.child += wininventory;
+                Parent.add_child(wininventory);
             winrecipes.show_dialog();
             wininventory.show();
             // The inventory is placed directly below this window, 4 pixels down, with the same

@@ -1,6 +1,5 @@
 using welleren.troll.gui;
 using welleren.troll;
-using welleren.troll.scenes;
 
 namespace welleren.soulsrescue.roguelike.gui
 {
@@ -36,48 +35,48 @@ namespace welleren.soulsrescue.roguelike.gui
             CloseButton = false;
 
             ibackground = new Image("gui.white");
-            ibackground.color = Microsoft.Xna.Framework.Color.FromNonPremultiplied(0, 0, 0, 255);
+            ibackground.set_color(Microsoft.Xna.Framework.Color.FromNonPremultiplied(0, 0, 0, 255));
             ibackground.Size = new SizeF(Troll.UIWidth, Troll.UIHeight);
-            child += ibackground;
+            add_child(ibackground);
 
             iTitle = new Image("menu.coc_title");
             iTitle.Size = new SizeF(320, 104);
             iTitle.Location = new PointF(160, 16);
-            child += iTitle;
+            add_child(iTitle);
 
             // Also set on the base window; its meaning lies in Window.
             mode = 4;
 
             lReturn = new Label("Any key to return to main menu", 0, Troll.UIHeight - 10, (int)w - 2, 8, 2);
-            child += lReturn;
+            add_child(lReturn);
 
             iBack = new Image("death.background");
             iBack.Size = new SizeF(128, 32);
             iBack.Location = new PointF(256, 160);
-            child += iBack;
+            add_child(iBack);
 
             iMoon = new Image("death.moon");
             iMoon.Size = new SizeF(16, 16);
             iMoon.Location = new PointF(iBack.X + 96, iBack.Y - 1);
-            child += iMoon;
+            add_child(iMoon);
 
             iLand = new Image("death.landscape");
             iLand.Size = new SizeF(128, 32);
             iLand.Location = new PointF(256, 160);
-            child += iLand;
+            add_child(iLand);
 
             iRaven = new Image("death.raven");
             iRaven.Size = new SizeF(16, 16);
             iRaven.Location = new PointF(iBack.X + 58, iBack.Y + 8);
-            iRaven.default_animation = "idle";
-            child += iRaven;            
+            iRaven.set_default_animation("idle");
+            add_child(iRaven);            
         }
 
         public override void action(int actionid)
         {
             hide();
             // The main menu window must be registered as "menu", or w is null here.
-            Window w = Gui.instance.get_Item("menu") as Window;
+            Window w = Gui.instance["menu"] as Window;
             w.show_dialog();
         }
 

@@ -31,7 +31,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 label.ForeColor = Color.White;
                 label.Align = Font.Left;
                 label.BypassAll = true;
-                child += label;
+                add_child(label);
             }
         }
 

@@ -25,15 +25,15 @@ namespace welleren.soulsrescue.roguelike.gui
 
             iback = new Image("gui.white");
             iback.Location = new PointF(0, 0);
-            iback.color = Color.Black;
+            iback.set_color(Color.Black);
             iback.Size = Size;
-            child += iback;
+            add_child(iback);
 
             ihelp = new Image("help_keyboard.help_keyboard");
             // Centres the 640 by 360 image; a 640 by 360 UI puts it at 0, 0.
             ihelp.Location = new PointF(Troll.UIWidth/2-320, Troll.UIHeight/2-180);
             ihelp.Size = new SizeF(640, 360);
-            child += ihelp;
+            add_child(ihelp);
         }
     }
 }

@@ -88,11 +88,11 @@ namespace welleren.soulsrescue.roguelike.gui {
 
 				labels_title[zz] = l = new Label(txtp2[zz], 2, py, lx, 8, 12);
 				l.Visible = false;
-				child += l;
+				add_child(l);
 
 				labels_value[zz] = l = new Label("", bx, py, 24, 8, 12);
 				l.Visible = false;
-				child += l;
+				add_child(l);
 				py += 10;
 				zz++;
 			}
@@ -109,11 +109,11 @@ namespace welleren.soulsrescue.roguelike.gui {
 				l.lostover += L_lostover;
 				// Position in keyp1, used by L_gotover to pick the tooltip text.
 				l.id1 = i;
-				child += l;
+				add_child(l);
 
 				labels_value[zz] = l = new Label("", bx, py, 24, 8, 12);
 				l.Visible = false;
-				child += l;
+				add_child(l);
 
 				ButtonImage b;
 				button_plus[zz] = b = new ButtonImage(bx + 8 * 8, py, Sprite.get_m("gui.button_plus"));
@@ -122,13 +122,13 @@ namespace welleren.soulsrescue.roguelike.gui {
 				// Sign of id1 is both the step added to the attribute and, negated, the step taken
 				// from the points pool.
 				b.id1 = 1; // modif pts+1
-				child += b;
+				add_child(b);
 
 				button_minus[zz] = b = new ButtonImage(bx + 10 * 8, py, Sprite.get_m("gui.button_minus"));
 				b.Visible = false;
 				b.mousedown += B_mousedown;
 				b.id1 = -1; // modif pts-1
-				child += b;
+				add_child(b);
 
 				py += 10;
 				zz++;
@@ -140,11 +140,11 @@ namespace welleren.soulsrescue.roguelike.gui {
 
 			labels_title[zz] = l = new Label("Points to spend", 2, py, lx, 8, 12);
 			l.Visible = false;
-			child += l;
+			add_child(l);
 
 			labels_value[zz] = l = new Label("", bx, py, 24, 8, 12);
 			l.Visible = false;
-			child += l;
+			add_child(l);
 			zz++;
 
 			int buttonx = 10 * 8;
@@ -152,8 +152,8 @@ namespace welleren.soulsrescue.roguelike.gui {
 			bapply = new Button("[E]Apply", (int)w - 4 - buttonx * 2, (int)h - 20, buttonx, 16);
 			bcancel = new Button("[Esc]Cancel", (int)w - 4 - buttonx, (int)h - 20, buttonx, 16);
 
-			child += bapply;
-			child += bcancel;
+			add_child(bapply);
+			add_child(bcancel);
 
 			bapply.Visible = bcancel.Visible = false;
 
@@ -161,7 +161,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 			bcancel.click += Bcancel_click;
 
 			tooltip = new ToolTip(false);
-			child += tooltip;
+			add_child(tooltip);
 		}
 
 		void L_lostover(Control control) {

@@ -35,7 +35,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 l.ForeColor = Color.White;
                 l.Align = Label.LEFT;
                 l.BypassAll = true;
-                child += l;
+                add_child(l);
             }
         }
 

@@ -52,25 +52,25 @@ namespace welleren.soulsrescue.roguelike.gui
             iGold = new Image(Sprite.get_m("items.goldcoin00"));
             iGold.Location = new PointF(4, this.Size.h - 20);
             iGold.Size = new SizeF(16, 16);
-            this.child += iGold;
+            this.add_child(iGold);
             // Each coin label starts at its icon's right edge and sits 2 pixels lower so the text
             // lines up with the 16-pixel icon.
             lGold = new Label("0", (int)iGold.R, (int)iGold.Y + 2, 32, (int)iGold.H,  10);
-            this.child += lGold;
+            this.add_child(lGold);
 
             iSilver = new Image(Sprite.get_m("items.silvercoin00"));
             iSilver.Location = new PointF(52, this.Size.h - 20);
             iSilver.Size = new SizeF(16, 16);
-            this.child += iSilver;
+            this.add_child(iSilver);
             lSilver = new Label("0", (int)iSilver.R, (int)iGold.Y + 2, 32, (int)iGold.H,  10);
-            this.child += lSilver;
+            this.add_child(lSilver);
 
             iCopper = new Image(Sprite.get_m("items.coppercoin00"));
             iCopper.Location = new PointF(84, this.Size.h - 20);
             iCopper.Size = new SizeF(16, 16);
-            this.child += iCopper;
+            this.add_child(iCopper);
             lCopper = new Label("0", (int)iCopper.R, (int)iGold.Y + 2, 32, (int)iGold.H,  10);
-            this.child += lCopper;
+            this.add_child(lCopper);
             
             int bw = 64;
             // Centres the three 64-wide buttons with 4-pixel gaps: x1 is the middle button's left
@@ -79,21 +79,21 @@ namespace welleren.soulsrescue.roguelike.gui
             bRecycle = new Button("[Z]Recycle", x1, left - 8, bw, 16);
             bRecycle.click += bRecycle_click;
             bRecycle.Visible = false;
-            this.child += bRecycle;
+            this.add_child(bRecycle);
 
             bDrop = new Button("[U]Drop", (int)bRecycle.R + 4, left - 8, bw, 16);
             bDrop.click += bDrop_click;
             bDrop.Visible = false;
-            this.child += bDrop;
+            this.add_child(bDrop);
 
             bAction = new Button("Eat", (int)bDrop.R + 4, left - 8, bw, 16);
             bAction.click += bAction_click;
             bAction.Visible = false;
-            this.child += bAction;
+            this.add_child(bAction);
 
             ItemsListUI items = new ItemsListUI(Player.instance.Bag, 10);
             items.Location = new PointF(4, 18);
-            this.child += items;
+            this.add_child(items);
             list_slots = items;
 
             winrecipes = new WinRecipe2();
@@ -101,7 +101,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
             b_az = new ButtonImage(top-32, 4, Sprite.get_m("gui.button_az"));
             b_az.mousedown += B_az_mousedown;
-            this.child += b_az;
+            this.add_child(b_az);
         }
 
         void B_az_mousedown(Control control, int x, int y, int button)
@@ -181,7 +181,7 @@ namespace welleren.soulsrescue.roguelike.gui
             if (!iscursor && list_slots.SelectedItem != null)
                 list_slots.clear_selection();
 
-            WinCellItems w = (WinCellItems)Gui.instance.get_Item("cellitems");
+            WinCellItems w = (WinCellItems)Gui.instance["cellitems"];
             w.get_from_cell();
         }
 
@@ -345,9 +345,9 @@ namespace welleren.soulsrescue.roguelike.gui
         public void set_winchildren()
         {
             if (Parent != null && winrecipes.Parent == null)
-                Parent.child += winrecipes;
+                Parent.add_child(winrecipes);
             if (Parent != null && winhero.Parent == null)
-                Parent.child += winhero;
+                Parent.add_child(winhero);
 
         }
 
@@ -369,7 +369,7 @@ namespace welleren.soulsrescue.roguelike.gui
             win_focus(true);
             list_slots.select_byid(0);
 
-            WinShortcut w = Gui.instance.get_Item("winshortcut") as WinShortcut;
+            WinShortcut w = Gui.instance["winshortcut"] as WinShortcut;
             w.show_selected(false);
 
             show_dialog();
@@ -523,7 +523,7 @@ namespace welleren.soulsrescue.roguelike.gui
             if (winhero.Visible)
                 winhero.hide();
 
-            WinShortcut w = Gui.instance.get_Item("winshortcut") as WinShortcut;
+            WinShortcut w = Gui.instance["winshortcut"] as WinShortcut;
             w.show_selected(true);
 
             base.hide();
@@ -535,13 +535,13 @@ namespace welleren.soulsrescue.roguelike.gui
 
         public void key_shortcut_select()
         {
-            WinShortcut win_shortcut = (WinShortcut)Gui.instance.get_Item("winshortcut");
+            WinShortcut win_shortcut = (WinShortcut)Gui.instance["winshortcut"];
             win_shortcut.set_zoom(short_idx);
         }
 
         public void stop_shortcut_select()
         {
-            WinShortcut win_shortcut = (WinShortcut)Gui.instance.get_Item("winshortcut");
+            WinShortcut win_shortcut = (WinShortcut)Gui.instance["winshortcut"];
             win_shortcut.set_zoom(-1);
         }
 
@@ -551,7 +551,7 @@ namespace welleren.soulsrescue.roguelike.gui
         /// </summary>
         public void set_shortcut(bool empty = false)
         {
-            WinShortcut win_shortcut = (WinShortcut)Gui.instance.get_Item("winshortcut");
+            WinShortcut win_shortcut = (WinShortcut)Gui.instance["winshortcut"];
 
             bool iscursor = true;
             Item item = null;

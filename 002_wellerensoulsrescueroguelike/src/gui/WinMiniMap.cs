@@ -83,7 +83,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 			map = new Image();
 			map.Size = new SizeF(128, 128);
 			map.Location = new PointF(0, 0);
-			child += map;
+			add_child(map);
 
 			Visible = true;
 
@@ -92,14 +92,14 @@ namespace welleren.soulsrescue.roguelike.gui {
 			rt.clear_color = Color.Transparent;
 
 			sb = new SpriteBuffer(4096);
-			sb.shader = Troll.shader_2DBasic;
+			sb.set_shader(Troll.shader_2DBasic);
 
 			var t = new TrollTexture(rt.Texture);
 			var sm = new SpriteModel(t, 0, 0, 128, 128);
 
-			map.image = sm;
+			map.set_image(sm);
 			// Alpha 200 keeps the map slightly see-through.
-			map.color = Color.FromNonPremultiplied(255, 255, 255, 200);
+			map.set_color(Color.FromNonPremultiplied(255, 255, 255, 200));
 
 			Player pl = Player.instance;
 			update_map(pl.CX, pl.CY, true);
@@ -122,7 +122,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 			} else if (!force)
 				return;
 
-			sb.projection = rt.projection;
+			sb.set_projection(rt.projection);
 			sb.begin();
 			bool[] si = new bool[4];
 
@@ -285,7 +285,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 			} else if (!force)
 				return;
 
-			sb.projection = rt.projection;
+			sb.set_projection(rt.projection);
 			sb.begin();
 			bool[] si = new bool[4];
 
@@ -341,7 +341,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 					tile = new Sprite(sm_white);
 					tile.set_world_xy(ii, jj);
 					tile.set_wh(1, 1);
-					tile.color = back_color;
+					tile.set_color(back_color);
 					tile.scroll_linked = false;
 					tile.update_all();
 					sb.add(tile);
@@ -369,7 +369,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 						tile.set_world_xy(ii, jj);
 						tile.set_wh(1, 1);
 						tile.scroll_linked = false;
-						tile.color = c;
+						tile.set_color(c);
 						tile.update_all();
 						sb.add(tile);
 					}
@@ -378,7 +378,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 						tile = new Sprite(sm_white);
 						tile.set_world_xy(ii, jj);
 						tile.set_wh(1, 1);
-						tile.color = Color.Yellow;
+						tile.set_color(Color.Yellow);
 						tile.scroll_linked = false;
 						tile.update_all();
 						sb.add(tile);
@@ -386,7 +386,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 
 					if (i == cx && j == cy) {
 						tile = new Sprite(sm_white);
-						tile.color = Color.Red;
+						tile.set_color(Color.Red);
 						tile.set_world_xy(ii, jj);
 						tile.set_wh(1, 1);
 						tile.scroll_linked = false;
@@ -430,13 +430,13 @@ namespace welleren.soulsrescue.roguelike.gui {
 			mrt.clear_color = Color.Transparent;
 			// Capacity for all tiles of the floor; each cell can add up to eight sprites.
 			SpriteBuffer msb = new SpriteBuffer(10000);
-			msb.shader = Troll.shader_2DBasic;
+			msb.set_shader(Troll.shader_2DBasic);
 
 			var t = new TrollTexture(mrt.Texture);
 
 			Player pl = Player.instance;
 
-			msb.projection = mrt.projection;
+			msb.set_projection(mrt.projection);
 			msb.begin();
 			bool[] si = new bool[4];
 

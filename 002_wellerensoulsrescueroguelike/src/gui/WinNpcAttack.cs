@@ -10,6 +10,7 @@ using welleren.troll;
 using welleren.troll.gui;
 
 using GameControl = welleren.troll.gui.Control;
+using Frame = welleren.troll.gui.Frame;
 
 #endregion
 
@@ -40,7 +41,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 monsters[t].Location = new PointF(0, t * 25);
                 monsters[t].Visible = true;
                 monsters[t].Size = new SizeF(100, 24);
-                child += monsters[t];
+                add_child(monsters[t]);
             }
         }
 

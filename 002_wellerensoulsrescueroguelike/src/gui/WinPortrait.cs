@@ -134,35 +134,35 @@ namespace welleren.soulsrescue.roguelike.gui
             CloseButton = false;
 
             ibackground = new Image("gui.white");
-            ibackground.color = Color.FromNonPremultiplied(0, 0, 0, 255);
+            ibackground.set_color(Color.FromNonPremultiplied(0, 0, 0, 255));
             ibackground.Size = new SizeF(Troll.UIWidth, Troll.UIHeight);
-            child += ibackground;
+            add_child(ibackground);
             iTitle = new Image("menu.coc_title");
             iTitle.Size = new SizeF(320, 104);
-            iTitle.Location = new PointF(Troll.UIWidth / 2 - iTitle.Width / 2, 16);
-            child += iTitle;
+            iTitle.Location = new PointF(Troll.UIWidth / 2 - iTitle.W / 2, 16);
+            add_child(iTitle);
 
             // w is read here before Size is known to the label, so it is the window width set just
             // above.
             lTitle = new Label("Click to choose your Soul", 0, (int)(Troll.UIHeight * 0.266f), (int)w, 32, 11);
-            child += lTitle;
+            add_child(lTitle);
             lReturn = new Label("[ESC] return to main menu", 0, Troll.UIHeight - 10, (int)w - 2, 8, 2);
-            child += lReturn;
+            add_child(lReturn);
 
             iPercentBack = new Image(Sprite.get_m("general.white"));
             iPercentBack.Location = new PointF(Troll.UIWidth / 2 - 128 - 1, Troll.UIHeight - 48 - 1);
             iPercentBack.Size = new SizeF(256 + 2, 4 + 2);
             iPercentBack.Visible = false;
-            iPercentBack.color = Color.Gray;
-            child += iPercentBack;
+            iPercentBack.set_color(Color.Gray);
+            add_child(iPercentBack);
             iPercent = new Image(Sprite.get_m("general.white"));
             iPercent.Location = new PointF(Troll.UIWidth / 2 - 128, Troll.UIHeight - 48);
             iPercent.Size = new SizeF(0, 4);
             iPercent.Visible = false;
-            iPercent.color = Color.Blue;
-            child += iPercent;
+            iPercent.set_color(Color.Blue);
+            add_child(iPercent);
             lPercent = new Label("0 %", (int)iPercentBack.R + 2, (int)iPercent.Y - 2, 32, 8, 10);
-            child += lPercent;
+            add_child(lPercent);
             lPercent.Visible = false;
 
             // Two rows of four: t % 4 gives the column and t / 4 the row, each cell 80 pixels
@@ -176,31 +176,31 @@ namespace welleren.soulsrescue.roguelike.gui
                 portrait[t].Location = new PointF((t % 4) * 80 + left, top + (t / 4) * 80);
                 portrait[t].Size = new SizeF(48, 48);
                 portrait[t].tag = t;
-                child += portrait[t];
+                add_child(portrait[t]);
 
                 portrait_head[t] = new Image(p_head[t]);
                 portrait_head[t].Location = new PointF((t % 4) * 80 + left + 8, top + (t / 4) * 80 + 9);
                 portrait_head[t].Size = new SizeF(32, 32);
                 portrait_head[t].tag = t;
                 portrait_head[t].BypassAll = true;
-                child += portrait_head[t];
+                add_child(portrait_head[t]);
 
                 lname[t] = new Label(p_name[t], (int)portrait[t].X - 16, (int)portrait[t].Y + 48, 80, 16, 11);
-                child += lname[t];
+                add_child(lname[t]);
 
                 // Unavailable slots get no mouse handlers, so they can only be reached by
                 // keyboard, and gotover refuses them.
                 if (!p_available[t])
                 {
-                    portrait[t].color = Color.FromNonPremultiplied(50, 50, 50, 255);
-                    portrait_head[t].color = Color.FromNonPremultiplied(50, 50, 50, 255);
+                    portrait[t].set_color(Color.FromNonPremultiplied(50, 50, 50, 255));
+                    portrait_head[t].set_color(Color.FromNonPremultiplied(50, 50, 50, 255));
                     lname[t].ForeColor = Color.FromNonPremultiplied(50, 50, 50, 255);
                     lname[t].Text = "N/A";
                 }
                 else
                 {
-                    portrait[t].color = Color.FromNonPremultiplied(100, 100, 100, 255);
-                    portrait_head[t].color = Color.FromNonPremultiplied(100, 100, 100, 255);
+                    portrait[t].set_color(Color.FromNonPremultiplied(100, 100, 100, 255));
+                    portrait_head[t].set_color(Color.FromNonPremultiplied(100, 100, 100, 255));
                     portrait[t].gotover += WinPortrait_gotover;
                     portrait[t].mousedown += WinPortrait_mousedown;
                     lname[t].ForeColor = lname[t].dark_text_color;
@@ -236,8 +236,8 @@ namespace welleren.soulsrescue.roguelike.gui
             Image i = (Image)control;
             int t = (int)i.tag;
 
-            i.color = Color.FromNonPremultiplied(100, 100, 100, 255);
-            portrait_head[t].color = Color.FromNonPremultiplied(100, 100, 100, 255);
+            i.set_color(Color.FromNonPremultiplied(100, 100, 100, 255));
+            portrait_head[t].set_color(Color.FromNonPremultiplied(100, 100, 100, 255));
             lname[t].ForeColor = lname[t].dark_text_color;
         }
 
@@ -256,8 +256,8 @@ namespace welleren.soulsrescue.roguelike.gui
             if (!p_available[t])
                 return;
 
-            i.color = Color.White;
-            portrait_head[t].color = Color.White;
+            i.set_color(Color.White);
+            portrait_head[t].set_color(Color.White);
 
             lname[t].ForeColor = lname[t].default_text_color;
 
@@ -327,7 +327,7 @@ namespace welleren.soulsrescue.roguelike.gui
             {
                 case 9999:
                     hide();
-                    ((Window)gui.get_Item("menu")).show_dialog();
+                    ((Window)gui["menu"]).show_dialog();
                     break;
                 // Up and down share one case: with two rows of four, moving vertically is adding
                 // or removing 4. From 6 this goes to 2.

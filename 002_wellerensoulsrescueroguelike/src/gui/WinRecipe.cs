@@ -1,3 +1,4 @@
+using welleren.troll;
 using welleren.troll.gui;
 using Microsoft.Xna.Framework;
 
@@ -24,31 +25,31 @@ namespace welleren.soulsrescue.roguelike.gui
             b_magic = new Button("witchery", 4, (int)h - 8, 64, 16);
             b_magic.click += B_magic_click;
             b_magic.LayerID = 3;
-            this.child += b_magic;
+            this.add_child(b_magic);
 
             b_alchemy = new Button("alchemy", (int)b_magic.R + 4, (int)h - 8, 64, 16);
             b_alchemy.click += B_alchemy_click;
             b_alchemy.LayerID = 3;
-            this.child += b_alchemy;
+            this.add_child(b_alchemy);
 
             b_other = new Button("other", (int)b_alchemy.R + 4, (int)h - 8, 64, 16);
             b_other.click += B_other_click;
             b_other.LayerID = 3;
-            this.child += b_other;
+            this.add_child(b_other);
             b_other.Visible = false;
 
             list_magic = new ListBox();
             list_magic.Location = new PointF(4, 20);
             list_magic.Size = new SizeF(200, 224);
             list_magic.LayerID = 3;
-            this.child += list_magic;
+            this.add_child(list_magic);
 
             list_alchemy = new ListBox();
             list_alchemy.Location = new PointF(4, 20);
             list_alchemy.Size = new SizeF(200, 225);
             list_alchemy.Visible = false;
             list_alchemy.LayerID = 3;
-            this.child += list_alchemy;
+            this.add_child(list_alchemy);
             LayerID = 2;
         }
 

@@ -62,38 +62,38 @@ namespace welleren.soulsrescue.roguelike.gui
             list_magic.Location = new PointF(4, 20);
             list_magic.Size = new SizeF(250, 252);
             list_magic.LayerID = 3;
-            child += list_magic;
+            add_child(list_magic);
 
             list_alchemy = new ListBox();
             list_alchemy.Location = new PointF(4, 20);
             list_alchemy.Size = new SizeF(250, 253);
             list_alchemy.Visible = false;
             list_alchemy.LayerID = 3;
-            child += list_alchemy;
+            add_child(list_alchemy);
 
             current_list = list_magic;
 
             b_magic = new Button("[Z]Witchery", 4, h - 8, 72, 16);
             b_magic.click += B_magic_click;
             b_magic.LayerID = 4;
-            child += b_magic;
+            add_child(b_magic);
 
             b_alchemy = new Button("[U]Alchemy", (int)b_magic.R + 4, h - 8, 72, 16);
             b_alchemy.click += B_alchemy_click;
             b_alchemy.LayerID = 4;
-            child += b_alchemy;
+            add_child(b_alchemy);
 
             b_other = new Button("other", (int)b_alchemy.R + 4, h - 8, 72, 16);
             b_other.click += B_other_click;
             b_other.LayerID = 4;
-            child += b_other;
+            add_child(b_other);
             b_other.Visible = false;
 
             b_craft = new Button("[E]Craft", w - 64, h - 8, 56, 16);
             b_craft.click += B_craft_click;
             b_craft.LayerID = 4;
             b_craft.Visible = false;
-            child += b_craft;
+            add_child(b_craft);
 
             this.LayerID = 2;
         }
@@ -165,8 +165,8 @@ namespace welleren.soulsrescue.roguelike.gui
 
             if (old_winfocus != current_winfocus)
             {
-                list_magic.winfocus = current_winfocus;
-                list_alchemy.winfocus = current_winfocus;
+                list_magic.set_winfocus(current_winfocus);
+                list_alchemy.set_winfocus(current_winfocus);
                 old_winfocus = current_winfocus;
             }
 
@@ -308,7 +308,7 @@ namespace welleren.soulsrescue.roguelike.gui
                     B_alchemy_click(b_alchemy, 0);
                     break;
                 case 9999:
-                    WinInventory win = (WinInventory)gui.get_Item("inventory");
+                    WinInventory win = (WinInventory)gui["inventory"];
                     win.hide();
                     break;
             }

@@ -9,6 +9,7 @@ using welleren.troll;
 using welleren.troll.gui;
 
 using GameControl = welleren.troll.gui.Control;
+using Frame = welleren.troll.gui.Frame;
 
 #endregion
 
@@ -36,7 +37,7 @@ namespace welleren.soulsrescue.roguelike.gui
             Size = new SizeF(8 * 16, 61);
 
             tooltip = new ToolTip(true);
-            child += tooltip;
+            add_child(tooltip);
 
             for (int t = 0; t < 8; t++)
             {
@@ -45,7 +46,7 @@ namespace welleren.soulsrescue.roguelike.gui
                  * * * * * * * * * * */
                 support_item[t] = new SupportItem(t, 0, tooltip);
                 support_item[t].Location = new PointF(t * 16, H - 20);
-                child += support_item[t];
+                add_child(support_item[t]);
 
                 // Equipment slots 3 to 5 all take type 13; equip puts a type 13 item in the slot
                 // given by idx.
@@ -56,7 +57,7 @@ namespace welleren.soulsrescue.roguelike.gui
                      * * * * * * * * * * * */
                     support_weapon[t] = new SupportItem(t, 1, tooltip);
                     support_weapon[t].Location = new PointF(t * 16, H - 41 - 8);
-                    child += support_weapon[t];
+                    add_child(support_weapon[t]);
 
                     if (t == 0) support_weapon[t].limit_type = 7;
                     else if (t == 1) support_weapon[t].limit_type = 14;

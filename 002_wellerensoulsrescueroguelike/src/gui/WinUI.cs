@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using System.Collections.Generic;
 using welleren.troll;
 using System.Globalization;
+using Frame = welleren.troll.gui.Frame;
 
 namespace welleren.soulsrescue.roguelike.gui
 {

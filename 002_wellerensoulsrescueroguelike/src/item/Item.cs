@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using welleren.troll;
 using welleren.soulsrescue.roguelike.life;
-using welleren.soulsrescue.roguelike.chara;
 using welleren.soulsrescue.roguelike.life.plant;
 using welleren.soulsrescue.roguelike.item;
 using welleren.soulsrescue.roguelike.life.deployable;
@@ -16,6 +15,12 @@ namespace welleren.soulsrescue.roguelike.item
     /** Represent an object Item, it is a real item. **/
     class Item : SpriteScaled
     {
+        // Gear kinds compared with the equipped gear, as ItemDesc.item_type values.
+        public static class Type
+        {
+            public const int weapon_melee = ItemDesc.ItemType.weapon, armor_chest = ItemDesc.ItemType.armor, armor_head = ItemDesc.ItemType.armor_head;
+        }
+
 		private ItemType item_type = null;
 		public ItemsList source_list = null;
 		public int source_idx = -1;
@@ -134,6 +139,17 @@ namespace welleren.soulsrescue.roguelike.item
     /** Item data (spell recipe are also item). **/
     public class ItemDesc
     {
+        // Values of item_type: those of ItemType.EItemType, then the kinds it does not name.
+        public static class ItemType
+        {
+            public const int flask = 1, food = 2, ingredient = 4, weapon = 7, armor = 8, holding_tool = 9, consumable_tool = 11;
+            public const int helmet = 15, boots = 16, casting_rod = 17, cape = 18, rune = 19, special = 20, shield = 21;
+            public const int armor_head = helmet, armor_feet = boots;
+        }
+
+        // Values of fx_type: 1 adds to a player attribute.
+        public enum EItemFXType { none = 0, stat = 1 }
+
 		public override string ToString()
 		{
 			return name;

@@ -18,8 +18,8 @@ namespace welleren.soulsrescue.roguelike.item
         private SpriteModel cell_model;
         public SpriteModel CellModel { get { return cell_model; } }
 
-        private EItemType type = EItemType.undefined;
-        public EItemType Type { get { return type; } }
+        private EItemType etype = EItemType.undefined;
+        public EItemType Type { get { return etype; } }
 
         private int stack_max = 99;
         public int StackMax { get { return stack_max; } }
@@ -292,6 +292,9 @@ namespace welleren.soulsrescue.roguelike.item
             tool_consumable = 11,
         }
 
+        // Item types of the gear and scrolls, as numbered in the data (13 ring, 14 ranged).
+        public enum type { scroll = 5, sword = 7, armor = 8, ring = 13, bow = 14 }
+
         string key = "";
 
         string name = "";
@@ -335,7 +338,7 @@ namespace welleren.soulsrescue.roguelike.item
 
             // Numbers outside the enum, such as 13 and 14 used for rings and ranged weapons, are
             // still cast and stored.
-            this.type = (EItemType)id.item_type;
+            this.etype = (EItemType)id.item_type;
 
             item_desc = id;
         }

@@ -227,7 +227,7 @@ namespace welleren.soulsrescue.roguelike.life
 				get_player_pos(ref px, ref py);
 				
 				if(DEBUGCOLOR == true)
-					(entity.Sprite as troll.Sprite).color = Color.Red;
+					(entity.Sprite as troll.Sprite).set_color(Color.Red);
 				
 				ActionAttack aa = new ActionAttack(entity, Player.instance, px, py); 
 				
@@ -241,7 +241,7 @@ namespace welleren.soulsrescue.roguelike.life
 			get_player_pos(ref px, ref py);
 			
 			if(DEBUGCOLOR == true)
-					(entity.Sprite as troll.Sprite).color = Color.Red;
+					(entity.Sprite as troll.Sprite).set_color(Color.Red);
 			
 			ActionRangedAttack rang = new ActionRangedAttack(entity, Player.instance, px, py);
 			
@@ -293,7 +293,7 @@ namespace welleren.soulsrescue.roguelike.life
                 if(find == true && pf.result.Count > 0)
                 {
                 	if(DEBUGCOLOR == true)
-                		(entity.Sprite as troll.Sprite).color = Color.Blue;
+                		(entity.Sprite as troll.Sprite).set_color(Color.Blue);
                 	
                 	return true;
                 }
@@ -346,7 +346,7 @@ namespace welleren.soulsrescue.roguelike.life
 		{
 			
 			if(DEBUGCOLOR == true)
-				(entity.Sprite as troll.Sprite).color = Color.White;
+				(entity.Sprite as troll.Sprite).set_color(Color.White);
 			
 				bool found = false;
 				int checks = 0;

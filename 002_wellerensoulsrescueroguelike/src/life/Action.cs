@@ -1,9 +1,7 @@
 using welleren;
 using welleren.troll;
 using welleren.soulsrescue.roguelike.item;
-using welleren.soulsrescue.roguelike.core;
 using welleren.soulsrescue.roguelike.zone;
-using welleren.soulsrescue.roguelike.skill;
 
 namespace welleren.soulsrescue.roguelike.life
 {

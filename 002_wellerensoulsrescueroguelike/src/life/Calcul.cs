@@ -1,6 +1,5 @@
 using welleren.troll;
 using welleren.soulsrescue.roguelike.item;
-using welleren.soulsrescue.roguelike.skill;
 
 
 namespace welleren.soulsrescue.roguelike.life

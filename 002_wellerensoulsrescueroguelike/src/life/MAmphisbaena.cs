@@ -1,6 +1,6 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
+using AnimatedSprite = welleren.troll.SpriteScaled;
 
 
 namespace welleren.soulsrescue.roguelike.life
@@ -12,7 +12,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public MAmphisbaena()
 		{
-			sprite.init( Sprite.get_m("monsters_tropical.boss_tropical"));
+			sprite.init( troll.Sprite.get_m("monsters_tropical.boss_tropical"));
 			
 			sprite.set_default_animation("idle", false);
 

@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
 
 namespace welleren.soulsrescue.roguelike.life
@@ -11,7 +10,7 @@ namespace welleren.soulsrescue.roguelike.life
 	{
 		public MBlob()
 		{	
-			sprite.init( Sprite.get_m("monsters_crypt.blob") );
+			sprite.init( troll.Sprite.get_m("monsters_crypt.blob") );
 			sprite.set_default_animation("idle", false);
 			
 			set_ai(new AI(this));
@@ -27,9 +26,9 @@ namespace welleren.soulsrescue.roguelike.life
 			
 			// Yellow-green light with a 64 radius.
 			light = new roguelike.light.Light(64, 0);
-			light.color = Microsoft.Xna.Framework.Color.YellowGreen;
+			light.set_color(Microsoft.Xna.Framework.Color.YellowGreen);
 			
-			classic_tile = new ClassicTile(Sprite.get_m("classic.blob00"));
+			classic_tile = new ClassicTile(troll.Sprite.get_m("classic.blob00"));
 			// Category 2.
 			category = 2;
 		}

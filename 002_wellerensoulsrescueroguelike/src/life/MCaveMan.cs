@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
 
 namespace welleren.soulsrescue.roguelike.life
@@ -11,7 +10,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public MCaveMan()
 		{	
-			sprite.init( Sprite.get_m("monsters_ice.caveman") );
+			sprite.init( troll.Sprite.get_m("monsters_ice.caveman") );
 			sprite.set_default_animation("idle", false);
 
 			set_ai(new AI(this));

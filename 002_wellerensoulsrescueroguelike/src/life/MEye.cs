@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
 
 namespace welleren.soulsrescue.roguelike.life
@@ -11,7 +10,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public MEye()
 		{	
-			sprite.init( Sprite.get_m("monsters_crypt.eye") );
+			sprite.init( troll.Sprite.get_m("monsters_crypt.eye") );
 			sprite.set_default_animation("idle", false);
 
 			set_ai(new AI(this));
@@ -27,7 +26,7 @@ namespace welleren.soulsrescue.roguelike.life
 			
 			loot_families.Add("basic00");
 			
-			classic_tile = new ClassicTile(Sprite.get_m("classic.eye00"));
+			classic_tile = new ClassicTile(troll.Sprite.get_m("classic.eye00"));
 			// Category 6.
 			category = 6;
 		}

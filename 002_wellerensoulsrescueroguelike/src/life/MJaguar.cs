@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
 
 namespace welleren.soulsrescue.roguelike.life
@@ -12,7 +11,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public MJaguar()
 		{	
-			sprite.init( Sprite.get_m("monsters_tropical.jaguar") );
+			sprite.init( troll.Sprite.get_m("monsters_tropical.jaguar") );
 			sprite.set_default_animation("idle", false);
 
 			set_ai(new AI(this));

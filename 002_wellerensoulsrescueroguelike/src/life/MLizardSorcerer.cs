@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 
 namespace welleren.soulsrescue.roguelike.life
 {
@@ -10,7 +9,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public MLizardSorcerer()
 		{
-			sprite.init( Sprite.get_m("monsters_tropical.lizard_sorcerer") );
+			sprite.init( troll.Sprite.get_m("monsters_tropical.lizard_sorcerer") );
 			sprite.set_default_animation("idle", false);
 			
 			attack_range_min = 18;

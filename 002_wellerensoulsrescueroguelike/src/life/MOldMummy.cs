@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
 
 namespace welleren.soulsrescue.roguelike.life
@@ -11,7 +10,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public MOldMummy()
 		{	
-			sprite.init( Sprite.get_m("monsters_crypt.oldmummy") );
+			sprite.init( troll.Sprite.get_m("monsters_crypt.oldmummy") );
 			sprite.set_default_animation("idle", false);
 
 			set_ai(new AI(this));
@@ -27,7 +26,7 @@ namespace welleren.soulsrescue.roguelike.life
 			
 			loot_families.Add("humanoid00");
 			
-			classic_tile = new ClassicTile(Sprite.get_m("classic.mummy00"));
+			classic_tile = new ClassicTile(troll.Sprite.get_m("classic.mummy00"));
 			// Category 3.
 			category = 3;
 		}

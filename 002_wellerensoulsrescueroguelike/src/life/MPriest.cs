@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
 
 namespace welleren.soulsrescue.roguelike.life
@@ -12,7 +11,7 @@ namespace welleren.soulsrescue.roguelike.life
 	{
 		public MPriest()
 		{
-			sprite.init( Sprite.get_m("monsters_crypt.priest") );
+			sprite.init( troll.Sprite.get_m("monsters_crypt.priest") );
 			
 			sprite.set_default_animation("idle", false);
 			
@@ -35,9 +34,9 @@ namespace welleren.soulsrescue.roguelike.life
 			
 			// Orange light with a 64 radius.
 			light = new roguelike.light.Light(64, 0);
-			light.color = Microsoft.Xna.Framework.Color.FromNonPremultiplied(255, 127, 31, 255);
+			light.set_color(Microsoft.Xna.Framework.Color.FromNonPremultiplied(255, 127, 31, 255));
 			
-			classic_tile = new ClassicTile(Sprite.get_m("classic.priest00"));
+			classic_tile = new ClassicTile(troll.Sprite.get_m("classic.priest00"));
 			// Category 4 is shared by the keep-distance casters.
 			category = 4;
 		}

@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
 
 namespace welleren.soulsrescue.roguelike.life
@@ -12,7 +11,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public MRat()
 		{	
-			sprite.init( Sprite.get_m("monsters_crypt.rat") );
+			sprite.init( troll.Sprite.get_m("monsters_crypt.rat") );
 			sprite.set_default_animation("idle", false);
 
 			set_ai(new AI(this));
@@ -28,7 +27,7 @@ namespace welleren.soulsrescue.roguelike.life
 			// Uses basic loot of set 00.
 			loot_families.Add("basic00");
 			
-			classic_tile = new ClassicTile(Sprite.get_m("classic.rat00"));
+			classic_tile = new ClassicTile(troll.Sprite.get_m("classic.rat00"));
 			// Category 1, and it has a classic tile.
 			category = 1;
 		}

@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
 
 namespace welleren.soulsrescue.roguelike.life
@@ -12,7 +11,7 @@ namespace welleren.soulsrescue.roguelike.life
 	{	
 		public MTemplar()
 		{
-			sprite.init( Sprite.get_m("monsters_crypt.templar") );
+			sprite.init( troll.Sprite.get_m("monsters_crypt.templar") );
             sprite.set_default_animation("idle", false);
 
 			attack_range_min = 18;
@@ -35,7 +34,7 @@ namespace welleren.soulsrescue.roguelike.life
 			
 			loot_families.Add("humanoid00");
 			
-			classic_tile = new ClassicTile(Sprite.get_m("classic.templar00"));
+			classic_tile = new ClassicTile(troll.Sprite.get_m("classic.templar00"));
 			// Category 5 is shared by the non-retreating shooters.
 			category = 5;
 		}

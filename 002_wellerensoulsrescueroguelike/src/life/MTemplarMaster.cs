@@ -1,6 +1,6 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
+using AnimatedSprite = welleren.troll.SpriteScaled;
 
 namespace welleren.soulsrescue.roguelike.life
 {
@@ -12,7 +12,7 @@ namespace welleren.soulsrescue.roguelike.life
 	{
 		public MTemplarMaster()
 		{
-			sprite.init( Sprite.get_m("monsters_crypt.boss_crypt") );
+			sprite.init( troll.Sprite.get_m("monsters_crypt.boss_crypt") );
             sprite.set_default_animation("idle", false);
 
             attack_range_min = 18;
@@ -41,7 +41,7 @@ namespace welleren.soulsrescue.roguelike.life
 			((Sprite as AnimatedSprite).local_offset.X) = -8;
 			((Sprite as AnimatedSprite).local_offset.Y) = -24;
 			
-			classic_tile = new ClassicTile(Sprite.get_m("classic.boss00"));
+			classic_tile = new ClassicTile(troll.Sprite.get_m("classic.boss00"));
 			// Category 7 is shared by every boss.
 			category = 7;
 		}

@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.intergal;
 using welleren.soulsrescue.roguelike.classic;
 
 namespace welleren.soulsrescue.roguelike.life
@@ -11,7 +10,7 @@ namespace welleren.soulsrescue.roguelike.life
 	{
 		public MTentacle()
 		{	
-			sprite.init( Sprite.get_m("monsters_void.tentacle") );
+			sprite.init( troll.Sprite.get_m("monsters_void.tentacle") );
 			sprite.set_default_animation("idle", false);
 			set_ai(new AI(this));
 

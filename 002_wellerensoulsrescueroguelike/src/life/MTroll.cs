@@ -14,7 +14,7 @@ namespace welleren.soulsrescue.roguelike.life
 	{
 		public MTroll()
 		{
-			sprite.init( Sprite.get_m("monsters_tropical.troll") );
+			sprite.init( troll.Sprite.get_m("monsters_tropical.troll") );
 			sprite.set_default_animation("idle", false);
 			this.set_ai( new AI(this) );
 			// Arguments are name, starting value, minimum and maximum, so life cannot leave the 0

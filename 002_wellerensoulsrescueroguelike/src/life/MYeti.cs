@@ -1,18 +1,13 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 using welleren.troll;
 using welleren.troll.gui;
-using welleren.troll.i;
-using welleren.troll.inputs;
-using welleren.troll.spp;
 
-using welleren.soulsrescue.roguelike.awful.tools;
 using welleren.soulsrescue.roguelike.zone;
 using welleren.soulsrescue.roguelike.item;
 using welleren.soulsrescue.roguelike.gui;
@@ -27,7 +22,7 @@ namespace welleren.soulsrescue.roguelike.life
         {
             // The yeti swaps in its own sprite sheet on the sprite the base constructor already
             // created, so the layer, blocking and offset set there still apply.
-            sprite.init(Sprite.get_m("monsters_ice.yeti"));
+            sprite.init(troll.Sprite.get_m("monsters_ice.yeti"));
             sprite.set_default_animation("idle", false);
             
             set_ai(new AI(this));

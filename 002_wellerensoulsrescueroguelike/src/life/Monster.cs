@@ -4,18 +4,13 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 using welleren.troll;
 using welleren.troll.gui;
-using welleren.troll.i;
-using welleren.troll.inputs;
-using welleren.troll.spp;
 
-using welleren.soulsrescue.roguelike.awful.tools;
 using welleren.soulsrescue.roguelike.zone;
 using welleren.soulsrescue.roguelike.item;
 using welleren.soulsrescue.roguelike.gui;
@@ -190,7 +185,7 @@ namespace welleren.soulsrescue.roguelike.life
                     sprite.WY = current_action.destination_y;
                     current_action.done = true;
                     current_action = null;
-                    WinCellItems g = (WinCellItems)Gui.instance.get_Item("cellitems");
+                    WinCellItems g = (WinCellItems)Gui.instance["cellitems"];
                     g.get_from_cell();
                 }
                 else

@@ -10,12 +10,10 @@ using welleren.soulsrescue.roguelike.item;
 using welleren.soulsrescue.roguelike.zone;
 using welleren.soulsrescue.roguelike.zone.deco;
 using welleren.soulsrescue.roguelike.gui;
-using welleren.soulsrescue.roguelike.scene;
 using welleren.soulsrescue.roguelike.spell;
 using welleren.soulsrescue.roguelike.zone.interactive;
 using welleren.soulsrescue.roguelike.light;
 
-using welleren.troll.script;
 
 namespace welleren.soulsrescue.roguelike.life
 {
@@ -189,11 +187,11 @@ namespace welleren.soulsrescue.roguelike.life
             this.sprite.local_offset = new Vector3(0f, 0f, 0f);
 
 
-            Light plight = new Light(32, 2, Sprite.get_m("ls.light_tore"));
-            plight.color = Color.FromNonPremultiplied(255, 127, 31, 255);
+            Light plight = new Light(32, 2, troll.Sprite.get_m("ls.light_tore"));
+            plight.set_color(Color.FromNonPremultiplied(255, 127, 31, 255));
             this.lights.Add(plight);
-            plight = new Light(32, 2, Sprite.get_m("ls.light_big"));
-            plight.color = Color.FromNonPremultiplied(255, 255, 255, 255);
+            plight = new Light(32, 2, troll.Sprite.get_m("ls.light_big"));
+            plight.set_color(Color.FromNonPremultiplied(255, 255, 255, 255));
             this.lights.Add(plight);
 
 
@@ -657,7 +655,7 @@ namespace welleren.soulsrescue.roguelike.life
                 // On death the sprite is swapped for the ghost and the position is set again,
                 // because init resets the sprite; update then floats it upwards until it leaves
                 // the screen.
-                this.sprite.init(Sprite.get_m("character.ghost"));
+                this.sprite.init(troll.Sprite.get_m("character.ghost"));
                 this.set_worldpos(plx, ply);
 
                 this.dead_mode = true;
@@ -1195,7 +1193,7 @@ namespace welleren.soulsrescue.roguelike.life
             if (itype == null) return false;
 
             // search in the bag directly
-            Item item = this.bag.get(itype);
+            Item item = this.bag.get(itype, 0);
             if (item != null) {
                 int res = item.use();
                 if (res == 1) {
@@ -1284,7 +1282,7 @@ namespace welleren.soulsrescue.roguelike.life
 
                 // Wearing armour switches to the dressed sprite; the position is set again because
                 // init resets it.
-                this.sprite.init(Sprite.get_m(new_skin));
+                this.sprite.init(troll.Sprite.get_m(new_skin));
                 this.sprite.set_default_animation("idle");
                 this.set_worldpos(old_x, old_y);
 
@@ -1383,7 +1381,7 @@ namespace welleren.soulsrescue.roguelike.life
                 float old_y = this.WY;
 
 
-                this.sprite.init(Sprite.get_m(new_skin));
+                this.sprite.init(troll.Sprite.get_m(new_skin));
                 this.sprite.set_default_animation("idle");
                 this.set_worldpos(old_x, old_y);
 

@@ -5,7 +5,6 @@ using welleren.troll;
 
 using welleren.soulsrescue.roguelike.light;
 using welleren.soulsrescue.roguelike.spell;
-using welleren.soulsrescue.roguelike.items;
 using welleren.soulsrescue.roguelike.classic;
 using welleren.soulsrescue.roguelike.gui;
 

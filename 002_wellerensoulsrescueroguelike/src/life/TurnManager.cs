@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using welleren.troll;
 using welleren.troll.gui;
-using welleren.soulsrescue.roguelike.core;
 using welleren.soulsrescue.roguelike.zone;
 using welleren.soulsrescue.roguelike.zone.traps;
 using welleren.soulsrescue.roguelike.spell;
@@ -58,7 +57,7 @@ namespace welleren.soulsrescue.roguelike.life
 		public void update()
 		{
 			// Assumes the GUI item exists and is a WinNpcAttack. Otherwise the cast throws.
-			WinNpcAttack winnpcattack	= (WinNpcAttack) Gui.instance.get_Item("winnpcattack");
+			WinNpcAttack winnpcattack	= (WinNpcAttack) Gui.instance["winnpcattack"];
 			winnpcattack.clear();
 			
 			foreach (Action action in this.actions)

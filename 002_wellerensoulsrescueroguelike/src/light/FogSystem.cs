@@ -34,11 +34,11 @@ namespace welleren.soulsrescue.roguelike.light
             sb = new SpriteBuffer(4096);
             // The buffer shares the target's projection so sprites land in the target's
             // coordinates.
-            sb.projection = rt.projection; // use the same projection (it's an internal projection)
-            sb.shader = Troll.shader_2DBasic; // only one shader
+            sb.set_projection(rt.projection); // use the same projection (it's an internal projection)
+            sb.set_shader(Troll.shader_2DBasic); // only one shader
             // One blend state for the whole buffer; changing it mid-scene gives rendering
             // problems.
-            sb.blendstate = Troll.blend_light_add; // the final blend even lights can be a problem
+            sb.set_blendstate(Troll.blend_light_add); // the final blend even lights can be a problem
             // ATTENTION: it always a bad idea to change blend state during scene rendering
             // to avoid any problems and write buffer with the same state
 
@@ -53,7 +53,7 @@ namespace welleren.soulsrescue.roguelike.light
             // build a sprite to build the light system in the render target
             // this sprite will be rendered AFTER the render target has been populated with the lights
             // this is why the light sprite will render "everything" :-)  
-            color = Color.Black; // that's using our light_mode (it's the alpha channel multiplier)
+            set_color(Color.Black); // that's using our light_mode (it's the alpha channel multiplier)
             // The ambient colour is opaque black and is used as the target's clear colour.
             ambient = Color.FromNonPremultiplied(new Vector4(0,0,0,1));
             
@@ -66,7 +66,7 @@ namespace welleren.soulsrescue.roguelike.light
             // just test
             float v = (127.0f/255f);
             // This grey replaces the black set a few lines above; it is the value actually used.
-            color = Color.FromNonPremultiplied(new Vector4(v,v,v,1));
+            set_color(Color.FromNonPremultiplied(new Vector4(v,v,v,1)));
 
             // fog animation sprite model
             TrollTexture texfog = new TrollTexture("fog", Troll.path_res + "fog.png");

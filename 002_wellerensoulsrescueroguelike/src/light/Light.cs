@@ -12,6 +12,9 @@ namespace welleren.soulsrescue.roguelike.light
     /// </summary>
     class Light : SpriteScaled
     {
+        // Named modes: a steady light, added by the light system like every light.
+        public static class light_mode { public const int additive = 0; }
+
         protected float rayon = 0;
 
         protected float base_rayon = 0;

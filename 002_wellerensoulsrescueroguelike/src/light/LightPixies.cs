@@ -18,7 +18,7 @@ namespace welleren.soulsrescue.roguelike.light
         /******************************************************************************/
         public LightPixies() : base(1, 0, Sprite.get_m("general.white"))
         {
-            color = Color.White;
+            set_color(Color.White);
             // Speed is 8 to 40 at creation but 8 to 39 on respawn.
             speed = Time.rnd(32+1)+8;
         }

@@ -42,9 +42,9 @@ namespace welleren.soulsrescue.roguelike.light
 
             // init the internal buffer for demo
             sb = new SpriteBuffer(2000);
-            sb.projection = rt.projection; // use the same projection (it's an internal projection)
-            sb.shader = Troll.shader_2DBasic; // only one shader
-            sb.blendstate = Troll.blend_light_add; // the final blend even lights can be a problem
+            sb.set_projection(rt.projection); // use the same projection (it's an internal projection)
+            sb.set_shader(Troll.shader_2DBasic); // only one shader
+            sb.set_blendstate(Troll.blend_light_add); // the final blend even lights can be a problem
             // ATTENTION: it always a bad idea to change blend state during scene rendering
             // to avoid any problems and write buffer with the same state
 
@@ -59,7 +59,7 @@ namespace welleren.soulsrescue.roguelike.light
             // build a sprite to build the light system in the render target
             // this sprite will be rendered AFTER the render target has been populated with the lights
             // this is why the light sprite will render "everything" :-)  
-            color = Color.FromNonPremultiplied(new Vector4(fade_value,fade_value,fade_value,1)); // that's using our light_mode (it's the alpha channel multiplier)
+            set_color(Color.FromNonPremultiplied(new Vector4(fade_value,fade_value,fade_value,1))); // that's using our light_mode (it's the alpha channel multiplier)
             ambient = Color.FromNonPremultiplied(new Vector4(0,0,0,1));
             
             LayerID = 9;
@@ -70,7 +70,7 @@ namespace welleren.soulsrescue.roguelike.light
             
             // just test
             float v = (127.0f/255f);
-            color = Color.FromNonPremultiplied(new Vector4(v,v,v,1));
+            set_color(Color.FromNonPremultiplied(new Vector4(v,v,v,1)));
 
             // Not scroll linked, so the light map stays fixed to the screen.
             scroll_linked = false;
@@ -102,7 +102,7 @@ namespace welleren.soulsrescue.roguelike.light
             if(flash_coundown > 0)
             {
                 rt.clear_color = Color.White;
-                color = Color.White;
+                set_color(Color.White);
             }
             else
             {
@@ -110,7 +110,7 @@ namespace welleren.soulsrescue.roguelike.light
 
                 // Outside a flash the tint goes back to mid grey every frame.
                 float v = (127.0f/255f);
-                color = Color.FromNonPremultiplied(new Vector4(v,v,v,1));
+                set_color(Color.FromNonPremultiplied(new Vector4(v,v,v,1)));
             }
 
             rt.begin(); // now populate the light sprite (render target)

@@ -21,6 +21,10 @@ namespace welleren.soulsrescue.roguelike.zone
 
 		public const int ROOMMAX = 256;
 
+		// Size of a cell in pixels.
+		public const int cellw = Troll.TSZ;
+		public const int cellh = Troll.TSZ;
+
 	    //if true, it's "classic" mode
 	    public static bool classic = false;
 

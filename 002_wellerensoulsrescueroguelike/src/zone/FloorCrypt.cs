@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using welleren.troll;
-using welleren.troll.xna;
 using Microsoft.Xna.Framework;
 using welleren.soulsrescue.roguelike.life;
 using welleren.soulsrescue.roguelike.light;
@@ -40,7 +39,7 @@ namespace welleren.soulsrescue.roguelike.zone
 		/// </summary>
 		public override bool fill()
 		{
-			gen = new welleren.soulsrescue.roguelike.gen.GeneratorDungeon(cells, cells1d, w, h);
+			gen = new welleren.soulsrescue.roguelike.zone.GeneratorDungeon(cells, cells1d, w, h);
 
 			bool result = generate(0);
 

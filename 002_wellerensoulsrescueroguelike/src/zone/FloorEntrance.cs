@@ -1,5 +1,4 @@
 using welleren.troll;
-using welleren.troll.xna;
 using Microsoft.Xna.Framework;
 using welleren.soulsrescue.roguelike.life;
 using welleren.soulsrescue.roguelike.light;
@@ -23,7 +22,7 @@ namespace welleren.soulsrescue.roguelike.zone
 		/// Map size and cell types come from the bitmap. Each pixel's RGBA value is read again
 		/// below to place objects.
 		/// </summary>
-		public FloorEntrance(int id, TrollTexture bitmap) : base("zone01",bitmap.data,bitmap.XNA.Width,bitmap.XNA.Height, id)
+		public FloorEntrance(int id, TrollTexture bitmap) : base("zone01",bitmap.get_data(),bitmap.XNA.Width,bitmap.XNA.Height, id)
 		{
 			name = "Your grave";
 		}

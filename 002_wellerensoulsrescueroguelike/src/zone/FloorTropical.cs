@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using welleren.troll;
-using welleren.troll.xna;
 using Microsoft.Xna.Framework;
 using welleren.soulsrescue.roguelike.life;
 using welleren.soulsrescue.roguelike.life.particles;
@@ -43,7 +42,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
 		public override bool fill()
 		{
-			gen = new welleren.soulsrescue.roguelike.gen.GeneratorDungeon(cells, cells1d, w, h);
+			gen = new welleren.soulsrescue.roguelike.zone.GeneratorDungeon(cells, cells1d, w, h);
 
 			bool result = generate(0);
 

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using welleren.troll;
 using Microsoft.Xna.Framework;
-using welleren.soulsrescue.roguelike.game;
 using welleren.soulsrescue.roguelike.zone;
 using welleren.soulsrescue.roguelike.zone.traps;
 using welleren.soulsrescue.roguelike.zone.interactive;
 using welleren.soulsrescue.roguelike.light;
 using welleren.soulsrescue.roguelike.life;
 using welleren.soulsrescue.roguelike.life.particles;
-using welleren.soulsrescue.roguelike.life.human;
-using welleren.soulsrescue.roguelike.items;
 
 namespace welleren.soulsrescue.roguelike.zone
 {

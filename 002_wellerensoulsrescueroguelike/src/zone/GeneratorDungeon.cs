@@ -3,7 +3,6 @@ using welleren.troll;
 using welleren.soulsrescue.roguelike;
 using welleren.soulsrescue.roguelike.zone.model;
 using welleren.soulsrescue.roguelike.life;
-using welleren.soulsrescue.roguelike.tech;
 
 namespace welleren.soulsrescue.roguelike.zone
 {

@@ -380,22 +380,22 @@ namespace welleren.soulsrescue.roguelike.zone
             if (c.neighbors[0] != null && c.neighbors[0].wall && !c.neighbors[0].any_door)
             {
                 Sprite s = c.add_sprite(this.smblack, 1, 0, 0, false); s.WY -= 4;
-                s.set_wh(16, 8); s.color = Color.Black; s.Alpha = shadow_alpha;
+                s.set_wh(16, 8); s.set_color(Color.Black); s.Alpha = shadow_alpha;
             }
             if (c.neighbors[2] != null && c.neighbors[2].wall && !c.neighbors[2].any_door)
             {
                 Sprite s = c.add_sprite(this.smblack, 1, 0, 0, false); s.WY += 14;
-                s.set_wh(16, 2); s.color = Color.Black; s.Alpha = shadow_alpha;
+                s.set_wh(16, 2); s.set_color(Color.Black); s.Alpha = shadow_alpha;
             }
             if (c.neighbors[3] != null && c.neighbors[3].wall && !c.neighbors[3].any_door)
             {
                 Sprite s = c.add_sprite(this.smblack, 1, 0, 0, false);
-                s.set_wh(2, 16); s.color = Color.Black; s.Alpha = shadow_alpha;
+                s.set_wh(2, 16); s.set_color(Color.Black); s.Alpha = shadow_alpha;
             }
             if (c.neighbors[1] != null && c.neighbors[1].wall && !c.neighbors[1].any_door)
             {
                 Sprite s = c.add_sprite(this.smblack, 1, 0, 0, false); s.WX += 14;
-                s.set_wh(2, 16); s.color = Color.Black; s.Alpha = shadow_alpha;
+                s.set_wh(2, 16); s.set_color(Color.Black); s.Alpha = shadow_alpha;
             }
         }
 

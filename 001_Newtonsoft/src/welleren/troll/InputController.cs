@@ -5,11 +5,6 @@ using System.Collections.Generic;
 
 namespace welleren.troll
 {
-    /// <summary>
-    /// Stick directions count as four separate elements each, so a diagonal stick can be bound to
-    /// two actions at once.
-    /// </summary>
-    public enum GamePadElement { lstick_up,lstick_down,lstick_left,lstick_right,rstick_up,rstick_down,rstick_left,rstick_right,cross_up,cross_down,cross_left,cross_right,button_start,button_back,bigbutton,button_a,button_b,button_x,button_y,button_lshoulder,button_rshoulder,ltrigger,rtrigger,lstick_click,rstick_click };
 
     /// <summary>
     /// Polls keyboard, gamepad and mouse once per update and turns edges into numbered action

@@ -32,7 +32,7 @@ namespace welleren.soulsrescue.roguelike.life.deployable
 			// Warm orange light; the light object is kept so it can be removed from the same cell
 			// later.
 			light = new Light(96, 1);
-			light.color = Microsoft.Xna.Framework.Color.FromNonPremultiplied(0xFF, 0x7F, 0x1F, 0xFF);
+			light.set_color(Microsoft.Xna.Framework.Color.FromNonPremultiplied(0xFF, 0x7F, 0x1F, 0xFF));
 			from.add_light(light, true);
 		}
 		

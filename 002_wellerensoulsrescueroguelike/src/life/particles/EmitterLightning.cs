@@ -61,7 +61,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			if (enlighted)
 			{
 				light[0] = new Light(16, 0);
-				light[0].color = Color.White;
+				light[0].set_color(Color.White);
 				from.add_light(light[0], false);
 			}
 

@@ -70,7 +70,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			if (enlighted)
 			{
 				light[0] = new Light(16, 0);
-				light[0].color = Microsoft.Xna.Framework.Color.White;
+				light[0].set_color(Microsoft.Xna.Framework.Color.White);
 				from.add_light(light[0], false);
 			}
 
@@ -110,7 +110,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			if (enlighted)
 			{
 				light[0] = new Light(16, 0);
-				light[0].color = Microsoft.Xna.Framework.Color.White;
+				light[0].set_color(Microsoft.Xna.Framework.Color.White);
 				from.add_light(light[0], false);
 			}
 

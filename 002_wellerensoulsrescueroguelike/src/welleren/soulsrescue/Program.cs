@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 
 using welleren.troll;
+using welleren.soulsrescue.roguelike;
 
 namespace welleren.soulsrescue {
 partial class Program {
@@ -64,6 +65,18 @@ partial class Program {
         game.on_initialize += game_on_initialize;
         game.Run();
         Console.WriteLine(System.Environment.TickCount);
+    }
+
+    /// <summary>
+    /// Runs once the graphics device exists: the 2D shader and the scale come first, since the
+    /// scene, its sprite buffer and the GUI are built with them.
+    /// </summary>
+    internal static void game_on_initialize() {
+        Troll.shader_2DBasic = new Shader("2DBasic", "2DBasic.mgfx");
+        Troll.set_scale(Troll.param.WindowsWidth / 640 + 1);
+        SceneGame scene = new SceneGame();
+        game.SceneManager.add_scene(scene);
+        game.SceneManager.set_scene(scene, 0);
     }
     
     /// <summary>

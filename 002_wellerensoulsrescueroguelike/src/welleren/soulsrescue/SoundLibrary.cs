@@ -98,7 +98,7 @@ class SoundLibrary {
             try {
                 string filename2 = Path.GetFileName(full_filename);
                 string path      = Path.GetFullPath(full_filename);
-                Song song0 = Song.FromUri(filename2, new Uri("file://" + path));
+                Song song0 = Song.FromUri(filename2, new Uri(path));
                 songs.Add(name, song0);
             } catch (Exception ex) {
                 songs.Add(name, null);

@@ -19,7 +19,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
             ab = from;
             set_default_animation("off");
             this.light = new Light(radius, 1);
-            light.color = color;
+            light.set_color(color);
 
             if (with_particles)
             {

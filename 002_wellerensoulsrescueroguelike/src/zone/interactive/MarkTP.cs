@@ -29,7 +29,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
             ab = from;
             local_event = true;
             this.light = new Light(64, 1);
-            light.color = Microsoft.Xna.Framework.Color.FromNonPremultiplied(255, 0, 255, 255);
+            light.set_color(Microsoft.Xna.Framework.Color.FromNonPremultiplied(255, 0, 255, 255));
 
             emitter = new Emitter(50, MarkTPParticle.init_particle_func, 4, 4);
             emitter.set_world_xy(from.X * 16 + 8, from.Y * 16 + 2);
@@ -37,7 +37,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 
             // The pentacle is kept so that remove can delete it with the mark.
             pentacle = from.add_sprite(Sprite.get_m("items.floor_tp"), 1, 0, 0, false);
-            pentacle.color = Microsoft.Xna.Framework.Color.Red;
+            pentacle.set_color(Microsoft.Xna.Framework.Color.Red);
 
             from.add_sprite(this, 0);
             info = "Use a Recall scroll to come back here!";

@@ -27,7 +27,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
             ab = from;
             local_event = true;
             this.light = new Light(64, 1);
-            light.color = Microsoft.Xna.Framework.Color.Violet;
+            light.set_color(Microsoft.Xna.Framework.Color.Violet);
 
             emitter = new Emitter(50, TeleporterParticle.init_particle_func, 6, 3);
             emitter.set_world_xy(from.X * 16 + 8, from.Y * 16 + 2);

@@ -15,7 +15,7 @@ namespace welleren.soulsrescue.roguelike.zone.model
             TrollTexture t = TrollTexture.get("kroom");
             if (t == null) t = new TrollTexture("kroom", Troll.path_res + "kroom.png");
 
-            byte[] data = t.data;
+            byte[] data = t.get_data();
             int w_m = t.XNA.Width;
             int h_m = t.XNA.Height;
             // Four bytes per pixel, so a row is width × 4 bytes. For example, 64 px is 256 bytes.

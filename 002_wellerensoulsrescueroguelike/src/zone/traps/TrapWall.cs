@@ -107,7 +107,7 @@ namespace welleren.soulsrescue.roguelike.zone.traps
             show();
             current_turn = TurnManager.instance.TurnCounter;
             rest_countdown = TurnManager.instance.TurnCounter;
-            if (emitter != null) emitter.launch();
+            if (emitter != null) emitter.launch(0, 1, Player.instance);
 
             counter = 0;
             be = new BlockEvent();

@@ -1,4 +1,3 @@
-using welleren.FNA.Graphics;
 using welleren.troll;
 using Microsoft.Xna.Framework;
 
