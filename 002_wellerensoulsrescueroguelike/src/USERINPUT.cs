@@ -36,10 +36,12 @@ namespace welleren.soulsrescue.roguelike
         public const int CRAFT_SHOW = 602;
         public const int PORTRAIT_SHOW = 603;
 
-        // one key for both: "[U]Drop"/"[U]Alchemy" and "[Z]Recycle"/"[Z]Witchery" in the windows
-        public const int STAIRS_DW = 1554;
+        // U and pad RB give 1554 ("[U]Drop"/"[U]Alchemy"), Z and pad LB 1557 ("[Z]Recycle"/
+        // "[Z]Witchery") in the windows; U and Z are bound twice, so their other code stays apart
+        // and a press acts once.
+        public const int STAIRS_DW = 1553;
         public const int STAIRS_UP = 1554;
-        public const int WAIT = 1557;
+        public const int WAIT = 1556;
         public const int WAIT_LONG = 1557;
 
         // pad d-pad up/right/down/left

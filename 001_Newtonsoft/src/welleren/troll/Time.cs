@@ -18,6 +18,8 @@ namespace welleren.troll
 
 		public static Random random = null;
 
+		public const float TPS = 50; // logic ticks per second
+
 		public static int fps = 0;
 		private static int fps_counter = 0;
 		private static long fps_tick = 0;

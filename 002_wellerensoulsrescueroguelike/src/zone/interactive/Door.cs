@@ -18,13 +18,13 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
         static string[] keyid = new string[] { "", "keycopper00", "keysilver00", "keygold00" };
         public bool Opened
         {
-            // aa is 0 when closed and 1 when open. Opened is true for any state other than 0.
-            get { if (aa == 0) return false; else return true; }
+            // state is 0 when closed and 1 when open. Opened is true for any state other than 0.
+            get { if (state == 0) return false; else return true; }
         }
 
         public bool Closed
         {
-            get { if (aa == 1) return false; else return true; }
+            get { if (state == 1) return false; else return true; }
         }
 
         public bool Vertical
@@ -64,7 +64,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
                 from.add_sprite(border, 6, 0, false);
             }
             
-            aa = 0;
+            state = 0;
         }
 
         public override void update()
@@ -114,7 +114,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
                     }
                     else
                     {
-                        // A failed unlock leaves aa unchanged, so the door stays closed.
+                        // A failed unlock leaves state unchanged, so the door stays closed.
                         Log.print("█|c|FF0000█You need " + keyname[key_type], true);
                     }
                 }
@@ -133,7 +133,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 
             if (changed)
             {
-                aa = state;
+                this.state = state;
                 // Reveals the rooms of the player's cell, not of the door's cell.
                 Cell from = Dungeon.instance[Player.instance.CX, Player.instance.CY];
                 Dungeon.instance.CurrentFloor.discovered(from.broom_id);
@@ -143,14 +143,14 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
         public override void entity_interact_by_actionkey()
         {
             // Action key and bump both toggle the door between open and closed.
-            if (aa == 0) change_state(1);
-            else if (aa == 1) change_state(0);
+            if (state == 0) change_state(1);
+            else if (state == 1) change_state(0);
         }
 
         public override void entity_interact_by_bump()
         {   
-            if (aa == 0) change_state(1);
-            else if (aa == 1) change_state(0);
+            if (state == 0) change_state(1);
+            else if (state == 1) change_state(0);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
         public InteractiveLight(SpriteModel model, Cell from, Microsoft.Xna.Framework.Color color, bool with_particles, int radius = 64)
             : base(model)
         {
-            ab = from;
+            cell = from;
             set_default_animation("off");
             this.light = new Light(radius, 1);
             light.set_color(color);
@@ -35,17 +35,17 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
             on = true;
             update_state();
             if (play_sound) SoundLibrary.play("ignition", 0.25f);
-            ab.add_light(this.light, true);
+            cell.add_light(this.light, true);
             // The same emitter is removed and reset by Off, so repeated toggles do not stack it.
-            if (emitter != null) ab.add_sprite(emitter, 6, false);
+            if (emitter != null) cell.add_sprite(emitter, 6, false);
         }
 
         public void Off()
         {
             on = false;
             update_state();
-            ab.rmv_light(this.light);
-            if (emitter != null) {  ab.rmv_sprite(emitter, false); emitter.reset(); }
+            cell.rmv_light(this.light);
+            if (emitter != null) {  cell.rmv_sprite(emitter, false); emitter.reset(); }
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 
         public MarkTP(Cell from)
         {
-            ab = from;
+            cell = from;
             local_event = true;
             this.light = new Light(64, 1);
             light.set_color(Microsoft.Xna.Framework.Color.FromNonPremultiplied(255, 0, 255, 255));
@@ -47,8 +47,8 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
         {
             on = true;
             if (play_sound) SoundLibrary.play("ignition", 0.25f);
-            ab.add_light(this.light, true);
-            if (emitter != null) ab.add_sprite(emitter, 6, false);
+            cell.add_light(this.light, true);
+            if (emitter != null) cell.add_sprite(emitter, 6, false);
         }
       
         public override void update_all()
@@ -77,7 +77,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
             remove_me = true;
             pentacle.remove_me = true;
             emitter.remove_me = true;
-            ab.rmv_light(this.light);
+            cell.rmv_light(this.light);
         }
     }
 }

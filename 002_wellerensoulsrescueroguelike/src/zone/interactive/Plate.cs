@@ -34,7 +34,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 				if(check_player)
 				{
 					Player p = Player.instance;
-					if(p.CX!=ab.X||p.CY!=ab.Y)
+					if(p.CX!=cell.X||p.CY!=cell.Y)
 					{
 						set_animation("up", true, false, true);
 						SoundLibrary.play("plateup");
@@ -65,7 +65,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 			if(type_fx==0)
 			{
 				// gold
-				foreach(Cell cell in ab.neighbor_list)
+				foreach(Cell cell in this.cell.neighbor_list)
 				{
 					// A chest goes on the first neighbour that is open floor with no door, no
 					// deadly tile and no other interactive. If none qualifies, no chest appears.
@@ -88,7 +88,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 				int nb_mob = Time.rnd(3) + 1;
 				int p = 0;
 				// mob
-				foreach (Cell cell in ab.neighbor_list)
+				foreach (Cell cell in this.cell.neighbor_list)
 				{
 					if(cell.wall)continue;
 					if(cell.any_door)continue;
@@ -115,13 +115,13 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 			{
 				// arrow
 				int rndside = Time.rnd(2); if (rndside == 0) rndside = -1;
-				MapBase map = Dungeon.instance[ab.Z];
+				MapBase map = Dungeon.instance[cell.Z];
 				Cell target_cell = null;
 				// Looks up to 10 cells along the row on a random side for a wall that is not a
 				// door, which becomes the arrow's launch point.
 				for(int i=0;i<10;i++)
 				{
-					Cell c = map[ab.X+i*rndside,ab.Y];
+					Cell c = map[cell.X+i*rndside,cell.Y];
 					if(c.wall&&!c.any_door)
 					{
 						target_cell = c;
@@ -135,7 +135,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 					rndside *= -1;
 					for (int i = 0; i < 10; i++)
 					{
-						Cell c = map[ab.X + i * rndside, ab.Y];
+						Cell c = map[cell.X + i * rndside, cell.Y];
 						if (c.wall && !c.any_door)
 						{
 							target_cell = c;

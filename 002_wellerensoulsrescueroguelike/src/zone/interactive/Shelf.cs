@@ -13,7 +13,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
         public Shelf(SpriteModel model, Cell from, int floor_id)
             : base(model, from)
         {
-            aa = 0;
+            state = 0;
             block = true;
             set_default_animation("normal");
             this.floor_id = floor_id;
@@ -26,7 +26,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
         int floor_id = 0;
         public void change_state(int state)
         {
-            aa = state;
+            this.state = state;
 
             if (state == 0)
             {
@@ -46,7 +46,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
                     List<Item> list = ItemType.make_loot(lootpack_key[0], floor_id, floor_id + 2);
                     if (list != null)
                     {
-                        Cell c = Dungeon.instance.CurrentFloor[ab.X, ab.Y];
+                        Cell c = Dungeon.instance.CurrentFloor[cell.X, cell.Y];
                         foreach (Item i in list)
                             c.add_sprite(i, 3);
                     }
@@ -59,7 +59,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
         public override void entity_interact_by_bump()
         {
             // Only an intact shelf can be smashed, so loot drops once.
-            if (aa == 0) change_state(1);
+            if (state == 0) change_state(1);
         }
     }
 }

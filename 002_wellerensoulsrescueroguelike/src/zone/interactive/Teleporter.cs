@@ -24,7 +24,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 
         public Teleporter(Cell from)
         {
-            ab = from;
+            cell = from;
             local_event = true;
             this.light = new Light(64, 1);
             light.set_color(Microsoft.Xna.Framework.Color.Violet);
@@ -44,16 +44,16 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
             on = true;
             update_state();
             if (play_sound) SoundLibrary.play("ignition", 0.25f);
-            ab.add_light(this.light, true);
-            if (emitter != null) ab.add_sprite(emitter, 6, false);
+            cell.add_light(this.light, true);
+            if (emitter != null) cell.add_sprite(emitter, 6, false);
         }
 
         public void Off()
         {
             on = false;
             update_state();
-            ab.rmv_light(this.light);
-            if (emitter != null) { ab.rmv_sprite(emitter, false); emitter.reset(); }
+            cell.rmv_light(this.light);
+            if (emitter != null) { cell.rmv_sprite(emitter, false); emitter.reset(); }
         }
 
         public override void update_all()

@@ -14,7 +14,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
         public TrapDeadly(SpriteLibrary.SpritesList models, Cell from):base(null, from)
         {
             block = false;
-            aa = 0;
+            state = 0;
 
             SpriteLibrary.SpriteLibraryInfo infos = models.get_r();
             init(infos.model);

@@ -16,7 +16,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
         public TrapFloor(SpriteModel model, Cell from):base(model, from)
         {
             block = false;
-			aa = 0;
+			state = 0;
 			set_default_animation("idle");
 			// Animation code 100 comes from the "on" animation started in trap_on(). When that
 			// animation ends, the input block is lifted.
@@ -36,13 +36,13 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 
 		public override void update_all()
         {
-			if(aa==1)
+			if(state==1)
 			{
 				Player player = Player.instance;
 				bool outside = false;
 				// Uses the player's destination cell, not the current one, so the trap resets as
 				// soon as a move off the tile starts.
-				if (player.DestCX != ab.X || player.DestCY != ab.Y) outside = true;
+				if (player.DestCX != cell.X || player.DestCY != cell.Y) outside = true;
 
 				if(outside) trap_off();
 			}
@@ -53,14 +53,14 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 
         public override void entity_interact_by_move()
 		{
-			// aa works as the armed flag here: 0 means ready, 1 means triggered and waiting for
+			// state works as the armed flag here: 0 means ready, 1 means triggered and waiting for
 			// the player to leave.
-			if (aa == 0) trap_on();
+			if (state == 0) trap_on();
 		}
 
 		void trap_on()
 		{
-			aa = 1;
+			state = 1;
 			base_turn = TurnManager.instance.TurnCounter;
 			set_animation("on", true, false, true, 100);
 			be = new BlockEvent();
@@ -86,7 +86,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 
 		void trap_off()
 		{
-			aa = 0;
+			state = 0;
 			set_animation("off");
 		}
     }

@@ -3,6 +3,7 @@ using welleren.soulsrescue.roguelike.spell;
 using welleren.soulsrescue.roguelike.item;
 using welleren.soulsrescue.roguelike.life.particles;
 using welleren.troll;
+using SoulSprite = welleren.troll.SpriteScaled;
 
 namespace welleren.soulsrescue.roguelike.zone.traps
 {

@@ -9,6 +9,7 @@ namespace welleren.troll.gui
     {
         public string Text { get { return text; } set { text = value; } }
         public int Align { get { return align; } set { align = value; } }
+        public const int LEFT = 0; // Align value for left
 
         private string text = "";
         private int align = 0;
