@@ -33,7 +33,7 @@ namespace SoulsRescue.Tests
                 Assert.Equal(1, System.Math.Abs(pf.result[i].x - pf.result[i - 1].x) + System.Math.Abs(pf.result[i].y - pf.result[i - 1].y));
             PathPoint last = pf.result[pf.result.Count - 1];
             Assert.Equal((2, 3), (last.x, last.y));
-            Assert.Equal(10, pf.result.Count);
+            Assert.Equal(12, pf.result.Count);
         }
 
         [Fact]

@@ -150,10 +150,10 @@ namespace welleren.soulsrescue.roguelike.gui
             add_child(lrunes);
 
 
-            lname = new Label("", (int)bcreate.X - 76, (int)bcreate.Y - 8, 123, 8, Font.Left);
+            lname = new Label("", (int)bcreate.X - 76, (int)bcreate.Y - 8, 123, 8, Label.LEFT);
             add_child(lname);
 
-            lqty = new Label("", (int)bcreate.X - 35, (int)bcreate.Y - 16, 81, 8, Font.Left);
+            lqty = new Label("", (int)bcreate.X - 35, (int)bcreate.Y - 16, 81, 8, Label.LEFT);
             add_child(lqty);
 
 

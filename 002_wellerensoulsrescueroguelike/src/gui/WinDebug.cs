@@ -29,7 +29,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 label.Size = new SizeF(W - 4, 8);
                 label.Text = "";
                 label.ForeColor = Color.White;
-                label.Align = Font.Left;
+                label.Align = Label.LEFT;
                 label.BypassAll = true;
                 add_child(label);
             }

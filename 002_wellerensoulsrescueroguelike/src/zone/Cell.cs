@@ -202,7 +202,8 @@ namespace welleren.soulsrescue.roguelike.zone
         {
             s.LayerID = layer;
             s.offset_sort += offset_sort;
-            if (set_pos) s.set_world_xy(x * Troll.TSZ, y * Troll.TSZ);
+            // Emitters are placed by their makers.
+            if (set_pos && !(s is Emitter)) s.set_world_xy(x * Troll.TSZ, y * Troll.TSZ);
 
             if (is_void)
             {

@@ -29,7 +29,6 @@ namespace welleren.troll
 
 		public Color color = Color.White;
 		public int align = 0; // 0 - 2 = horizontal, 0 - 20 = vertical
-		public int Left { get { return 0; } } // align value for left
 
 		public int layer_id = 8;
 

@@ -28,6 +28,9 @@ partial class Program {
     static void Main(string[] args) {
         if (Directory.Exists("res/")) Troll.path_res = "res/";
         TrollGame.Param param = new TrollGame.Param();
+        // MonoGame reads the display mode through the game's window, so the game is made first;
+        // it reads param only when it runs.
+        game = new TrollGame(param);
         DisplayMode problem = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
         //default show best config for window
         load_option();
@@ -58,10 +61,9 @@ partial class Program {
         int seed = System.Environment.TickCount;
         Troll.main_seed = seed;
         Console.WriteLine("seed : " + seed);
-        // Time is set up before the game is built, since the sprite library draws random picks
-        // from it.
+        // Time is set up before the game runs, since the sprite library draws random picks from
+        // it.
         Time.init();
-        game = new TrollGame(param);
         game.on_initialize += game_on_initialize;
         game.Run();
         Console.WriteLine(System.Environment.TickCount);
@@ -75,8 +77,8 @@ partial class Program {
         Troll.shader_2DBasic = new Shader("2DBasic", "2DBasic.mgfx");
         Troll.set_scale(Troll.param.WindowsWidth / 640 + 1);
         SceneGame scene = new SceneGame();
-        game.SceneManager.add_scene(scene);
-        game.SceneManager.set_scene(scene, 0);
+        TrollGame.instance.SceneManager.add_scene(scene);
+        TrollGame.instance.SceneManager.set_scene(scene, 0);
     }
     
     /// <summary>
