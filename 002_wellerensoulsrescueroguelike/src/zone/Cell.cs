@@ -29,12 +29,13 @@ namespace welleren.soulsrescue.roguelike.zone
     }
 
     /// <summary>
-    /// Generator codes of Cell.type (0 is empty, 3 a door, and corridor walls add 100).
+    /// What the generator reads around a bind point: solid rock not dug yet (0) or a room's
+    /// ground (1). It writes 2 for room walls, 3 for doors, and corridor walls add 100.
     /// </summary>
     enum CellType
     {
-        GROUND = 1,
-        WALL = 2
+        WALL = 0,
+        GROUND = 1
     }
 
     /// <summary>

@@ -1,16 +1,15 @@
-// A float rectangle: texture regions, uv regions and control bounds.
+// A float rectangle: texture regions, uv regions and control bounds. A value, so a sprite with
+// no model still has an empty uv.
 using Microsoft.Xna.Framework;
 
 namespace welleren.troll
 {
-	public class RectangleF
+	public struct RectangleF
 	{
-		public float X = 0;
-		public float Y = 0;
-		public float Width = 0;
-		public float Height = 0;
-
-		public RectangleF() { }
+		public float X;
+		public float Y;
+		public float Width;
+		public float Height;
 
 		public RectangleF(float x, float y, float w, float h)
 		{
