@@ -1,0 +1,87 @@
+// The game started as Program.Main starts it, in this process, run one frame at a time; the
+// tests press keys through the game's controller, as the input controller does.
+using System;
+using System.IO;
+using Microsoft.Xna.Framework.Graphics;
+using welleren.troll;
+using welleren.troll.gui;
+using welleren.soulsrescue;
+using welleren.soulsrescue.roguelike;
+using welleren.soulsrescue.roguelike.life;
+using Xunit;
+
+namespace SoulsRescue.Tests
+{
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+
+    public class GameFixture
+    {
+        public TrollGame game;
+
+        public GameFixture()
+        {
+            // A working folder of its own: res/ of the game, and a settings.sr for a 640x360 window.
+            string root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "SoulsRescue.slnx"))) root = Path.GetDirectoryName(root);
+            string work = Path.Combine(Path.GetTempPath(), "soulsrescue-tests-" + Environment.ProcessId);
+            Directory.CreateDirectory(work);
+            if (!Directory.Exists(Path.Combine(work, "res")))
+                Directory.CreateSymbolicLink(Path.Combine(work, "res"), Path.Combine(root, "002_wellerensoulsrescueroguelike", "res"));
+            File.WriteAllText(Path.Combine(work, "settings.sr"), "fullscreen:0\nwindow-size:1\nsound-volume:10\nmusic-volume:10\n");
+            Directory.SetCurrentDirectory(work);
+
+            // Main's steps, with Run() replaced by single frames.
+            Troll.path_res = "res/";
+            TrollGame.Param param = new TrollGame.Param();
+            game = new TrollGame(param);
+            param.WindowsWidth = 640;
+            param.WindowsHeight = 360;
+            SoundLibrary.set_volume(10, 10);
+            Troll.scale = param.WindowsWidth / 640;
+            Troll.min_scale = 1;
+            Troll.uiscale = param.WindowsWidth / 640;
+            Sprite.Sprite_Right_Bound = param.WindowsWidth / Troll.scale;
+            Sprite.Sprite_Bottom_Bound = param.WindowsHeight / Troll.scale;
+            Time.init();
+            game.on_initialize += Program.game_on_initialize;
+            frames(2);
+        }
+
+        public void frames(int n)
+        {
+            for (int i = 0; i < n; i++) game.RunOneFrame();
+        }
+
+        // A key press as the input controller hands it on.
+        public void press(int action_code, int frames_after = 2)
+        {
+            SceneGame.instance.Controller.action_down(action_code);
+            frames(frames_after);
+        }
+
+        // From the main menu with START NEW GAME under the cursor: the first soul, then frames
+        // until the floors are built and the game view is up.
+        public void new_game()
+        {
+            press(USERINPUT.INTERACT);
+            press(USERINPUT.INTERACT);
+            for (int i = 0; i < 600 && !SceneGame.instance.ingame; i++) frames(1);
+            frames(5);
+        }
+
+        // A game to play in, started once for the tests that need one.
+        public void ensure_game()
+        {
+            if (Player.instance != null && SceneGame.instance.ingame) return;
+            if (Gui.instance.Mode != 1) press(USERINPUT.MENU_SHOW);
+            new_game();
+        }
+
+        // Frames until the player can act again.
+        public void settle()
+        {
+            for (int i = 0; i < 300 && Player.instance.NoAction; i++) frames(1);
+        }
+    }
+}
