@@ -74,7 +74,9 @@ namespace SoulsRescue.Tests
         public void ensure_game()
         {
             if (Player.instance != null && SceneGame.instance.ingame) return;
-            if (Gui.instance.Mode != 1) press(USERINPUT.MENU_SHOW);
+            // The warning of a fresh start is dismissed by any key.
+            if (Player.instance == null) press(USERINPUT.MOVE_S);
+            else if (Gui.instance.Mode != 1) press(USERINPUT.MENU_SHOW);
             new_game();
         }
 
