@@ -1,4 +1,6 @@
 // The start: the warning, the menu, a new game on the entrance floor, moves turn by turn.
+using Microsoft.Xna.Framework.Media;
+using welleren.troll;
 using welleren.troll.gui;
 using welleren.soulsrescue.roguelike;
 using welleren.soulsrescue.roguelike.life;
@@ -33,6 +35,7 @@ namespace SoulsRescue.Tests
             Assert.NotNull(Gui.instance["minimap"]);
             Assert.NotNull(Gui.instance["cellitems"]);
             Assert.True(Player.instance["life"].fValue > 0);
+            Assert.Equal("exploringacave.ogg", MediaPlayer.Queue.ActiveSong.Name);
 
             // One step to a free cell around the player; the monsters' turn follows.
             int turn = TurnManager.instance.TurnCounter;
@@ -44,6 +47,16 @@ namespace SoulsRescue.Tests
             g.settle();
             Assert.Equal((x + dx[d], y + dy[d]), (Player.instance.CX, Player.instance.CY));
             Assert.True(TurnManager.instance.TurnCounter > turn);
+        }
+
+        [Fact]
+        public void a_sprite_sheet_registers_its_models_sizes_and_animations()
+        {
+            new SpriteSheet("death.sheet", "sheettest");
+            SpriteModel raven = Sprite.get_m("sheettest.raven");
+            Assert.Equal((16f, 16f), (raven.W, raven.H));
+            Assert.True(raven.Animations.ContainsKey("idle"));
+            Assert.Equal(128f, Sprite.get_m("sheettest.landscape").W);
         }
     }
 }
