@@ -248,7 +248,7 @@ namespace welleren.soulsrescue.roguelike
                     if (Environment.CommandLine.Contains("debug")) Dungeon.instance.go_up();
                     else
                     {
-                        Troll.scale--;
+                        Troll.set_scale(Troll.scale - 1);
                         Player.instance.update_scrolling();
                     }
                     break;
@@ -256,7 +256,7 @@ namespace welleren.soulsrescue.roguelike
                     if (Environment.CommandLine.Contains("debug")) Dungeon.instance.go_down();
                     else
                     {
-                        Troll.scale++;
+                        Troll.set_scale(Troll.scale + 1);
                         Player.instance.update_scrolling();
                     }
                     break;
@@ -277,6 +277,10 @@ namespace welleren.soulsrescue.roguelike
                     (winv as WinInventory).show_dialog(INVENTORY_BAG);
                     var whero = Gui.instance["hero"];
                     (whero as welleren.soulsrescue.roguelike.gui.WinHero).hide();
+                    break;
+                case (int)USERINPUT.CRAFT_SHOW:
+                    var wcraft = Gui.instance["craft"];
+                    (wcraft as welleren.troll.gui.Window).show_dialog();
                     break;
                 case (int)USERINPUT.SELECT_MONSTER:
                     if (!shift) Player.instance.select_one_monster(1);
@@ -398,8 +402,8 @@ namespace welleren.soulsrescue.roguelike
             if(!Gui.instance.mouse_wheel((int)(x / Troll.uiscale), (int)(y / Troll.uiscale), scroll))
             if (Gui.instance.Mode == MODE_GAME)
             {
-                if (scroll > 0) Troll.scale--;
-                else Troll.scale++;
+                if (scroll > 0) Troll.set_scale(Troll.scale - 1);
+                else Troll.set_scale(Troll.scale + 1);
                 Player.instance.update_scrolling();
             }
         }

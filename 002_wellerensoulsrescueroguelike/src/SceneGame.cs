@@ -176,15 +176,15 @@ namespace welleren.soulsrescue.roguelike
 			int dx = (mx - (int)(Scrolling.scrolls[0].X)) / 16; 
 			int dy = (my - (int)(Scrolling.scrolls[0].Y)) / 16; 
 
-			// Buttons is a bit value: 2 ends the turn, 1 (left) moves, 4 (middle) selects a
-			// monster. Any combined value matches none of these and is ignored.
+			// Buttons is a bit value: 2 (middle) ends the turn, 1 (left) moves, 4 (right) selects
+			// a monster. Any combined value matches none of these and is ignored.
 			if (buttons == 2)
 			{
 				player.next_turn();
 			}
 			else if (buttons == 1)/* left*/
 				player.ask_to_moveto(dx, dy);
-			else if (buttons == 4)/* middle */
+			else if (buttons == 4)/* right */
 				player.select_one_monster(controller.MouseX, controller.MouseY);
 		}
 
@@ -430,6 +430,9 @@ namespace welleren.soulsrescue.roguelike
 
 		public void reset_light()
 		{
+			// The old light map is released here: left to the finalizer, MonoGame would block it on
+			// this thread, while start_game and start_new_game wait for the finalizers.
+			light_system.release();
 			light_system = new LightSystem();
 			light_system.ambient = Color.FromNonPremultiplied(40, 40, 40, 255);
 		}

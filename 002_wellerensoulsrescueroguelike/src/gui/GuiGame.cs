@@ -20,6 +20,7 @@ namespace welleren.soulsrescue.roguelike.gui
         WinShortcut win_shortcuts = null;
         WinGameMenu win_gamemenu = null;
         WinInventory win_inventory = null;
+        WinCraft win_craft = null;
         WinUI win_ui = null;
         WinCellItems win_cellitems = null;
         WinDebug win_debug = null;
@@ -124,6 +125,12 @@ namespace welleren.soulsrescue.roguelike.gui
             win_npcattack = new WinNpcAttack();
             add_control(win_npcattack);
             win_npcattack.clear();
+
+            // Built before the bag: its own bag and recipes register the names "inventory",
+            // "recipes" and "hero", which the game's bag below takes back.
+            if (win_craft != null) rmv_control(win_craft);
+            win_craft = new WinCraft();
+            add_control(win_craft);
 
             if (win_inventory != null) 
             {

@@ -280,8 +280,8 @@ namespace welleren.soulsrescue.roguelike.gui
             // it is shown.
             base.gui.reset();
 
-            GuiGame gg = (GuiGame)gui;
-            Control c = gui["menu"];
+            GuiGame gg = (GuiGame)Gui.instance;
+            Control c = gg["menu"];
             ((Window)c).show_dialog();
 
             // With a floor in play, the eight shortcut items are copied out before start_game
@@ -297,7 +297,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 gg.next_shortcut = new WinShortcut();
                 gg.start_game();
                 Player.instance.update_scrolling();
-                WinShortcut bsh = ((WinShortcut)gui["winshortcut"]);
+                WinShortcut bsh = ((WinShortcut)gg["winshortcut"]);
                 for (int k = 0; k < 8; k++)
                     bsh.set_item(k, itb[k]);
 

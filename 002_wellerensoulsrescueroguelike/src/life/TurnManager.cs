@@ -141,7 +141,7 @@ namespace welleren.soulsrescue.roguelike.life
 				foreach (Buff buff in entity.buffs)
 				{
 					bool render_stop = buff.turn_update();
-					if (render_stop)
+					if (!render_stop)
 						buffs2rmv.Add(buff);
 				}
 				

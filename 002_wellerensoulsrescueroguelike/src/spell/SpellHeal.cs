@@ -50,7 +50,7 @@ namespace welleren.soulsrescue.roguelike.spell
             e.reset();
             c.add_sprite(e, 6, 0, false, 0);
 
-            SoundLibrary.play("heartbeat", 10.0f, 0, 0);
+            SoundLibrary.play("heartbeat", 1.0f, 0, 0);
         }
     }
 }

@@ -147,9 +147,10 @@ namespace welleren.soulsrescue.roguelike.zone
             }
         }
 
+        // The player's own (or claimed) cell does not stop the player.
         public bool PlayerDontPass
         {
-            get { return PlayerDontPassWOEntities || entity != null; }
+            get { return PlayerDontPassWOEntities || (entity != null && !(entity is Player)); }
         }
 
         /// <summary>

@@ -245,8 +245,9 @@ namespace welleren.troll
 
 		public void exit()
 		{
+			// MonoGame ends the run at the end of this tick and then unloads (release); disposing
+			// here would pull the platform from under the rest of the tick.
 			this.Exit();
-			this.Dispose();
 		}
 
 		public void release()
