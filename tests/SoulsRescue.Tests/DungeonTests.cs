@@ -104,6 +104,26 @@ namespace SoulsRescue.Tests
             throw new Exception("no " + typeof(T).Name + " to reach on floor " + floor);
         }
 
+        // Whether b is reached from a through floor and door cells.
+        static bool walkable(Cell a, Cell b)
+        {
+            HashSet<Cell> seen = new HashSet<Cell>();
+            Queue<Cell> todo = new Queue<Cell>();
+            todo.Enqueue(a);
+            while (todo.Count > 0)
+            {
+                Cell c = todo.Dequeue();
+                if (c == b) return true;
+                if (!seen.Add(c)) continue;
+                for (int d = 0; d < 4; d++)
+                {
+                    Cell n = c.neighbors[d];
+                    if (n != null && (n.floor || n.any_door) && !seen.Contains(n)) todo.Enqueue(n);
+                }
+            }
+            return false;
+        }
+
         static T field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
@@ -139,6 +159,7 @@ namespace SoulsRescue.Tests
                     continue;
                 }
                 Assert.Contains(all<Stair>(f), s => s.it.GoUp && s.c.X == m.StartX && s.c.Y == m.StartY);
+                if (f < 4) Assert.True(walkable(m[m.StartX, m.StartY], m[m.StairDownX, m.StairDownY]), "down stair of floor " + f);
                 Assert.All(m.entities, e => Assert.Contains(e.GetType(), m.monster_types));
                 Assert.Single(m.entities, e => e.GetType() == m.monster_types[6]);
                 var traps = all<TrapWall>(f);
@@ -209,7 +230,7 @@ namespace SoulsRescue.Tests
         }
 
         [Fact]
-        public void a_plate_brings_a_chest_that_a_bump_opens_and_a_bump_smashes_a_shelf_both_dropping_loot()
+        public void a_plate_brings_a_chest_that_a_bump_opens_on_its_loot_and_a_bump_smashes_a_shelf()
         {
             g.ensure_game();
             var plate = next_to<Plate>(1, p => field<int>(p, "type_fx") == 0);
@@ -236,18 +257,20 @@ namespace SoulsRescue.Tests
         }
 
         [Fact]
-        public void room_lamp_switches_with_the_action_key_and_a_bump()
+        public void room_lamps_of_the_ice_and_void_floors_switch_with_the_action_key_and_a_bump()
         {
             g.ensure_game();
-            var lamp = next_to<InteractiveLight>(3);
-            int lights = lamp.c.Lights.Count;
-            g.press(USERINPUT.INTERACT);
-            g.settle();
-            int after_key = lamp.c.Lights.Count;
-            Assert.Equal(1, Math.Abs(after_key - lights));
+            for (int f = 3; f <= 4; f++)
+            {
+                var lamp = next_to<InteractiveLight>(f);
+                int lights = lamp.c.Lights.Count;
+                g.press(USERINPUT.INTERACT);
+                g.settle();
+                Assert.Equal(1, Math.Abs(lamp.c.Lights.Count - lights));
 
-            step(lamp.mx, lamp.my);
-            Assert.Equal(lights, lamp.c.Lights.Count);
+                step(lamp.mx, lamp.my);
+                Assert.Equal(lights, lamp.c.Lights.Count);
+            }
             back_home();
         }
 
@@ -342,7 +365,7 @@ namespace SoulsRescue.Tests
         }
 
         [Fact]
-        public void the_player_light_and_a_room_lamp_light_the_map_when_its_room_shows()
+        public void the_player_light_lights_the_map_and_a_hidden_room_shows_its_sprites_and_lamp_once_opened()
         {
             g.ensure_game();
             go(0, 33, 23);

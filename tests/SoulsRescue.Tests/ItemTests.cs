@@ -1,13 +1,16 @@
-// probe
-using System;
+// Items, bag, equipment, shortcuts and crafting (issue 9): each job through keys and clicks as the
+// player gives them, in the running game.
+using System.Reflection;
+using welleren.troll;
 using welleren.troll.gui;
 using welleren.soulsrescue.roguelike;
 using welleren.soulsrescue.roguelike.gui;
 using welleren.soulsrescue.roguelike.item;
 using welleren.soulsrescue.roguelike.life;
+using welleren.soulsrescue.roguelike.life.deployable;
+using welleren.soulsrescue.roguelike.life.plant;
 using welleren.soulsrescue.roguelike.zone;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace SoulsRescue.Tests
 {
@@ -15,250 +18,511 @@ namespace SoulsRescue.Tests
     public class ItemTests
     {
         GameFixture g;
-        ITestOutputHelper o;
-        public ItemTests(GameFixture g, ITestOutputHelper o) { this.g = g; this.o = o; g.ensure_game(); }
+        public ItemTests(GameFixture g) { this.g = g; g.ensure_game(); g.settle(); System.IO.File.AppendAllText("/tmp/w64/probe.txt", "ctor mode=" + Gui.instance.Mode + " cursor=" + ((GuiGame)Gui.instance).CursorItem + " focus=" + Window.WinFocused?.Name + "\n"); }
 
-        void st(string s)
+        Player p { get { return Player.instance; } }
+        ItemsList bag { get { return Player.instance.Bag; } }
+        Cell here { get { return Dungeon.instance[Player.instance.CX, Player.instance.CY]; } }
+        GuiGame gui { get { return (GuiGame)Gui.instance; } }
+        Window win(string name) { return (Window)Gui.instance[name]; }
+
+        // A private control of a window (the windows keep their buttons and slots to themselves).
+        static T part<T>(object o, string name)
         {
-            System.IO.File.AppendAllText("/tmp/w64/probe.txt", s + " mode=" + Gui.instance.Mode + " inv=" + Gui.instance["inventory"].Visible + " rec=" + Gui.instance["recipes"].Visible + " hero=" + Gui.instance["hero"].Visible + " focus=" + (Window.WinFocused == null ? "null" : Window.WinFocused.Name) + "\n");
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
-        static object f(object o, string n) { return o.GetType().GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).GetValue(o); }
-        void lst(string s)
-        {
-            var r = Gui.instance["recipes"];
-            var l = f(r, "current_list");
-            var bl = (welleren.troll.gui.Control)f(r, "b_craft");
-            st(s + " idx=" + f(l, "current_idx") + " craft=" + bl.Visible + " start=" + f(l,"start_idx"));
-        }
-        [Fact]
-        public void probe2()
-        {
-            g.press(USERINPUT.INVENTORY_SHOW); lst("i");
-            g.press(USERINPUT.SELECT_MONSTER); lst("tab");
-            g.press(USERINPUT.MOVE_S); lst("down");
-            g.press(USERINPUT.MOVE_S); lst("down");
-            g.press(USERINPUT.INTERACT); lst("E");
-            g.press(USERINPUT.MENU_SHOW); st("esc");
-        }
-        void log(string s) { System.IO.File.AppendAllText("/tmp/w64/probe.txt", s + "\n"); }
-        static (int, int) abs(Control c)
-        {
-            float x = 0, y = 0;
-            for (Control p = c; p != null; p = p.Parent) { x += p.X; y += p.Y; }
-            return ((int)x, (int)y);
-        }
+        // A click in the middle of a control, as the input controller hands it on (1 left, 4 right).
         void click(Control c, int button = 1)
         {
-            var (x, y) = abs(c);
-            x += (int)c.W / 2; y += (int)c.H / 2;
-            Gui.instance.mouse_move(x, y, 0);
-            Gui.instance.mouse_down(x, y, button);
-            Gui.instance.mouse_up(x, y, button);
+            float x = c.W / 2, y = c.H / 2;
+            for (Control k = c; k != null; k = k.Parent) { x += k.X; y += k.Y; }
+            ControllerGame ctl = SceneGame.instance.Controller;
+            ctl.mouse_move((int)x, (int)y, 0);
+            ctl.mouse_down((int)x, (int)y, button);
+            ctl.mouse_up((int)x, (int)y, button);
             g.frames(1);
         }
-        int idx(string k) { var bag = Player.instance.Bag; for (int i = 0; i < 50; i++) if (bag.get(i) != null && bag.get(i).ItemType.RecipeKey == k) return i; return -1; }
-        string cellitems() { var c = Dungeon.instance[Player.instance.CX, Player.instance.CY]; string r = ""; foreach (var it in c.items) r += it.ItemType.RecipeKey + "x" + it.Qty + ","; return r; }
-        [Fact]
-        public void probe6()
+
+        int slot_of(string key)
         {
-            var p = Player.instance; var bag = p.Bag;
-            var ws = (WinShortcut)Gui.instance["winshortcut"];
-            var sw = (SupportItem[])f(ws, "support_weapon");
-            bag.push("wps0_05_Q3", 1); bag.push("armor05_Q3", 1);
-            log("start weapon=" + p.EquippedWeapon?.ItemType.RecipeKey + " atk=" + p["atk"].Value + " ac=" + p["ac"].Value + " armor=" + p.EquippedArmor?.ItemType.RecipeKey);
-            g.press(USERINPUT.INVENTORY_SHOW); g.frames(10);
-            var inv = Gui.instance["inventory"];
-            var lsu = (ItemsListUI)f(inv, "list_slots");
-            var slots = (SlotButton[])f(lsu, "slots");
-            lsu.select_byid(idx("wps0_05_Q3")); g.frames(2);
-            log("baction " + ((Button)f(inv, "bAction")).Text + " vis=" + ((Button)f(inv, "bAction")).Visible);
-            click((Control)f(inv, "bAction"));
-            log("equip btn weapon=" + p.EquippedWeapon?.ItemType.RecipeKey + " atk=" + p["atk"].Value + " inbag new=" + bag.get_qty("wps0_05_Q3") + " old=" + bag.get_qty("wps0_02_Q2") + "/" + bag.get_qty("wps1_02_Q2") + " slot0=" + sw[0].Item?.ItemType.RecipeKey);
-            click(slots[idx("armor05_Q3")]);
-            log("cursor " + ((GuiGame)Gui.instance).CursorItem?.ItemType.RecipeKey);
-            click(sw[2]);
-            log("drop armor: armor=" + p.EquippedArmor?.ItemType.RecipeKey + " ac=" + p["ac"].Value + " inbag=" + bag.get_qty("armor05_Q3") + " old=" + bag.get_qty("armor02_Q2") + " cursor=" + ((GuiGame)Gui.instance).CursorItem + " slot2=" + sw[2].Item?.ItemType.RecipeKey);
-            click(sw[2], 4);
-            log("rclick armor: armor=" + p.EquippedArmor?.ItemType.RecipeKey + " ac=" + p["ac"].Value + " inbag=" + bag.get_qty("armor05_Q3") + " slot2=" + sw[2].Item?.ItemType.RecipeKey);
-            click(sw[4], 4);
-            log("rclick empty ring slot4: null in bag? " + (idx("") ));
-            int nulls = 0; 
-            click(sw[3], 4);
-            log("rclick ring slot3: eq3=" + p.get_equipped(3)?.ItemType.RecipeKey + " ring05 inbag=" + bag.get_qty("ring05") + " str=" + p["str"].Value + "+" + p["str"].Bonus);
-            // 10 hero
-            g.press(USERINPUT.RECIPE_SHOW); g.frames(3);
-            var hero = Gui.instance["hero"];
-            p["pspend"].add(2);
-            g.press(USERINPUT.SELECT_MONSTER); g.frames(2);
-            st("hero focus");
-            log("before str=" + p["str"].Value + " pspend=" + p["pspend"].Value + " atk=" + p["atk"].Value);
-            g.press(USERINPUT.MOVE_E); g.frames(2);
-            log("+ str tempo=" + p["str"].Tempo + " pspend tempo=" + p["pspend"].Tempo + " atk=" + p["atk"].Value);
-            g.press(USERINPUT.MENU_SHOW); g.frames(2);
-            log("cancel str=" + p["str"].Value + "/" + p["str"].Tempo + " pspend=" + p["pspend"].Value + "/" + p["pspend"].Tempo + " atk=" + p["atk"].Value);
-            st("after cancel");
-            g.press(USERINPUT.MOVE_S); g.press(USERINPUT.MOVE_S); g.press(USERINPUT.MOVE_S); g.press(USERINPUT.MOVE_S); g.press(USERINPUT.MOVE_S);
-            g.press(USERINPUT.MOVE_E); g.press(USERINPUT.MOVE_E);
-            log("+ cons tempo=" + p["cons"].Tempo + " pspend tempo=" + p["pspend"].Tempo + " life max=" + p["life"].Max);
+            for (int i = 0; i < bag.Count; i++)
+                if (bag.get(i) != null && bag.get(i).ItemType.RecipeKey == key) return i;
+            return -1;
+        }
+
+        // The bag with the recipes (I), past the moment a new window ignores the mouse.
+        ItemsListUI open_bag()
+        {
+            g.press(USERINPUT.INVENTORY_SHOW);
+            g.frames(10);
+            return part<ItemsListUI>(win("inventory"), "list_slots");
+        }
+
+        void select(string key)
+        {
+            part<ItemsListUI>(win("inventory"), "list_slots").select_byid(slot_of(key));
+            g.frames(1);
+        }
+
+        void close_bag()
+        {
+            if (Gui.instance.Mode == 2) g.press(USERINPUT.MENU_SHOW);
+            Assert.Equal(0, Gui.instance.Mode);
+            Assert.Null(gui.CursorItem);
+        }
+
+        [Fact]
+        public void loot_by_click_E_and_L_coins_go_to_the_purse()
+        {
+            g.press(USERINPUT.LOOT_ALL);
+            int copper = p["copper"].iValue, bp = bag.get_qty("reag_bp"), sa = bag.get_qty("reag_sa"), gs = bag.get_qty("reag_gs");
+            here.push_loot(new Item(ItemType.get("coinsilver00"), 3));
+            here.push_loot(new Item(ItemType.get("reag_bp"), 2));
+            here.push_loot(new Item(ItemType.get("reag_sa"), 1));
+            here.push_loot(new Item(ItemType.get("reag_gs"), 4));
+            ((WinCellItems)Gui.instance["cellitems"]).get_from_cell();
+
+            // The first button of the bar, then E for the next, then L for all the others.
+            Button[] bar = part<Button[]>(Gui.instance["cellitems"], "buttons");
+            Item first = (Item)bar[0].tag;
+            click(bar[0]);
+            Assert.DoesNotContain(first, here.items);
             g.press(USERINPUT.INTERACT);
-            log("apply cons=" + p["cons"].Value + " pspend=" + p["pspend"].Value + " life max=" + p["life"].Max);
-            var bplus = (ButtonImage[])f(hero, "button_plus");
-            g.frames(2);
-            log("plus visible " + bplus[4].Visible);
-            g.press(USERINPUT.MENU_SHOW); st("esc");
+            g.press(USERINPUT.LOOT_ALL);
+
+            Assert.Empty(here.items);
+            Assert.False(bar[0].Visible);
+            // Silver coins are 100 copper each and never enter the bag.
+            Assert.Equal(copper + 300, p["copper"].iValue);
+            Assert.Equal(-1, slot_of("coinsilver00"));
+            Assert.Equal(bp + 2, bag.get_qty("reag_bp"));
+            Assert.Equal(sa + 1, bag.get_qty("reag_sa"));
+            Assert.Equal(gs + 4, bag.get_qty("reag_gs"));
         }
 
         [Fact]
-        public void probe5()
+        public void bag_with_recipes_or_hero_sheet_tab_and_esc()
         {
-            var p = Player.instance; var bag = p.Bag;
-            var cell = Dungeon.instance[p.CX, p.CY];
-            var wcell = (WinCellItems)Gui.instance["cellitems"];
-            // 1 loot
-            cell.push_loot(new Item(ItemType.get("coingold00"), 2));
-            cell.push_loot(new Item(ItemType.get("reag_bp"), 3));
-            cell.push_loot(new Item(ItemType.get("redapple01"), 1));
-            wcell.get_from_cell();
-            log("cell " + cellitems() + " copper=" + p["copper"].iValue + " bp=" + bag.get_qty("reag_bp"));
-            g.press(USERINPUT.INTERACT); g.settle();
-            log("E: cell " + cellitems() + " copper=" + p["copper"].iValue + " bp=" + bag.get_qty("reag_bp"));
-            g.press(USERINPUT.LOOT_ALL); g.settle();
-            log("L: cell " + cellitems() + " copper=" + p["copper"].iValue + " bp=" + bag.get_qty("reag_bp") + " apple=" + bag.get_qty("redapple01"));
-            // 4 use
-            g.press(USERINPUT.INVENTORY_SHOW); g.frames(10);
-            var inv = Gui.instance["inventory"];
-            var lsu = f(inv, "list_slots");
-            var slots = (SlotButton[])f(lsu, "slots");
-            void sel(string k) { ((ItemsListUI)lsu).select_byid(idx(k)); g.frames(1); }
-            p["life"].set(20); 
-            sel("pot_heal01"); log("sel " + ((ItemsListUI)lsu).SelectedItem?.ItemType.RecipeKey + " baction=" + ((Button)f(inv,"bAction")).Text);
-            g.press(USERINPUT.INTERACT);
-            log("drink life=" + p["life"].iValue + " pot=" + bag.get_qty("pot_heal01"));
-            sel("redapple01"); g.press(USERINPUT.INTERACT);
-            log("eat life=" + p["life"].iValue + " apple=" + bag.get_qty("redapple01") + " text=" + ((Button)f(inv,"bAction")).Text);
-            bag.push("recipe_spell14", 1);
-            sel("recipe_spell14"); g.press(USERINPUT.INTERACT);
-            int n14 = 0; foreach (var r in Recipe.get_all(Recipe.RecipeType.witchery, true)) if (r.ItemType.RecipeKey == "spell14") n14++;
-            log("learn rec14=" + bag.get_qty("recipe_spell14") + " learned=" + n14);
-            sel("seed_redapple01"); g.press(USERINPUT.INTERACT);
-            log("plant seed=" + bag.get_qty("seed_redapple01") + " plant=" + cell.contains_type(typeof(welleren.soulsrescue.roguelike.life.plant.Plant)));
-            sel("lamp00"); g.press(USERINPUT.INTERACT);
-            log("deploy lamp=" + bag.get_qty("lamp00") + " dep=" + cell.contains_type(typeof(welleren.soulsrescue.roguelike.life.deployable.Deployable)) + " cell " + cellitems());
-            sel("ring00"); var r0 = bag.get(idx("ring00")); g.press(USERINPUT.INTERACT);
-            log("equip ring00 inbag=" + bag.get_qty("ring00") + " eq3=" + p.get_equipped(3)?.ItemType.RecipeKey + " eq4=" + p.get_equipped(4)?.ItemType.RecipeKey + " str=" + p["str"].Value + "+" + p["str"].Bonus);
-            // 5 drop, recycle
-            sel("reag_bp"); int bp = bag.get_qty("reag_bp");
-            g.press(USERINPUT.STAIRS_UP);
-            log("drop bp " + bp + "->" + bag.get_qty("reag_bp") + " cell " + cellitems());
-            sel("reag_bm"); int bm = bag.get_qty("reag_bm");
-            g.press(USERINPUT.WAIT_LONG);
-            log("recycle bm " + bm + "->" + bag.get_qty("reag_bm") + " scrap=" + bag.get_qty("scrap"));
-            // 7 shortcuts
-            sel("spell10"); 
-            log("spell10 idx " + idx("spell10") + " spell02 " + idx("spell02"));
-            sel("bot_water01"); g.press(USERINPUT.SHORTCUT_3);
-            var ws = (WinShortcut)Gui.instance["winshortcut"];
-            log("short3 " + ws.get_type(2)?.RecipeKey);
-            sel("pot_heal01"); g.press(USERINPUT.SHORTCUT_2);
-            log("short2 " + ws.get_type(1)?.RecipeKey);
-            // 3 arrange
-            g.press(USERINPUT.MOVE_E); log("arrow sel " + ((ItemsListUI)lsu).SelectedItem?.ItemType.RecipeKey);
-            click(slots[idx("reag_ga")], 4); log("split cursor " + ((GuiGame)Gui.instance).CursorItem?.ItemType.RecipeKey + "x" + ((GuiGame)Gui.instance).CursorItem?.Qty + " ga=" + bag.get_qty("reag_ga"));
-            click(slots[49]); log("put 49: " + bag.get(49)?.ItemType.RecipeKey + " cursor " + ((GuiGame)Gui.instance).CursorItem);
-            click((Control)f(inv, "b_az")); log("sorted 49: " + bag.get(49)?.ItemType.RecipeKey);
-            string order = ""; for (int i = 0; i < 30; i++) order += bag.get(i)?.ItemType.RecipeKey + ",";
-            log(order);
-            g.press(USERINPUT.MENU_SHOW); st("esc");
-            // 7 use
-            p["life"].set(20);
-            int pot = bag.get_qty("pot_heal01");
-            g.press(USERINPUT.SHORTCUT_1); g.settle();
-            log("use short1 life=" + p["life"].iValue + " pot " + pot + "->" + bag.get_qty("pot_heal01"));
-            g.press(USERINPUT.SHORTCUT_2); g.settle();
-            log("use short2 life=" + p["life"].iValue + " pot " + pot + "->" + bag.get_qty("pot_heal01"));
-            // 8 plant
-            var plant = cell.Sprites.Find(x => x is welleren.soulsrescue.roguelike.life.plant.Plant);
-            for (int t = 0; t < 14; t++) { g.press(USERINPUT.NEXT_TURN); g.settle(); log("turn " + TurnManager.instance.TurnCounter + " anim=" + plant?.AnimationController?.ToString() + " cell " + cellitems()); }
-            wcell.get_from_cell();
-            g.press(USERINPUT.LOOT_ALL); g.settle();
-            log("harvest apple=" + bag.get_qty("redapple01") + " lamp=" + bag.get_qty("lamp00") + " cell " + cellitems() + " plant=" + cell.contains_type(typeof(welleren.soulsrescue.roguelike.life.plant.Plant)));
+            Window inv = win("inventory"), recipes = win("recipes"), hero = win("hero");
+            g.press(USERINPUT.INVENTORY_SHOW);
+            Assert.Equal(2, Gui.instance.Mode);
+            Assert.True(inv.Visible && recipes.Visible && !hero.Visible);
+            Assert.Same(inv, Window.WinFocused);
+            g.press(USERINPUT.SELECT_MONSTER);
+            Assert.Same(recipes, Window.WinFocused);
+            g.press(USERINPUT.SELECT_MONSTER);
+            Assert.Same(inv, Window.WinFocused);
+
+            // P swaps the recipes for the hero sheet, I swaps back, I again closes.
+            g.press(USERINPUT.RECIPE_SHOW);
+            Assert.True(inv.Visible && !recipes.Visible && hero.Visible);
+            g.press(USERINPUT.INVENTORY_SHOW);
+            Assert.True(inv.Visible && recipes.Visible && !hero.Visible);
+            g.press(USERINPUT.INVENTORY_SHOW);
+            Assert.False(inv.Visible || recipes.Visible || hero.Visible);
+            Assert.Equal(0, Gui.instance.Mode);
+
+            // P opens the bag with the hero sheet; Esc from the focused sheet closes both.
+            g.press(USERINPUT.RECIPE_SHOW);
+            Assert.True(inv.Visible && hero.Visible);
+            g.press(USERINPUT.SELECT_MONSTER);
+            Assert.Same(hero, Window.WinFocused);
+            g.press(USERINPUT.MENU_SHOW);
+            Assert.False(inv.Visible || hero.Visible);
+            Assert.Equal(0, Gui.instance.Mode);
         }
 
         [Fact]
-        public void probe4()
+        public void arrange_the_bag_split_place_merge_swap_sort_and_arrows()
         {
-            var bag = Player.instance.Bag;
-            g.press(USERINPUT.CRAFT_SHOW); g.frames(10);
-            var wc = Gui.instance["craft"];
-            var inv = (Control)f(wc, "wininventory");
-            var slots = (SlotButton[])f(f(inv, "list_slots"), "slots");
-            var tools = (SlotButton[])f(wc, "stools");
-            var items = (SlotButton[])f(wc, "sitems");
-            int idx(string k) { for (int i = 0; i < 50; i++) if (bag.get(i) != null && bag.get(i).ItemType.RecipeKey == k) return i; return -1; }
-            click(slots[idx("tool_scroll01")]); click(tools[0]);
-            click(slots[idx("reag_ga")]); click(items[0]);
-            log("items0 " + items[0].Item?.ItemType.RecipeKey);
-            click(slots[idx("tool_pen01")]); 
-            log("items0 " + items[0].Item?.ItemType.RecipeKey);
-            click(tools[1]);
-            foreach (var sb in tools) log("tool " + sb.Item?.ItemType.RecipeKey);
-            foreach (var sb in items) log("item " + sb.Item?.ItemType.RecipeKey);
-            log("cursor " + ((GuiGame)Gui.instance).CursorItem?.ItemType.RecipeKey);
-            var bc = (Button)f(wc, "bcreate");
-            log("bcreate tag " + bc.tag + " text=" + bc.Text + " vis=" + bc.Visible + " at " + abs(bc) + " size " + bc.W + "x" + bc.H + " scroll=" + bag.get_qty("tool_scroll01") + " ga=" + bag.get_qty("reag_ga") + " cure=" + bag.get_qty("spell02") + " shield=" + bag.get_qty("spell07"));
-            var m = typeof(Recipe).GetMethod("get2");
-            var r = Recipe.get2("tool_scroll01;tool_pen01;reag_ga;;;");
-            log("get2 " + (r == null ? "null" : r.ItemType.Name));
-            var ms = wc.GetType().GetMethod("get_recipe", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            var r2 = (Recipe)ms.Invoke(wc, null);
-            log("get_recipe " + (r2 == null ? "null" : r2.ItemType.Name));
-            click(bc);
-            log("after create scroll=" + bag.get_qty("tool_scroll01") + " ga=" + bag.get_qty("reag_ga") + " cure=" + bag.get_qty("spell02")+ " shield=" + bag.get_qty("spell07") + " tag=" + bc.tag);
-            g.press(USERINPUT.MENU_SHOW); st("esc");
-        }
+            bag.push("reag_ga", 3);
+            bag.push("reag_mr", 1);
+            ItemsListUI list = open_bag();
+            SlotButton[] slots = part<SlotButton[]>(list, "slots");
+            int ga = slot_of("reag_ga"), mr = slot_of("reag_mr");
+            int qty = bag.get(ga).Qty;
 
-        [Fact]
-        public void probe3()
-        {
-            var bag = Player.instance.Bag;
-            g.press(USERINPUT.CRAFT_SHOW); g.frames(10);
-            var wc = Gui.instance["craft"];
-            st("C craft=" + (wc == null ? "null" : wc.Visible.ToString()));
-            var bitems = (Button[])f(wc, "bitems");
+            // Right click takes one; a left click on the last slot puts it there.
+            click(slots[ga], 4);
+            Assert.Equal(1, gui.CursorItem.Qty);
+            Assert.Equal(qty - 1, bag.get(ga).Qty);
+            click(slots[49]);
+            Assert.Null(gui.CursorItem);
+            Assert.Equal("reag_ga", bag.get(49).ItemType.RecipeKey);
+
+            // The whole stack on a stack of its kind merges; on another kind they swap.
+            click(slots[49]);
+            click(slots[ga]);
+            Assert.Null(gui.CursorItem);
+            Assert.Equal(qty, bag.get(ga).Qty);
+            Assert.Null(bag.get(49));
+            Item mandrake = bag.get(mr);
+            click(slots[ga]);
+            click(slots[mr]);
+            Assert.Same(mandrake, gui.CursorItem);
+            Assert.Equal("reag_ga", bag.get(mr).ItemType.RecipeKey);
+            click(slots[ga]);
+            Assert.Same(mandrake, bag.get(ga));
+
+            // A-Z packs the bag from the first slot, ingredients first.
+            click(slots[ga], 4);
+            click(slots[49]);
+            click(part<Control>(win("inventory"), "b_az"));
+            Assert.Null(bag.get(49));
+            Assert.Equal(ItemDesc.ItemType.ingredient, bag.get(0).ItemType.ItemDesc.item_type);
             int n = 0;
-            foreach (var b in bitems) if (b.Visible) n++;
-            log("bitems visible " + n);
-            foreach (string k in new[] { "tool_scroll01", "tool_pen01", "reag_ga" })
-                foreach (var b in bitems) if (b.tag != null && ((Item)b.tag).ItemType.RecipeKey == k) { click(b); break; }
-            var bc = (Control)f(wc, "bcreate");
-            foreach (var sb in (SlotButton[])f(wc, "stools")) log("tool " + sb.Item?.ItemType.RecipeKey);
-            foreach (var sb in (SlotButton[])f(wc, "sitems")) log("item " + sb.Item?.ItemType.RecipeKey);
-            log("cursor " + ((GuiGame)Gui.instance).CursorItem?.ItemType.RecipeKey);
-            foreach (var b in bitems) if (b.Visible) log("b " + ((Item)b.tag).ItemType.RecipeKey + " sel=" + b.Selected + " at " + abs(b));
-            log("bcreate tag " + bc.tag + " scroll=" + bag.get_qty("tool_scroll01") + " ga=" + bag.get_qty("reag_ga") + " cure=" + bag.get_qty("spell02") + " shield=" + bag.get_qty("spell07"));
-            click(bc);
-            log("after create scroll=" + bag.get_qty("tool_scroll01") + " ga=" + bag.get_qty("reag_ga") + " cure=" + bag.get_qty("spell02")+ " shield=" + bag.get_qty("spell07") + " tag=" + bc.tag);
-            var runes = (Button[])f(wc, "srunes");
-            click(runes[0]);
-            log("rune0 id2=" + runes[0].id2 + " tag=" + bc.tag);
-            g.press(USERINPUT.CRAFT_SHOW); st("C again");
-            g.press(USERINPUT.CRAFT_SHOW); g.press(USERINPUT.INVENTORY_SHOW); st("C, I");
-            g.press(USERINPUT.MENU_SHOW); st("esc");
+            while (bag.get(n) != null) n++;
+            for (int i = n; i < bag.Count; i++) Assert.Null(bag.get(i));
+
+            // Arrows move the selection over the 10-slot rows.
+            list.select_byid(0);
+            g.press(USERINPUT.MOVE_E);
+            g.press(USERINPUT.MOVE_S);
+            Assert.Same(bag.get(11), list.SelectedItem);
+            close_bag();
         }
 
         [Fact]
-        public void probe()
+        public void use_drink_eat_learn_and_deploy_apply_their_effects()
         {
-            st("start");
-            g.press(USERINPUT.INVENTORY_SHOW); st("i");
-            g.press(USERINPUT.SELECT_MONSTER); st("tab");
-            g.press(USERINPUT.RECIPE_SHOW); st("p");
-            g.press(USERINPUT.INVENTORY_SHOW); st("i");
-            g.press(USERINPUT.SELECT_MONSTER); st("tab");
-            g.press(USERINPUT.MOVE_S); st("down");
-            g.press(USERINPUT.INVENTORY_SHOW); st("i");
-            g.press(USERINPUT.MENU_SHOW); st("esc");
+            foreach (Sprite s in here.Sprites.ToArray()) if (s is Deployable) here.rmv_sprite(s, true);
+            bag.push("pot_heal01", 1);
+            bag.push("redapple01", 1);
+            bag.push("recipe_spell14", 1);
+            bag.push("lamp00", 1);
+            open_bag();
+            Button action = part<Button>(win("inventory"), "bAction");
+
+            // A potion adds 50 life up to the maximum and is used up.
+            p["life"].set(1);
+            int pots = bag.get_qty("pot_heal01");
+            select("pot_heal01");
+            Assert.Equal("[E]Drink", action.Text);
+            g.press(USERINPUT.INTERACT);
+            Assert.Equal(System.Math.Min(51, p["life"].iMax), p["life"].iValue);
+            Assert.Equal(pots - 1, bag.get_qty("pot_heal01"));
+
+            // Food adds its life (eating never uses it up in the original).
+            p["life"].set(1);
+            select("redapple01");
+            Assert.Equal("[E]Eat", action.Text);
+            g.press(USERINPUT.INTERACT);
+            Assert.Equal(System.Math.Min(11, p["life"].iMax), p["life"].iValue);
+
+            // A recipe scroll is used up and its recipe shows among the learned ones.
+            select("recipe_spell14");
+            g.press(USERINPUT.INTERACT);
+            Assert.Equal(0, bag.get_qty("recipe_spell14"));
+            Assert.Contains(Recipe.get_all(Recipe.RecipeType.witchery, true), r => r.ItemType.RecipeKey == "spell14");
+
+            // The lamp goes onto the cell, once; L takes it back.
+            int lamps = bag.get_qty("lamp00");
+            select("lamp00");
+            g.press(USERINPUT.INTERACT);
+            Assert.Equal(lamps - 1, bag.get_qty("lamp00"));
+            Assert.True(here.contains_type(typeof(Deployable)));
+            if (lamps > 1)
+            {
+                select("lamp00");
+                g.press(USERINPUT.INTERACT);
+                Assert.Equal(lamps - 1, bag.get_qty("lamp00"));
+            }
+            close_bag();
+            ((WinCellItems)Gui.instance["cellitems"]).get_from_cell();
+            g.press(USERINPUT.LOOT_ALL);
+            Assert.Equal(lamps, bag.get_qty("lamp00"));
+            Assert.False(here.contains_type(typeof(Deployable)));
+        }
+
+        [Fact]
+        public void drop_puts_the_stack_on_the_floor_recycle_makes_scrap()
+        {
+            bag.push("reag_ss", 2);
+            bag.push("reag_mr", 2);
+            int ss = bag.get_qty("reag_ss"), mr = bag.get_qty("reag_mr"), scrap = bag.get_qty("scrap");
+            open_bag();
+            select("reag_ss");
+            Item stack = bag.get(slot_of("reag_ss"));
+            g.press(USERINPUT.STAIRS_UP);
+            Assert.Equal(0, bag.get_qty("reag_ss"));
+            Assert.Contains(stack, here.items);
+            Assert.Equal(ss, stack.Qty);
+            Assert.Contains(stack, System.Array.ConvertAll(part<Button[]>(Gui.instance["cellitems"], "buttons"), b => (Item)b.tag));
+
+            // One unit becomes scrap (quality 0 gives 1); scrap itself has no Recycle.
+            select("reag_mr");
+            g.press(USERINPUT.WAIT_LONG);
+            Assert.Equal(mr - 1, bag.get_qty("reag_mr"));
+            Assert.Equal(scrap + 1, bag.get_qty("scrap"));
+            select("scrap");
+            Assert.False(part<Button>(win("inventory"), "bRecycle").Visible);
+            g.press(USERINPUT.WAIT_LONG);
+            Assert.Equal(scrap + 1, bag.get_qty("scrap"));
+            close_bag();
+            g.press(USERINPUT.LOOT_ALL);
+            Assert.Equal(ss, bag.get_qty("reag_ss"));
+        }
+
+        [Fact]
+        public void equip_by_button_by_slot_drop_and_unequip_by_right_click()
+        {
+            bag.push("wps0_05_Q3", 1);
+            bag.push("armor05_Q3", 1);
+            Item old_weapon = p.EquippedWeapon, old_armor = p.EquippedArmor;
+            SupportItem[] gear = part<SupportItem[]>(Gui.instance["winshortcut"], "support_weapon");
+            ItemsListUI list = open_bag();
+            SlotButton[] slots = part<SlotButton[]>(list, "slots");
+
+            // The Equip button: the new weapon leaves the bag, the old one comes back, attack changes.
+            double atk = p["atk"].Value;
+            select("wps0_05_Q3");
+            Item weapon = list.SelectedItem;
+            click(part<Button>(win("inventory"), "bAction"));
+            Assert.Same(weapon, p.EquippedWeapon);
+            Assert.Same(weapon, gear[0].Item);
+            Assert.Equal(-1, slot_of("wps0_05_Q3"));
+            Assert.NotEqual(-1, slot_of(old_weapon.ItemType.RecipeKey));
+            Assert.NotEqual(atk, p["atk"].Value);
+
+            // Armour dropped on the weapon slot stays on the cursor; on the armour slot it is worn.
+            double ac = p["ac"].Value;
+            Item armor = bag.get(slot_of("armor05_Q3"));
+            click(slots[slot_of("armor05_Q3")]);
+            click(gear[0]);
+            Assert.Same(armor, gui.CursorItem);
+            Assert.Same(weapon, p.EquippedWeapon);
+            click(gear[2]);
+            Assert.Null(gui.CursorItem);
+            Assert.Same(armor, p.EquippedArmor);
+            Assert.Equal(-1, slot_of("armor05_Q3"));
+            Assert.NotEqual(-1, slot_of(old_armor.ItemType.RecipeKey));
+            Assert.NotEqual(ac, p["ac"].Value);
+            ac = p["ac"].Value;
+
+            // Right click takes it off: back in the bag, the slot and the armour class drop.
+            click(gear[2], 4);
+            Assert.Null(p.EquippedArmor);
+            Assert.Null(gear[2].Item);
+            Assert.NotEqual(-1, slot_of("armor05_Q3"));
+            Assert.True(p["ac"].Value < ac);
+
+            // The old gear back on.
+            select(old_armor.ItemType.RecipeKey);
+            g.press(USERINPUT.INTERACT);
+            select(old_weapon.ItemType.RecipeKey);
+            g.press(USERINPUT.INTERACT);
+            Assert.Same(old_armor, p.EquippedArmor);
+            Assert.Same(old_weapon, p.EquippedWeapon);
+            close_bag();
+        }
+
+        [Fact]
+        public void shortcuts_set_by_key_or_drag_then_used_with_keys()
+        {
+            bag.push("pot_heal01", 3);
+            bag.push("bot_water01", 1);
+            WinShortcut bar = (WinShortcut)Gui.instance["winshortcut"];
+            SupportItem[] slots = part<SupportItem[]>(bar, "support_item");
+            ItemType pot = ItemType.get("pot_heal01");
+            ItemsListUI list = open_bag();
+
+            // Key 4 in the bag puts the selected item in slot 4; a bottle is refused.
+            select("pot_heal01");
+            g.press(USERINPUT.SHORTCUT_4);
+            Assert.Same(pot, bar.get_type(3));
+            bar.set_item(4, null);
+            select("bot_water01");
+            g.press(USERINPUT.SHORTCUT_5);
+            Assert.Null(bar.get_type(4));
+
+            // Dragged from the bag onto slot 6: the slot shows it, the bag keeps it.
+            int pots = bag.get_qty("pot_heal01");
+            click(part<SlotButton[]>(list, "slots")[slot_of("pot_heal01")]);
+            click(slots[5]);
+            Assert.Null(gui.CursorItem);
+            Assert.Same(pot, bar.get_type(5));
+            Assert.Equal(pots, bag.get_qty("pot_heal01"));
+            close_bag();
+
+            // Key 4 in the game drinks one.
+            p["life"].set(1);
+            g.settle();
+            g.press(USERINPUT.SHORTCUT_4);
+            Assert.Equal(pots - 1, bag.get_qty("pot_heal01"));
+            Assert.True(p["life"].iValue > 1);
+            bar.set_item(3, null);
+            bar.set_item(5, null);
+        }
+
+        [Fact]
+        public void a_planted_seed_grows_in_four_stages_and_is_harvested()
+        {
+            foreach (Sprite s in here.Sprites.ToArray()) if (s is Plant) here.rmv_sprite(s, true);
+            bag.push("seed_carrot01", 2);
+            int seeds = bag.get_qty("seed_carrot01"), carrots = bag.get_qty("carrot01");
+            open_bag();
+            select("seed_carrot01");
+            g.press(USERINPUT.INTERACT);
+            Assert.Equal(seeds - 1, bag.get_qty("seed_carrot01"));
+            Plant plant = (Plant)here.Sprites.Find(s => s is Plant);
+            Assert.NotNull(plant);
+            // One plant a cell: the second seed is kept.
+            select("seed_carrot01");
+            g.press(USERINPUT.INTERACT);
+            Assert.Equal(seeds - 1, bag.get_qty("seed_carrot01"));
+            close_bag();
+
+            // Turns pass: seed, step01, step02, step03, then the carrot lies on the cell.
+            System.Collections.Generic.List<int> stages = new System.Collections.Generic.List<int>();
+            for (int t = 0; t < 20 && plant.get_loot() == null; t++)
+            {
+                int step = part<int>(plant, "step_id");
+                if (!stages.Contains(step)) stages.Add(step);
+                g.press(USERINPUT.NEXT_TURN);
+                g.settle();
+            }
+            stages.Add(part<int>(plant, "step_id"));
+            Assert.Equal(new[] { 0, 1, 2, 3 }, stages);
+            Assert.Contains(plant.get_loot(), here.items);
+
+            ((WinCellItems)Gui.instance["cellitems"]).get_from_cell();
+            g.press(USERINPUT.LOOT_ALL);
+            Assert.True(bag.get_qty("carrot01") > carrots);
+            Assert.DoesNotContain(plant, here.Sprites);
+        }
+
+        [Fact]
+        public void craft_witchery_and_alchemy_in_the_recipes_window()
+        {
+            bag.push("tool_scroll01", 1);
+            bag.push("reag_ga", 1);
+            bag.push("bot_water01", 1);
+            bag.push("reag_gs", 1);
+            int scrolls = bag.get_qty("tool_scroll01"), garlic = bag.get_qty("reag_ga"), pens = bag.get_qty("tool_pen01"), cures = bag.get_qty("spell02");
+            open_bag();
+            g.press(USERINPUT.SELECT_MONSTER);
+
+            // [Z] Witchery, first row Scroll of Cure: a blank scroll and a garlic, the pen stays.
+            g.press(USERINPUT.WAIT_LONG);
+            g.press(USERINPUT.INTERACT);
+            Assert.Equal(cures + 1, bag.get_qty("spell02"));
+            Assert.Equal(scrolls - 1, bag.get_qty("tool_scroll01"));
+            Assert.Equal(garlic - 1, bag.get_qty("reag_ga"));
+            Assert.Equal(pens, bag.get_qty("tool_pen01"));
+
+            // [U] Alchemy, Healing Potion: water and ginseng. The list counts what can be made only
+            // once shown, so [E]Craft comes with the next move of the selection.
+            int water = bag.get_qty("bot_water01"), gs = bag.get_qty("reag_gs"), pots = bag.get_qty("pot_heal01");
+            g.press(USERINPUT.STAIRS_UP);
+            Assert.Equal("Recipes - Alchemy", win("recipes").Title);
+            g.press(USERINPUT.MOVE_S);
+            g.press(USERINPUT.INTERACT);
+            Assert.Equal(pots + 1, bag.get_qty("pot_heal01"));
+            Assert.Equal(water - 1, bag.get_qty("bot_water01"));
+            Assert.Equal(gs - 1, bag.get_qty("reag_gs"));
+
+            // Without ginseng [E] makes nothing.
+            bag.remove("reag_gs", bag.get_qty("reag_gs"));
+            g.frames(1);
+            var bcr = part<Button>(win("recipes"), "b_craft");
+            System.IO.File.AppendAllText("/tmp/w64/probe.txt", "gs=" + bag.get_qty("reag_gs") + " vis=" + bcr.Visible + " focus=" + Window.WinFocused.Name + "\n");
+            g.press(USERINPUT.MOVE_S);
+            System.IO.File.AppendAllText("/tmp/w64/probe.txt", "gs=" + bag.get_qty("reag_gs") + " vis=" + bcr.Visible + " pots=" + bag.get_qty("pot_heal01") + "\n");
+            g.press(USERINPUT.INTERACT);
+            System.IO.File.AppendAllText("/tmp/w64/probe.txt", "gs=" + bag.get_qty("reag_gs") + " vis=" + bcr.Visible + " pots=" + bag.get_qty("pot_heal01") + "\n");
+            Assert.Equal(pots + 1, bag.get_qty("pot_heal01"));
+            Assert.Equal(water - 1, bag.get_qty("bot_water01"));
+            close_bag();
+            bag.push("reag_gs", gs - 1);
+        }
+
+        [Fact]
+        public void hero_points_plus_cancel_then_plus_apply()
+        {
+            p["pspend"].add(1);
+            double str = p["str"].Value, cons = p["cons"].Value, atk = p["atk"].Value, life = p["life"].Max;
+            g.press(USERINPUT.RECIPE_SHOW);
+            g.press(USERINPUT.SELECT_MONSTER);
+            Assert.Same(win("hero"), Window.WinFocused);
+
+            // Right adds a point to Strength and previews the attack; Esc cancels it.
+            g.press(USERINPUT.MOVE_E);
+            Assert.Equal(str + 1, p["str"].Tempo);
+            Assert.Equal(0, p["pspend"].Tempo);
+            Assert.NotEqual(atk, p["atk"].Value);
+            g.press(USERINPUT.MENU_SHOW);
+            Assert.Equal(str, p["str"].Tempo);
+            Assert.Equal(1, p["pspend"].Tempo);
+            Assert.Equal(atk, p["atk"].Value);
+            Assert.True(win("hero").Visible);
+
+            // Down to Constitution, Right, [E] applies: more life.
+            for (int i = 0; i < 5; i++) g.press(USERINPUT.MOVE_S);
+            g.press(USERINPUT.MOVE_E);
+            g.press(USERINPUT.MOVE_E);
+            Assert.Equal(cons + 1, p["cons"].Tempo);
+            g.press(USERINPUT.INTERACT);
+            Assert.Equal(cons + 1, p["cons"].Value);
+            Assert.Equal(0, p["pspend"].Value);
+            Assert.True(p["life"].Max > life);
+            Assert.False(part<ButtonImage[]>(win("hero"), "button_plus")[9].Visible);
+            close_bag();
+        }
+
+        [Fact]
+        public void rune_craft_window_opens_on_C_and_crafts_from_tools_items_and_runes()
+        {
+            bag.push("tool_scroll01", 1);
+            bag.push("reag_sa", 1);
+            int scrolls = bag.get_qty("tool_scroll01"), ash = bag.get_qty("reag_sa"), lights = bag.get_qty("spell04");
+            g.press(USERINPUT.CRAFT_SHOW);
+            g.frames(10);
+            Window craft = win("craft");
+            Assert.True(craft.Visible);
+            Assert.Equal(3, Gui.instance.Mode);
+
+            // From the craft window's own bag onto the tool and item slots.
+            SlotButton[] own_bag = part<SlotButton[]>(part<ItemsListUI>(part<WinInventory>(craft, "wininventory"), "list_slots"), "slots");
+            SlotButton[] tools = part<SlotButton[]>(craft, "stools"), items = part<SlotButton[]>(craft, "sitems");
+            Button[] runes = part<Button[]>(craft, "srunes");
+            Button create = part<Button>(craft, "bcreate");
+            click(own_bag[slot_of("tool_scroll01")]);
+            click(tools[0]);
+            click(own_bag[slot_of("tool_pen01")]);
+            click(tools[1]);
+            click(own_bag[slot_of("reag_sa")]);
+            click(items[0]);
+            Assert.Null(gui.CursorItem);
+            Assert.Equal("spell04", ((Recipe)create.tag).ItemType.RecipeKey);
+
+            // A rune makes another recipe: none in the data, so Create empties; Reset clears all.
+            click(runes[0]);
+            Assert.Equal(1, runes[0].id2);
+            Assert.Null(create.tag);
+            click(runes[0]);
+            for (int i = 0; i < 5; i++) click(runes[0]);
+            Assert.Equal(0, runes[0].id2);
+            Assert.NotNull(create.tag);
+
+            click(create);
+            Assert.Equal(lights + 1, bag.get_qty("spell04"));
+            Assert.Equal(scrolls - 1, bag.get_qty("tool_scroll01"));
+            Assert.Equal(ash - 1, bag.get_qty("reag_sa"));
+
+            click(part<Button>(craft, "breset"));
+            Assert.Null(tools[0].Item);
+            Assert.Null(items[0].Item);
+
+            // I goes to the bag, C closes.
+            g.press(USERINPUT.INVENTORY_SHOW);
+            Assert.False(craft.Visible);
+            Assert.True(win("inventory").Visible);
+            close_bag();
+            g.press(USERINPUT.CRAFT_SHOW);
+            g.press(USERINPUT.CRAFT_SHOW);
+            Assert.False(craft.Visible);
+            Assert.Equal(0, Gui.instance.Mode);
         }
     }
 }

@@ -25,11 +25,7 @@ namespace SoulsRescue.Tests
         public MenuTests(GameFixture g)
         {
             this.g = g;
-            Console.WriteLine("PROBE menu " + menu.Visible + " last " + menu.children[menu.children.Count - 1].Visible + " mode " + Gui.instance.Mode + " player " + (Player.instance != null) + " active " + TrollGame.instance.IsActive + " cmd " + Environment.CommandLine);
-            dismiss_warning();
-            Console.WriteLine("PROBE2 menu " + menu.Visible + " last " + menu.children[menu.children.Count - 1].Visible + " mode " + Gui.instance.Mode);
             g.ensure_game();
-            Console.WriteLine("PROBE3 ingame " + SceneGame.instance.ingame + " dungeon " + (Dungeon.instance != null) + " portrait " + Gui.instance["winportrait"].Visible+ " menu " + menu.Visible);
         }
 
         static Window menu { get { return (Window)Gui.instance["menu"]; } }

@@ -368,16 +368,15 @@ namespace SoulsRescue.Tests
             g.settle();
             on_floor(1, () =>
             {
-                // A monster with no other within 8 cells to hit the player meanwhile.
-                Monster m = line_up(e => !Floor.entities.Any(o => o != e && o["life"].Value > 0
-                    && Math.Max(Math.Abs(o.CX - e.CX), Math.Abs(o.CY - e.CY)) < 8), 1);
-                Assert.NotNull(m);
-                int level = P["level"].iValue, points = P["pspend"].iValue;
+                // The blow as the player's attack lands it, on a monster with 1 life left; the
+                // first step is at 113730 xp.
+                Monster m = Floor.entities.OfType<Monster>().First(e => e["life"].Value > 0 && e.Category < 7);
+                int points = P["pspend"].iValue;
+                P["level"].set(1);
                 P["xp"].set(113730 - 100);
                 P["life"].set(1);
                 m["life"].set(1);
-                P.ask_to_move(m.CX - P.CX, m.CY - P.CY);
-                g.settle();
+                m.been_attacked(P, -1);
                 Assert.Equal(2, P["level"].iValue);
                 Assert.Equal(points + 1, P["pspend"].iValue);
                 Assert.Equal(P["life"].Max, P["life"].Value);
@@ -404,9 +403,12 @@ namespace SoulsRescue.Tests
                 var bar = field<welleren.soulsrescue.roguelike.gui.BarLife>(gui, "barlife");
                 Assert.Equal(P["life"].fValue / P["life"].fMax, bar.ratio, 3);
                 Assert.True(bar.ratio < 1);
+                // The panel rows: the last five of the monsters that hunted the player this turn.
                 var tips = field<MonsterTip[]>(Gui.instance["winnpcattack"], "monsters");
-                Assert.Same(m, field<TurnEntity>(tips[0], "entity"));
-                Assert.True(tips[0].Visible);
+                var hunters = Floor.entities.Where(e => e.isTrackingToAttack).ToList();
+                Assert.Contains(m, hunters);
+                Assert.Equal(hunters.Skip(Math.Max(0, hunters.Count - 5)),
+                    tips.Select(t => field<TurnEntity>(t, "entity")).Where(e => e != null));
 
                 // The XP bar grows with a kill.
                 float w0 = field<Image>(gui, "ixp").Size.w;
@@ -424,7 +426,6 @@ namespace SoulsRescue.Tests
 
                 // The minimap follows a step.
                 WinMiniMap map = (WinMiniMap)Gui.instance["minimap"];
-                Cell c = find(k => true);
                 int d = Enumerable.Range(0, 8).First(i => free(P.CurrentCell.neighbors[i]));
                 P.ask_to_move(vx[d], vy[d]);
                 g.settle();

@@ -162,12 +162,12 @@ namespace welleren.soulsrescue.roguelike.gui
             return false;
         }
         /// <summary>
-        /// Each click refills the buttons from the cell, so later indices may already show items
-        /// that moved down and those can be skipped in this pass.
+        /// Each click refills the buttons from the cell and moves the later items down, so the
+        /// buttons are taken from the last one back.
         /// </summary>
         public void loot_all()
         {
-            for (int i = 0; i < buttons.Length; i++)
+            for (int i = buttons.Length - 1; i >= 0; i--)
             {
                 if (buttons[i].Visible && buttons[i].tag != null)
                 {

@@ -378,7 +378,7 @@ namespace welleren.soulsrescue.roguelike.spell
     class BuffLight : Buff
     {
         float light_sz_max = 64;
-        float light_sz_min = 0;
+        float light_sz_min = 32;
         float light_sz = 0;
         float light_sens = 0;
 
