@@ -248,7 +248,7 @@ namespace welleren.soulsrescue.roguelike
                     if (Environment.CommandLine.Contains("debug")) Dungeon.instance.go_up();
                     else
                     {
-                        Troll.scale--; //MUT
+                        Troll.set_scale(Troll.scale - 1);
                         Player.instance.update_scrolling();
                     }
                     break;
@@ -256,7 +256,7 @@ namespace welleren.soulsrescue.roguelike
                     if (Environment.CommandLine.Contains("debug")) Dungeon.instance.go_down();
                     else
                     {
-                        Troll.scale++; //MUT
+                        Troll.set_scale(Troll.scale + 1);
                         Player.instance.update_scrolling();
                     }
                     break;

@@ -18,7 +18,7 @@ namespace SoulsRescue.Tests
     public class ItemTests
     {
         GameFixture g;
-        public ItemTests(GameFixture g) { this.g = g; g.ensure_game(); g.settle(); System.IO.File.AppendAllText("/tmp/w64/probe.txt", "ctor mode=" + Gui.instance.Mode + " cursor=" + ((GuiGame)Gui.instance).CursorItem + " focus=" + Window.WinFocused?.Name + "\n"); }
+        public ItemTests(GameFixture g) { this.g = g; g.ensure_game(); g.settle(); }
 
         Player p { get { return Player.instance; } }
         ItemsList bag { get { return Player.instance.Bag; } }
@@ -379,6 +379,7 @@ namespace SoulsRescue.Tests
             {
                 int step = part<int>(plant, "step_id");
                 if (!stages.Contains(step)) stages.Add(step);
+                p["life"].set(p["life"].Max);
                 g.press(USERINPUT.NEXT_TURN);
                 g.settle();
             }
@@ -425,12 +426,9 @@ namespace SoulsRescue.Tests
             // Without ginseng [E] makes nothing.
             bag.remove("reag_gs", bag.get_qty("reag_gs"));
             g.frames(1);
-            var bcr = part<Button>(win("recipes"), "b_craft");
-            System.IO.File.AppendAllText("/tmp/w64/probe.txt", "gs=" + bag.get_qty("reag_gs") + " vis=" + bcr.Visible + " focus=" + Window.WinFocused.Name + "\n");
             g.press(USERINPUT.MOVE_S);
-            System.IO.File.AppendAllText("/tmp/w64/probe.txt", "gs=" + bag.get_qty("reag_gs") + " vis=" + bcr.Visible + " pots=" + bag.get_qty("pot_heal01") + "\n");
+            Assert.False(part<Button>(win("recipes"), "b_craft").Visible);
             g.press(USERINPUT.INTERACT);
-            System.IO.File.AppendAllText("/tmp/w64/probe.txt", "gs=" + bag.get_qty("reag_gs") + " vis=" + bcr.Visible + " pots=" + bag.get_qty("pot_heal01") + "\n");
             Assert.Equal(pots + 1, bag.get_qty("pot_heal01"));
             Assert.Equal(water - 1, bag.get_qty("bot_water01"));
             close_bag();

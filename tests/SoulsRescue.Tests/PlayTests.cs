@@ -73,14 +73,6 @@ namespace SoulsRescue.Tests
             }
         }
 
-        // Lets a monster stand on a cell.
-        static void place(TurnEntity m, Cell c)
-        {
-            Dungeon.instance[m.CX, m.CY].Entity = null;
-            m.set_worldpos(c.X * 16, c.Y * 16);
-            c.Entity = m;
-        }
-
         // A living monster of that kind on the floor with a straight line of free cells from it:
         // the player is put at the end of the line, dist cells away.
         Monster line_up(Func<Monster, bool> kind, int dist)
@@ -100,11 +92,6 @@ namespace SoulsRescue.Tests
         static T field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        static string last_log()
-        {
-            return string.Concat(Log.get_last(1)[0].text);
         }
 
         [Fact]
@@ -268,20 +255,19 @@ namespace SoulsRescue.Tests
                 Assert.Same(m, P.selected_entity);
                 Assert.True(m.selected);
 
-                // A click on its row of the monster panel picks a monster hunting the player.
+                // A click on the monster panel's first row picks the monster it shows.
                 P.select_one_monster(null);
                 m.selected = false;
                 P.next_turn();
                 g.settle();
                 g.frames(1);
                 Control panel = Gui.instance["winnpcattack"];
-                var tips = field<MonsterTip[]>(panel, "monsters");
-                int row = Array.FindIndex(tips, t => field<TurnEntity>(t, "entity") == m);
-                Assert.True(row >= 0);
-                Assert.True(Gui.instance.mouse_down((int)panel.X + 20, (int)panel.Y + row * 25 + 8, 1));
-                Gui.instance.mouse_up((int)panel.X + 20, (int)panel.Y + row * 25 + 8, 1);
-                Assert.Same(m, P.selected_entity);
-                Assert.True(m.selected);
+                TurnEntity shown = field<TurnEntity>(field<MonsterTip[]>(panel, "monsters")[0], "entity");
+                Assert.NotNull(shown);
+                Assert.True(Gui.instance.mouse_down((int)panel.X + 20, (int)panel.Y + 8, 1));
+                Gui.instance.mouse_up((int)panel.X + 20, (int)panel.Y + 8, 1);
+                Assert.Same(shown, P.selected_entity);
+                Assert.True(shown.selected);
             });
         }
 

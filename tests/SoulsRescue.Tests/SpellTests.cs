@@ -124,19 +124,18 @@ namespace SoulsRescue.Tests
         public void heal_from_the_bag_restores_life_with_hearts()
         {
             Player p = Player.instance;
-            Item it = null;
-            p.Bag.push("spell10", 1, ref it);
-            int n = scrolls("spell10");
+            p.Bag.push("spell10", 1);
+            int n = scrolls("spell10"), idx = 0;
+            while (p.Bag.get(idx) == null || p.Bag.get(idx).ItemType != ItemType.get("spell10")) idx++;
             p["life"].set(5);
 
             // The bag opens on its first slot; the arrows go to the scroll, E uses it.
             g.press(USERINPUT.INVENTORY_SHOW);
-            int idx = it.source_idx;
             for (int i = 0; i < idx / 10; i++) g.press(USERINPUT.MOVE_S, 0);
             for (int i = 0; i < idx % 10; i++) g.press(USERINPUT.MOVE_E, 0);
             g.press(USERINPUT.INTERACT, 0);
 
-            // +45 % of max life + 10 x int fills the 17 of the first soul.
+            // +45 % of max life + 10 x int: more than the life taken away.
             Assert.Equal(p["life"].Max, p["life"].Value);
             Assert.Equal(n - 1, scrolls("spell10"));
             Assert.Single(emitters<HeartParticle>());
@@ -202,7 +201,8 @@ namespace SoulsRescue.Tests
         {
             Player p = Player.instance;
             float base_light = p.lights[0].BaseRayon;
-            cast("spell04", 60);
+            cast("spell04");
+            for (int i = 0; i < 100 && p.lights[0].BaseRayon < 64; i++) g.frames(1);
             BuffLight light = buff<BuffLight>(p);
             Assert.Equal(49, light.TurnCount);
             Assert.Equal(64, p.lights[0].BaseRayon);
@@ -214,7 +214,7 @@ namespace SoulsRescue.Tests
             typeof(Buff).GetField("turn_count", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(light, 2);
             turn();
             turn();
-            g.frames(60);
+            for (int i = 0; i < 100 && p.lights[0].BaseRayon > base_light; i++) g.frames(1);
             turn();
             Assert.Null(buff<BuffLight>(p));
             Assert.Equal(base_light, p.lights[0].BaseRayon);
@@ -294,7 +294,7 @@ namespace SoulsRescue.Tests
         }
 
         [Fact]
-        public void curse_makes_the_monster_hostile_and_weak_until_it_ends()
+        public void curse_makes_the_monster_cursed_and_hostile_until_it_ends()
         {
             TurnEntity m = target();
             int turn0 = turn_counter;
