@@ -88,7 +88,7 @@ namespace SoulsRescue.Tests
         }
 
         // The player beside the first object of kind T on the floor that fits, monsters of the
-        // floor killed so that none gets in the way; returns the object's cell and the step onto it.
+        // floor (boss too) killed so that none gets in the way; returns the object's cell and the step onto it.
         (Cell c, T it, int mx, int my) next_to<T>(int floor, Func<T, bool> fit = null) where T : Interactive
         {
             foreach (var (c, it) in all<T>(floor))
@@ -97,7 +97,7 @@ namespace SoulsRescue.Tests
                 var b = beside(c);
                 if (b == null) continue;
                 go(floor, b.Value.from.X, b.Value.from.Y);
-                Dungeon.instance.kill_em_all(false);
+                Dungeon.instance.kill_em_all();
                 g.frames(2);
                 return (c, it, b.Value.mx, b.Value.my);
             }
@@ -253,7 +253,6 @@ namespace SoulsRescue.Tests
             step(shelf.mx, shelf.my);
             Assert.Equal(1, shelf.it.State);
             Assert.False(shelf.c.PlayerDontPass);
-            back_home();
         }
 
         [Fact]
@@ -271,10 +270,9 @@ namespace SoulsRescue.Tests
                 step(lamp.mx, lamp.my);
                 Assert.Equal(lights, lamp.c.Lights.Count);
             }
-            back_home();
         }
 
-        [Fact(Skip = "passes alone, fails after other tests in the full run: the shared game state is not yet restored")]
+        [Fact]
         public void plates_call_monsters_once_and_shoot_an_arrow_each_time()
         {
             g.ensure_game();
@@ -288,7 +286,19 @@ namespace SoulsRescue.Tests
             step(mob.mx, mob.my);
             Assert.Equal(before, Dungeon.instance.CurrentFloor.entities.Count(e => e["life"].Value > 0));
 
-            var arrow = next_to<Plate>(2, p => field<int>(p, "type_fx") == 2);
+            // A plate whose row holds a plain wall within 10 cells on both sides, with only floor
+            // up to it: whichever side the arrow comes from, it reaches the plate.
+            var arrow = next_to<Plate>(2, p => field<int>(p, "type_fx") == 2 && new[] { -1, 1 }.All(side =>
+            {
+                Cell at = field<Cell>(p, "cell");
+                for (int i = 1; i < 10; i++)
+                {
+                    Cell k = Dungeon.instance[2][at.X + i * side, at.Y];
+                    if (k.wall && !k.any_door) return true;
+                    if (k.any_door || !k.floor) return false;
+                }
+                return false;
+            }));
             for (int i = 0; i < 2; i++)
             {
                 double life = P["life"].Value;
@@ -298,10 +308,9 @@ namespace SoulsRescue.Tests
                 Assert.Empty(P.events_block);
                 step(-arrow.mx, -arrow.my);
             }
-            back_home();
         }
 
-        [Fact(Skip = "fails after other tests in the full run: the shared game state is not yet restored")]
+        [Fact]
         public void floor_trap_takes_a_fifth_of_life_and_rearms_and_detected_traps_are_lit()
         {
             g.ensure_game();
@@ -319,7 +328,6 @@ namespace SoulsRescue.Tests
             new SpellDetectTrap().cast(P, null);
             Assert.True(trap.c.trap_detected);
             Assert.Equal(lights + 1, trap.c.Lights.Count);
-            back_home();
         }
 
         [Fact]
@@ -348,7 +356,7 @@ namespace SoulsRescue.Tests
                     return !c.PlayerDontPass && !c.Deadly && c.interactive_count() == 0;
                 });
                 go(f, trap.c.X, trap.c.Y + 2);
-                Dungeon.instance.kill_em_all(false);
+                Dungeon.instance.kill_em_all();
                 Attribut life = P["life"];
                 life.set(life.Max);
                 double full = life.Value;
@@ -398,7 +406,6 @@ namespace SoulsRescue.Tests
 
             g.press(USERINPUT.INTERACT);
             g.settle();
-            back_home();
         }
 
         [Fact]

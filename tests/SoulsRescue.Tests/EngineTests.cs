@@ -58,8 +58,9 @@ namespace SoulsRescue.Tests
             pf.diag_mode = true;
             Assert.False(pf.path(env, 0, 0, 5, 3, new PathPoint(0, 0), new PathPoint(4, 2)));
             Assert.Empty(pf.result);
-            // A closed door or a creature on the goal: the path still leads onto it.
+            // A closed door or a creature on the goal: the path still leads up to it.
             Assert.True(pf.path(env, 0, 0, 5, 3, new PathPoint(0, 0), new PathPoint(2, 2)));
+            Assert.Equal((1, 1), (pf.result[pf.result.Count - 1].x, pf.result[pf.result.Count - 1].y));
             Assert.False(pf.path(env, 0, 0, 5, 3, new PathPoint(0, 0), new PathPoint(9, 9)));
         }
 

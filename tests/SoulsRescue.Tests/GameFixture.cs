@@ -2,11 +2,13 @@
 // tests press keys through the game's controller, as the input controller does.
 using System;
 using System.IO;
+using System.Reflection;
 using Microsoft.Xna.Framework.Graphics;
 using welleren.troll;
 using welleren.troll.gui;
 using welleren.soulsrescue;
 using welleren.soulsrescue.roguelike;
+using welleren.soulsrescue.roguelike.gui;
 using welleren.soulsrescue.roguelike.life;
 using Xunit;
 
@@ -70,13 +72,18 @@ namespace SoulsRescue.Tests
             frames(5);
         }
 
-        // A game to play in, started once for the tests that need one.
+        // A new game for each test that needs one, so that none sees what another left.
         public void ensure_game()
         {
-            if (Player.instance != null && SceneGame.instance.ingame) return;
-            // The warning of a fresh start is dismissed by any key.
+            // The warning of a fresh start is dismissed by any key; else the menu, and up to
+            // START NEW GAME.
             if (Player.instance == null) press(USERINPUT.MOVE_S);
-            else if (Gui.instance.Mode != 1) press(USERINPUT.MENU_SHOW);
+            else
+            {
+                if (Gui.instance.Mode != 1) press(USERINPUT.MENU_SHOW);
+                FieldInfo cursor = typeof(WinGameMenu).GetField("cursor_id", BindingFlags.NonPublic | BindingFlags.Instance);
+                for (int i = 0; i < 5 && (int)cursor.GetValue(Gui.instance["menu"]) != 0; i++) press(USERINPUT.MOVE_N);
+            }
             new_game();
         }
 

@@ -314,7 +314,7 @@ namespace SoulsRescue.Tests
             Assert.Equal(Troll.param.WindowsWidth, TrollGame.instance.GraphicsDevice.PresentationParameters.BackBufferWidth);
         }
 
-        [Fact(Skip = "passes alone, fails after other tests in the full run: the shared game state is not yet restored")]
+        [Fact]
         public void zoom_keys_and_wheel_rescale_around_the_player_and_stop_at_scale_one_and_f5_toggles_classic()
         {
             int s0 = Troll.scale;

@@ -52,13 +52,13 @@ namespace SoulsRescue.Tests
             P.set_worldpos(c.X * 16, c.Y * 16);
         }
 
-        // On another floor for the body of a test, then back where the player was, healed.
-        void on_floor(int id, System.Action body)
+        // The crypt (floor 1) for the body of a test, then back where the player was, healed.
+        void on_crypt(System.Action body)
         {
             int from = Floor.ID, x = P.CX, y = P.CY;
             try
             {
-                Dungeon.instance.go(id, Dungeon.instance[id].StartX, Dungeon.instance[id].StartY);
+                Dungeon.instance.go(1, Dungeon.instance[1].StartX, Dungeon.instance[1].StartY);
                 g.settle();
                 body();
             }
@@ -178,10 +178,10 @@ namespace SoulsRescue.Tests
         {
             g.ensure_game();
             g.settle();
-            on_floor(1, () =>
+            on_crypt(() =>
             {
-                // An old mummy (melee, always drops coins) next to the player.
-                Monster m = line_up(e => e is MOldMummy, 1);
+                // An unhurt old mummy (melee, always drops coins) next to the player.
+                Monster m = line_up(e => e is MOldMummy && e["life"].Value == e["life"].Max, 1);
                 Assert.NotNull(m);
                 P["life"].set(P["life"].Max);
                 int mx = m.CX, my = m.CY;
@@ -219,7 +219,7 @@ namespace SoulsRescue.Tests
         {
             g.ensure_game();
             g.settle();
-            on_floor(1, () =>
+            on_crypt(() =>
             {
                 Monster m = line_up(e => e is MOldMummy || e is MRat || e is MBlob, 3);
                 Assert.NotNull(m);
@@ -282,7 +282,7 @@ namespace SoulsRescue.Tests
         {
             g.ensure_game();
             g.settle();
-            on_floor(1, () =>
+            on_crypt(() =>
             {
                 Monster m = line_up(e => e is MOldMummy || e is MBlob, 3);
                 Assert.NotNull(m);
@@ -307,7 +307,7 @@ namespace SoulsRescue.Tests
             });
         }
 
-        [Fact(Skip = "passes alone, fails after other tests in the full run: the shared game state is not yet restored")]
+        [Fact]
         public void monsters_chase_melee_shoot_and_keep_distance_with_one_boss_a_floor()
         {
             g.ensure_game();
@@ -315,8 +315,11 @@ namespace SoulsRescue.Tests
             for (int f = 1; f <= Dungeon.LAST_FLOOR_ID; f++)
                 Assert.Single(Dungeon.instance[f].entities.OfType<Monster>(), e => e.Category == 7);
 
-            on_floor(1, () =>
+            on_crypt(() =>
             {
+                // Life enough to outlast the crypt's hunters while they are watched.
+                P["life"].Max = 100000;
+                P["life"].set(100000);
                 // A mummy 3 cells away comes closer, then hits.
                 Monster m = line_up(e => e is MOldMummy, 3);
                 Assert.NotNull(m);
@@ -352,7 +355,7 @@ namespace SoulsRescue.Tests
         {
             g.ensure_game();
             g.settle();
-            on_floor(1, () =>
+            on_crypt(() =>
             {
                 // The blow as the player's attack lands it, on a monster with 1 life left; the
                 // first step is at 113730 xp.
@@ -376,7 +379,7 @@ namespace SoulsRescue.Tests
             g.ensure_game();
             g.settle();
             GuiGame gui = (GuiGame)Gui.instance;
-            on_floor(1, () =>
+            on_crypt(() =>
             {
                 Monster m = line_up(e => e is MOldMummy, 1);
                 Assert.NotNull(m);
@@ -396,14 +399,34 @@ namespace SoulsRescue.Tests
                 Assert.Equal(hunters.Skip(Math.Max(0, hunters.Count - 5)),
                     tips.Select(t => field<TurnEntity>(t, "entity")).Where(e => e != null));
 
-                // The XP bar grows with a kill.
+                // The XP bar grows with a kill, and the log tells of it.
                 float w0 = field<Image>(gui, "ixp").Size.w;
+                int mx = m.CX, my = m.CY;
                 m["life"].set(1);
-                P.ask_to_move(m.CX - P.CX, m.CY - P.CY);
+                P.ask_to_move(mx - P.CX, my - P.CY);
                 g.settle();
                 g.frames(1);
                 Assert.Contains("You kill", string.Concat(Log.get_last(3).SelectMany(l => l.text)));
                 Assert.True(field<Image>(gui, "ixp").Size.w > w0);
+
+                // The item bar shows the loot of the cell stepped on.
+                P.ask_to_move(mx - P.CX, my - P.CY);
+                g.settle();
+                var items = field<welleren.troll.gui.Button[]>(Gui.instance["cellitems"], "buttons");
+                Assert.True(items[0].Visible);
+                Assert.Same(Floor[mx, my].items[0], items[0].tag);
+
+                // Key 1 drinks the heal potion of the shortcut bar's first slot; its count follows.
+                WinShortcut bar1 = (WinShortcut)Gui.instance["winshortcut"];
+                welleren.soulsrescue.roguelike.item.Item pot = null;
+                P.Bag.push("pot_heal01", 2, ref pot);
+                bar1.set_item(0, pot);
+                int pots = P.Bag.get_qty("pot_heal01");
+                P["life"].set(1);
+                g.press(USERINPUT.SHORTCUT_1);
+                Assert.Equal(pots - 1, P.Bag.get_qty("pot_heal01"));
+                Assert.True(P["life"].Value > 1);
+                Assert.Equal((pots - 1).ToString(), field<SupportItem[]>(bar1, "support_item")[0].lqty.Text);
 
                 // A buff shows its icon.
                 P.cast(new SpellShield());

@@ -287,10 +287,12 @@ namespace SoulsRescue.Tests
             turn();
             Assert.True(f[0, 0].force_discovered);
             turn();
-            Assert.Null(buff<BuffSorcererEye>(p));
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++) Assert.False(f[x, y].force_discovered);
+            // The turn after its particles have died, the buff goes.
             until_ended<PEye>();
+            turn();
+            Assert.Null(buff<BuffSorcererEye>(p));
         }
 
         [Fact]
@@ -339,12 +341,15 @@ namespace SoulsRescue.Tests
         public void lightning_strikes_the_target_and_the_player_goes_on()
         {
             TurnEntity m = target();
+            int turn0 = turn_counter;
             cast("spell14");
             List<Emitter> bolt = emitters<PLightning>();
             Assert.Single(bolt);
             Assert.Contains(bolt[0], Dungeon.instance[m.CX, m.CY].Sprites);
             until_ended<PLightning>();
-            Assert.False(Player.instance.NoAction);
+            // Once the bolt has landed, the turn moves on.
+            g.settle();
+            Assert.Equal(turn0 + 1, turn_counter);
             back();
         }
 

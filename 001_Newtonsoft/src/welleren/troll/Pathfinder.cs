@@ -22,7 +22,7 @@ namespace welleren.troll
 		// Allows the four diagonal steps.
 		public bool diag_mode = false;
 
-		// The steps after the start, up to and including the goal.
+		// The steps after the start, up to the goal; a blocked goal is left out (the path ends beside it).
 		public List<PathPoint> result = new List<PathPoint>();
 
 		static int[] vx = { 0, 1, 0, -1, 1, 1, -1, -1 };
@@ -57,6 +57,7 @@ namespace welleren.troll
 				{
 					for (int p = id; p != sy * w + sx; p = parent[p / w, p % w])
 						result.Insert(0, new PathPoint(p % w + x, p / w + y));
+					if (env[gy, gx] != 0) result.RemoveAt(result.Count - 1);
 					return true;
 				}
 				for (int d = 0; d < dirs; d++)

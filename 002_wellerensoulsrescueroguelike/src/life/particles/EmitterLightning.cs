@@ -102,6 +102,9 @@ namespace welleren.soulsrescue.roguelike.life.particles
 
 					if (particles_remained == 0)
 					{
+						// The bolt has landed: the caster is told once.
+						if (!target_touched && on_targettouched != null) on_targettouched(target, from);
+						target_touched = true;
 						stop();
 					}
 					else
