@@ -830,11 +830,9 @@ namespace welleren.soulsrescue.roguelike.zone
             int sec = 0;    // security
             while (deadly_count > 0 && sec < 1000)
             {
-                PointF p = get_wayaround_cell();
-                // PointF looks like a reference type here, so null is tested, but
-                // get_wayaround_cell always returns an object and retries until it finds a cell,
-                // so this branch is not taken.
-                if (p == null)
+                // 1000 tries at most; -1 when no cell fits, and sec counts the miss.
+                PointF p = get_wayaround_cell(null, 1000);
+                if (p.x == -1)
                 {
                     sec++;
                     continue;
@@ -849,8 +847,8 @@ namespace welleren.soulsrescue.roguelike.zone
             deadly_count = 5;
             while (deadly_count > 0 && sec < 1000)
             {
-                PointF p = get_wayaround_cell();
-                if (p == null)
+                PointF p = get_wayaround_cell(null, 1000);
+                if (p.x == -1)
                 {
                     sec++;
                     continue;
@@ -867,8 +865,8 @@ namespace welleren.soulsrescue.roguelike.zone
             deadly_count = 10;
             while (deadly_count > 0 && sec < 1000)
             {
-                PointF p = get_wayaround_cell();
-                if (p == null)
+                PointF p = get_wayaround_cell(null, 1000);
+                if (p.x == -1)
                 {
                     sec++;
                     continue;
