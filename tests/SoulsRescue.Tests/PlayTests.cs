@@ -73,14 +73,22 @@ namespace SoulsRescue.Tests
             }
         }
 
-        // A living monster of that kind on the floor with a straight line of free cells from it:
-        // the player is put at the end of the line, dist cells away.
-        Monster line_up(Func<Monster, bool> kind, int dist)
+        // Life enough to outlast the crypt's hunters while a test watches them.
+        void tough()
+        {
+            P["life"].Max = 100000;
+            P["life"].set(100000);
+        }
+
+        // A living monster of that kind on the floor with a straight or diagonal line of free cells
+        // from it: the player is put at the end of the line, dist cells away. With room_behind, the
+        // cell behind the monster is free too, for it to step back.
+        Monster line_up(Func<Monster, bool> kind, int dist, bool room_behind = false)
         {
             foreach (Monster m in Floor.entities.OfType<Monster>().Where(e => e["life"].Value > 0 && kind(e)))
-                for (int d = 0; d < 4; d++)
+                for (int d = 0; d < 8; d++)
                 {
-                    bool ok = true;
+                    bool ok = !room_behind || free(Floor[m.CX - vx[d], m.CY - vy[d]]);
                     for (int k = 1; k <= dist && ok; k++) ok = free(Floor[m.CX + vx[d] * k, m.CY + vy[d] * k]);
                     if (!ok) continue;
                     put(Floor[m.CX + vx[d] * dist, m.CY + vy[d] * dist]);
@@ -221,6 +229,7 @@ namespace SoulsRescue.Tests
             g.settle();
             on_crypt(() =>
             {
+                tough();
                 Monster m = line_up(e => e is MOldMummy || e is MRat || e is MBlob, 3);
                 Assert.NotNull(m);
                 g.frames(2);
@@ -284,6 +293,7 @@ namespace SoulsRescue.Tests
             g.settle();
             on_crypt(() =>
             {
+                tough();
                 Monster m = line_up(e => e is MOldMummy || e is MBlob, 3);
                 Assert.NotNull(m);
                 P.select_one_monster(m);
@@ -295,7 +305,7 @@ namespace SoulsRescue.Tests
                 g.settle();
 
                 // Beyond the bow's range (dexterity 5: 66 px, 4 cells) the arrow falls short.
-                Monster far = line_up(e => !(e is MPriest), 6);
+                Monster far = line_up(e => !(e is MPriest), 5);
                 Assert.NotNull(far);
                 P.select_one_monster(far);
                 mlife = far["life"].Value;
@@ -317,9 +327,7 @@ namespace SoulsRescue.Tests
 
             on_crypt(() =>
             {
-                // Life enough to outlast the crypt's hunters while they are watched.
-                P["life"].Max = 100000;
-                P["life"].set(100000);
+                tough();
                 // A mummy 3 cells away comes closer, then hits.
                 Monster m = line_up(e => e is MOldMummy, 3);
                 Assert.NotNull(m);
@@ -341,7 +349,7 @@ namespace SoulsRescue.Tests
                 g.settle();
 
                 // A priest next to the player steps away.
-                Monster pr = line_up(e => e is MPriest, 1);
+                Monster pr = line_up(e => e is MPriest, 1, true);
                 Assert.NotNull(pr);
                 P.next_turn();
                 Assert.Equal(Action_Type.move, pr.CurrentAction.type);
@@ -381,6 +389,7 @@ namespace SoulsRescue.Tests
             GuiGame gui = (GuiGame)Gui.instance;
             on_crypt(() =>
             {
+                tough();
                 Monster m = line_up(e => e is MOldMummy, 1);
                 Assert.NotNull(m);
                 P["life"].set(P["life"].Max);
