@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using welleren.troll;
 using welleren.troll.gui;
@@ -15,6 +14,7 @@ using welleren.soulsrescue.roguelike.zone;
 using welleren.soulsrescue.roguelike.zone.interactive;
 using welleren.soulsrescue.roguelike.zone.traps;
 using Xunit;
+using static SoulsRescue.Tests.GameFixture;
 
 namespace SoulsRescue.Tests
 {
@@ -122,11 +122,6 @@ namespace SoulsRescue.Tests
                 }
             }
             return false;
-        }
-
-        static T field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
         // Back on the entrance floor, on a free cell, buffs worn off.

@@ -50,6 +50,12 @@ namespace SoulsRescue.Tests
             frames(2);
         }
 
+        // A private field of one of the game's objects (windows keep their controls to themselves).
+        public static T field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
         public void frames(int n)
         {
             for (int i = 0; i < n; i++) game.RunOneFrame();

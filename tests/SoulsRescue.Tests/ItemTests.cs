@@ -1,6 +1,5 @@
 // Items, bag, equipment, shortcuts and crafting (issue 9): each job through keys and clicks as the
 // player gives them, in the running game.
-using System.Reflection;
 using welleren.troll;
 using welleren.troll.gui;
 using welleren.soulsrescue.roguelike;
@@ -11,6 +10,7 @@ using welleren.soulsrescue.roguelike.life.deployable;
 using welleren.soulsrescue.roguelike.life.plant;
 using welleren.soulsrescue.roguelike.zone;
 using Xunit;
+using static SoulsRescue.Tests.GameFixture;
 
 namespace SoulsRescue.Tests
 {
@@ -25,12 +25,6 @@ namespace SoulsRescue.Tests
         Cell here { get { return Dungeon.instance[Player.instance.CX, Player.instance.CY]; } }
         GuiGame gui { get { return (GuiGame)Gui.instance; } }
         Window win(string name) { return (Window)Gui.instance[name]; }
-
-        // A private control of a window (the windows keep their buttons and slots to themselves).
-        static T part<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
 
         // A click in the middle of a control, as the input controller hands it on (1 left, 4 right).
         void click(Control c, int button = 1)
@@ -56,12 +50,12 @@ namespace SoulsRescue.Tests
         {
             g.press(USERINPUT.INVENTORY_SHOW);
             g.frames(10);
-            return part<ItemsListUI>(win("inventory"), "list_slots");
+            return field<ItemsListUI>(win("inventory"), "list_slots");
         }
 
         void select(string key)
         {
-            part<ItemsListUI>(win("inventory"), "list_slots").select_byid(slot_of(key));
+            field<ItemsListUI>(win("inventory"), "list_slots").select_byid(slot_of(key));
             g.frames(1);
         }
 
@@ -84,7 +78,7 @@ namespace SoulsRescue.Tests
             ((WinCellItems)Gui.instance["cellitems"]).get_from_cell();
 
             // The first button of the bar, then E for the next, then L for all the others.
-            Button[] bar = part<Button[]>(Gui.instance["cellitems"], "buttons");
+            Button[] bar = field<Button[]>(Gui.instance["cellitems"], "buttons");
             Item first = (Item)bar[0].tag;
             click(bar[0]);
             Assert.DoesNotContain(first, here.items);
@@ -139,7 +133,7 @@ namespace SoulsRescue.Tests
             bag.push("reag_ga", 3);
             bag.push("reag_mr", 1);
             ItemsListUI list = open_bag();
-            SlotButton[] slots = part<SlotButton[]>(list, "slots");
+            SlotButton[] slots = field<SlotButton[]>(list, "slots");
             int ga = slot_of("reag_ga"), mr = slot_of("reag_mr");
             int qty = bag.get(ga).Qty;
 
@@ -168,7 +162,7 @@ namespace SoulsRescue.Tests
             // A-Z packs the bag from the first slot, ingredients first.
             click(slots[ga], 4);
             click(slots[49]);
-            click(part<Control>(win("inventory"), "b_az"));
+            click(field<Control>(win("inventory"), "b_az"));
             Assert.Null(bag.get(49));
             Assert.Equal(ItemDesc.ItemType.ingredient, bag.get(0).ItemType.ItemDesc.item_type);
             int n = 0;
@@ -192,7 +186,7 @@ namespace SoulsRescue.Tests
             bag.push("recipe_spell14", 1);
             bag.push("lamp00", 1);
             open_bag();
-            Button action = part<Button>(win("inventory"), "bAction");
+            Button action = field<Button>(win("inventory"), "bAction");
 
             // A potion adds 50 life up to the maximum and is used up.
             p["life"].set(1);
@@ -248,7 +242,7 @@ namespace SoulsRescue.Tests
             Assert.Equal(0, bag.get_qty("reag_ss"));
             Assert.Contains(stack, here.items);
             Assert.Equal(ss, stack.Qty);
-            Assert.Contains(stack, System.Array.ConvertAll(part<Button[]>(Gui.instance["cellitems"], "buttons"), b => (Item)b.tag));
+            Assert.Contains(stack, System.Array.ConvertAll(field<Button[]>(Gui.instance["cellitems"], "buttons"), b => (Item)b.tag));
 
             // One unit becomes scrap (quality 0 gives 1); scrap itself has no Recycle.
             select("reag_mr");
@@ -256,7 +250,7 @@ namespace SoulsRescue.Tests
             Assert.Equal(mr - 1, bag.get_qty("reag_mr"));
             Assert.Equal(scrap + 1, bag.get_qty("scrap"));
             select("scrap");
-            Assert.False(part<Button>(win("inventory"), "bRecycle").Visible);
+            Assert.False(field<Button>(win("inventory"), "bRecycle").Visible);
             g.press(USERINPUT.WAIT_LONG);
             Assert.Equal(scrap + 1, bag.get_qty("scrap"));
             close_bag();
@@ -270,15 +264,15 @@ namespace SoulsRescue.Tests
             bag.push("wps0_05_Q3", 1);
             bag.push("armor05_Q3", 1);
             Item old_weapon = p.EquippedWeapon, old_armor = p.EquippedArmor;
-            SupportItem[] gear = part<SupportItem[]>(Gui.instance["winshortcut"], "support_weapon");
+            SupportItem[] gear = field<SupportItem[]>(Gui.instance["winshortcut"], "support_weapon");
             ItemsListUI list = open_bag();
-            SlotButton[] slots = part<SlotButton[]>(list, "slots");
+            SlotButton[] slots = field<SlotButton[]>(list, "slots");
 
             // The Equip button: the new weapon leaves the bag, the old one comes back, attack changes.
             double atk = p["atk"].Value;
             select("wps0_05_Q3");
             Item weapon = list.SelectedItem;
-            click(part<Button>(win("inventory"), "bAction"));
+            click(field<Button>(win("inventory"), "bAction"));
             Assert.Same(weapon, p.EquippedWeapon);
             Assert.Same(weapon, gear[0].Item);
             Assert.Equal(-1, slot_of("wps0_05_Q3"));
@@ -323,7 +317,7 @@ namespace SoulsRescue.Tests
             bag.push("pot_heal01", 3);
             bag.push("bot_water01", 1);
             WinShortcut bar = (WinShortcut)Gui.instance["winshortcut"];
-            SupportItem[] slots = part<SupportItem[]>(bar, "support_item");
+            SupportItem[] slots = field<SupportItem[]>(bar, "support_item");
             ItemType pot = ItemType.get("pot_heal01");
             ItemsListUI list = open_bag();
 
@@ -338,7 +332,7 @@ namespace SoulsRescue.Tests
 
             // Dragged from the bag onto slot 6: the slot shows it, the bag keeps it.
             int pots = bag.get_qty("pot_heal01");
-            click(part<SlotButton[]>(list, "slots")[slot_of("pot_heal01")]);
+            click(field<SlotButton[]>(list, "slots")[slot_of("pot_heal01")]);
             click(slots[5]);
             Assert.Null(gui.CursorItem);
             Assert.Same(pot, bar.get_type(5));
@@ -377,13 +371,13 @@ namespace SoulsRescue.Tests
             System.Collections.Generic.List<int> stages = new System.Collections.Generic.List<int>();
             for (int t = 0; t < 20 && plant.get_loot() == null; t++)
             {
-                int step = part<int>(plant, "step_id");
+                int step = field<int>(plant, "step_id");
                 if (!stages.Contains(step)) stages.Add(step);
                 p["life"].set(p["life"].Max);
                 g.press(USERINPUT.NEXT_TURN);
                 g.settle();
             }
-            stages.Add(part<int>(plant, "step_id"));
+            stages.Add(field<int>(plant, "step_id"));
             Assert.Equal(new[] { 0, 1, 2, 3 }, stages);
             Assert.Contains(plant.get_loot(), here.items);
 
@@ -427,7 +421,7 @@ namespace SoulsRescue.Tests
             bag.remove("reag_gs", bag.get_qty("reag_gs"));
             g.frames(1);
             g.press(USERINPUT.MOVE_S);
-            Assert.False(part<Button>(win("recipes"), "b_craft").Visible);
+            Assert.False(field<Button>(win("recipes"), "b_craft").Visible);
             g.press(USERINPUT.INTERACT);
             Assert.Equal(pots + 1, bag.get_qty("pot_heal01"));
             Assert.Equal(water - 1, bag.get_qty("bot_water01"));
@@ -463,7 +457,7 @@ namespace SoulsRescue.Tests
             Assert.Equal(cons + 1, p["cons"].Value);
             Assert.Equal(0, p["pspend"].Value);
             Assert.True(p["life"].Max > life);
-            Assert.False(part<ButtonImage[]>(win("hero"), "button_plus")[9].Visible);
+            Assert.False(field<ButtonImage[]>(win("hero"), "button_plus")[9].Visible);
             close_bag();
         }
 
@@ -480,10 +474,10 @@ namespace SoulsRescue.Tests
             Assert.Equal(3, Gui.instance.Mode);
 
             // From the craft window's own bag onto the tool and item slots.
-            SlotButton[] own_bag = part<SlotButton[]>(part<ItemsListUI>(part<WinInventory>(craft, "wininventory"), "list_slots"), "slots");
-            SlotButton[] tools = part<SlotButton[]>(craft, "stools"), items = part<SlotButton[]>(craft, "sitems");
-            Button[] runes = part<Button[]>(craft, "srunes");
-            Button create = part<Button>(craft, "bcreate");
+            SlotButton[] own_bag = field<SlotButton[]>(field<ItemsListUI>(field<WinInventory>(craft, "wininventory"), "list_slots"), "slots");
+            SlotButton[] tools = field<SlotButton[]>(craft, "stools"), items = field<SlotButton[]>(craft, "sitems");
+            Button[] runes = field<Button[]>(craft, "srunes");
+            Button create = field<Button>(craft, "bcreate");
             click(own_bag[slot_of("tool_scroll01")]);
             click(tools[0]);
             click(own_bag[slot_of("tool_pen01")]);
@@ -507,7 +501,7 @@ namespace SoulsRescue.Tests
             Assert.Equal(scrolls - 1, bag.get_qty("tool_scroll01"));
             Assert.Equal(ash - 1, bag.get_qty("reag_sa"));
 
-            click(part<Button>(craft, "breset"));
+            click(field<Button>(craft, "breset"));
             Assert.Null(tools[0].Item);
             Assert.Null(items[0].Item);
 

@@ -1,7 +1,6 @@
 // Moving, fighting, monsters, HUD and death, played through the game's own classes.
 using System;
 using System.Linq;
-using System.Reflection;
 using welleren.troll;
 using welleren.troll.gui;
 using welleren.soulsrescue.roguelike;
@@ -10,6 +9,7 @@ using welleren.soulsrescue.roguelike.life;
 using welleren.soulsrescue.roguelike.spell;
 using welleren.soulsrescue.roguelike.zone;
 using Xunit;
+using static SoulsRescue.Tests.GameFixture;
 
 namespace SoulsRescue.Tests
 {
@@ -52,25 +52,12 @@ namespace SoulsRescue.Tests
             P.set_worldpos(c.X * 16, c.Y * 16);
         }
 
-        // The crypt (floor 1) for the body of a test, then back where the player was, healed.
+        // The crypt (floor 1) for the body of a test.
         void on_crypt(System.Action body)
         {
-            int from = Floor.ID, x = P.CX, y = P.CY;
-            try
-            {
-                Dungeon.instance.go(1, Dungeon.instance[1].StartX, Dungeon.instance[1].StartY);
-                g.settle();
-                body();
-            }
-            finally
-            {
-                g.settle();
-                P.select_one_monster(null);
-                P.selected_entity = null;
-                Dungeon.instance.go(from, x, y);
-                P["life"].set(P["life"].Max);
-                g.frames(2);
-            }
+            Dungeon.instance.go(1, Dungeon.instance[1].StartX, Dungeon.instance[1].StartY);
+            g.settle();
+            body();
         }
 
         // Life enough to outlast the crypt's hunters while a test watches them.
@@ -85,8 +72,9 @@ namespace SoulsRescue.Tests
         // cell behind the monster is free too, for it to step back.
         Monster line_up(Func<Monster, bool> kind, int dist, bool room_behind = false)
         {
-            foreach (Monster m in Floor.entities.OfType<Monster>().Where(e => e["life"].Value > 0 && kind(e)))
-                for (int d = 0; d < 8; d++)
+            // Straight lines first, on any monster, then diagonals.
+            for (int d = 0; d < 8; d++)
+                foreach (Monster m in Floor.entities.OfType<Monster>().Where(e => e["life"].Value > 0 && kind(e)))
                 {
                     bool ok = !room_behind || free(Floor[m.CX - vx[d], m.CY - vy[d]]);
                     for (int k = 1; k <= dist && ok; k++) ok = free(Floor[m.CX + vx[d] * k, m.CY + vy[d] * k]);
@@ -95,11 +83,6 @@ namespace SoulsRescue.Tests
                     return m;
                 }
             return null;
-        }
-
-        static T field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
         [Fact]

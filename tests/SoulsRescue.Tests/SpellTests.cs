@@ -22,25 +22,11 @@ namespace SoulsRescue.Tests
     public class SpellTests
     {
         GameFixture g;
-        int z0, x0, y0;
         public SpellTests(GameFixture g)
         {
             this.g = g;
             g.ensure_game();
             g.settle();
-            z0 = Dungeon.instance.CurrentFloor.ID; x0 = Player.instance.CX; y0 = Player.instance.CY;
-        }
-
-        // Back where the test started.
-        void back() { Dungeon.instance.go(z0, x0, y0); }
-
-        // A monster angered by a spell is finished off, as the F12 debug key does, so that it
-        // bites in no later test.
-        void finish(TurnEntity m)
-        {
-            m["life"].set(0);
-            m.been_attacked(Player.instance, -1);
-            g.frames(2);
         }
 
         // A scroll of the spell in the bag, put on shortcut slot 8 and used with key 8; no frame
@@ -193,7 +179,6 @@ namespace SoulsRescue.Tests
             Assert.Equal("No new trap detected!", Log.get_last(1)[0].text[0]);
             Assert.Equal(markers, emitters<PDetectTrap>().Count);
             Assert.Equal(lights + 1, trap.Lights.Count);
-            back();
         }
 
         [Fact]
@@ -241,8 +226,6 @@ namespace SoulsRescue.Tests
             Assert.True(m["life"].Value < life0);
             Assert.Equal(0, scrolls("spell06"));
             until_ended<PMissileFire>();
-            if (m["life"].Value > 0) finish(m);
-            back();
         }
 
         [Fact]
@@ -312,8 +295,6 @@ namespace SoulsRescue.Tests
             Assert.False(mon.cursed);
             until_ended<PCurse>();
             Assert.Null(buff<BuffCurse>(m));
-            finish(m);
-            back();
         }
 
         [Fact]
@@ -333,8 +314,6 @@ namespace SoulsRescue.Tests
             until_ended<PPoison>();
             Assert.Null(buff<BuffPoison>(m));
             until_ended<PMissilePoison>();
-            finish(m);
-            back();
         }
 
         [Fact]
@@ -350,7 +329,6 @@ namespace SoulsRescue.Tests
             // Once the bolt has landed, the turn moves on.
             g.settle();
             Assert.Equal(turn0 + 1, turn_counter);
-            back();
         }
 
         [Fact]

@@ -30,7 +30,8 @@ namespace welleren.troll
 
 		/// <summary>
 		/// env is indexed [y, x] from the window's corner (x, y) of size w by h; from and to are in
-		/// map coordinates. The goal may itself be blocked (a door, an entity): it is still reached.
+		/// map coordinates. The goal may itself be blocked (a door, an entity): it still counts as reached,
+		/// the path ending beside it.
 		/// </summary>
 		public bool path(int[,] env, int x, int y, int w, int h, PathPoint from, PathPoint to)
 		{
