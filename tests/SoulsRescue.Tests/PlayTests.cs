@@ -60,11 +60,13 @@ namespace SoulsRescue.Tests
             body();
         }
 
-        // Life enough to outlast the crypt's hunters while a test watches them.
+        // Life enough to outlast the crypt's hunters while a test watches them: constitution, as
+        // each turn's calcul_me recomputes the life maximum from it.
         void tough()
         {
-            P["life"].Max = 100000;
-            P["life"].set(100000);
+            P["cons"].add_bonus(50);
+            P.calcul_me();
+            P["life"].set(P["life"].Max);
         }
 
         // A living monster of that kind on the floor with a straight or diagonal line of free cells
