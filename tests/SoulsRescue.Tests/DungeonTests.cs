@@ -228,7 +228,10 @@ namespace SoulsRescue.Tests
         public void a_plate_brings_a_chest_that_a_bump_opens_on_its_loot_and_a_bump_smashes_a_shelf()
         {
             g.ensure_game();
-            var plate = next_to<Plate>(1, p => field<int>(p, "type_fx") == 0);
+            // A chest plate on the first floor below that has one within reach (each plate's kind
+            // is drawn at random).
+            int f = Enumerable.Range(1, 4).First(k => all<Plate>(k).Any(x => field<int>(x.it, "type_fx") == 0 && beside(x.c) != null));
+            var plate = next_to<Plate>(f, p => field<int>(p, "type_fx") == 0);
             step(plate.mx, plate.my);
             Assert.Equal((plate.c.X, plate.c.Y), (P.CX, P.CY));
             var chest = plate.c.neighbor_list.SelectMany(n => n.get_interactive().OfType<Chest>().Select(ch => (n, ch))).Single();

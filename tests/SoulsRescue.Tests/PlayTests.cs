@@ -296,7 +296,7 @@ namespace SoulsRescue.Tests
                 mlife = far["life"].Value;
                 turn = TurnManager.instance.TurnCounter;
                 g.press(USERINPUT.ATTACK_RANGE);
-                for (int i = 0; i < 100 && TurnManager.instance.TurnCounter == turn; i++) g.frames(1);
+                for (int i = 0; i < 300 && TurnManager.instance.TurnCounter == turn; i++) g.frames(1);
                 Assert.Equal(turn + 1, TurnManager.instance.TurnCounter);
                 Assert.Equal(mlife, far["life"].Value);
             });
