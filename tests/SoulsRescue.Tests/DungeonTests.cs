@@ -284,19 +284,22 @@ namespace SoulsRescue.Tests
             step(mob.mx, mob.my);
             Assert.Equal(before, Dungeon.instance.CurrentFloor.entities.Count(e => e["life"].Value > 0));
 
-            // A plate whose row holds a plain wall within 10 cells on both sides, with only floor
-            // up to it: whichever side the arrow comes from, it reaches the plate.
-            var arrow = next_to<Plate>(2, p => field<int>(p, "type_fx") == 2 && new[] { -1, 1 }.All(side =>
+            // A plate whose row holds a plain wall within 10 cells on both sides, with only open
+            // floor up to it (no door, no decoration that stops a missile): whichever side the
+            // arrow comes from, it reaches the plate. Taken on the first floor below that has one.
+            Func<Plate, bool> walled = p => field<int>(p, "type_fx") == 2 && new[] { -1, 1 }.All(side =>
             {
                 Cell at = field<Cell>(p, "cell");
                 for (int i = 1; i < 10; i++)
                 {
-                    Cell k = Dungeon.instance[2][at.X + i * side, at.Y];
+                    Cell k = Dungeon.instance[at.Z][at.X + i * side, at.Y];
                     if (k.wall && !k.any_door) return true;
-                    if (k.any_door || !k.floor) return false;
+                    if (k.any_door || !k.floor || k.MonsterDontPassWOEntities) return false;
                 }
                 return false;
-            }));
+            });
+            int f = Enumerable.Range(1, 4).First(k => all<Plate>(k).Any(x => walled(x.it) && beside(x.c) != null));
+            var arrow = next_to<Plate>(f, walled);
             for (int i = 0; i < 2; i++)
             {
                 double life = P["life"].Value;
