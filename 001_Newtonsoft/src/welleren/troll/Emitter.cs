@@ -167,10 +167,10 @@ namespace welleren.troll
             draw_particles(projection, blend_state);
         }
 
-        //light pass: the particles are written as they are, without blending
+        //light pass: the particles add their light whatever the emitter's blend (one faded to black adds none)
         public void draw_opaque(Matrix projection)
         {
-            draw_particles(projection, BlendState.Opaque);
+            draw_particles(projection, BlendState.Additive);
         }
 
         private void draw_particles(Matrix projection, BlendState blend_state)
