@@ -87,21 +87,23 @@ namespace SoulsRescue.Tests
             return null;
         }
 
-        // The player beside the first object of kind T on the floor that fits, monsters of the
-        // floor (boss too) killed so that none gets in the way; returns the object's cell and the step onto it.
+        // The player beside the first object of kind T that fits, on the floor or else on the first
+        // floor below that has one (each floor's objects are drawn at random), monsters of that floor
+        // (boss too) killed so that none gets in the way; returns the object's cell and the step onto it.
         (Cell c, T it, int mx, int my) next_to<T>(int floor, Func<T, bool> fit = null) where T : Interactive
         {
-            foreach (var (c, it) in all<T>(floor))
-            {
-                if (fit != null && !fit(it)) continue;
-                var b = beside(c);
-                if (b == null) continue;
-                go(floor, b.Value.from.X, b.Value.from.Y);
-                Dungeon.instance.kill_em_all();
-                g.frames(2);
-                return (c, it, b.Value.mx, b.Value.my);
-            }
-            throw new Exception("no " + typeof(T).Name + " to reach on floor " + floor);
+            for (int f = floor; f < Dungeon.instance.floors.Count; f++)
+                foreach (var (c, it) in all<T>(f))
+                {
+                    if (fit != null && !fit(it)) continue;
+                    var b = beside(c);
+                    if (b == null) continue;
+                    go(f, b.Value.from.X, b.Value.from.Y);
+                    Dungeon.instance.kill_em_all();
+                    g.frames(2);
+                    return (c, it, b.Value.mx, b.Value.my);
+                }
+            throw new Exception("no " + typeof(T).Name + " to reach from floor " + floor);
         }
 
         // Whether b is reached from a through floor and door cells.
@@ -228,10 +230,7 @@ namespace SoulsRescue.Tests
         public void a_plate_brings_a_chest_that_a_bump_opens_on_its_loot_and_a_bump_smashes_a_shelf()
         {
             g.ensure_game();
-            // A chest plate on the first floor below that has one within reach (each plate's kind
-            // is drawn at random).
-            int f = Enumerable.Range(1, 4).First(k => all<Plate>(k).Any(x => field<int>(x.it, "type_fx") == 0 && beside(x.c) != null));
-            var plate = next_to<Plate>(f, p => field<int>(p, "type_fx") == 0);
+            var plate = next_to<Plate>(1, p => field<int>(p, "type_fx") == 0);
             step(plate.mx, plate.my);
             Assert.Equal((plate.c.X, plate.c.Y), (P.CX, P.CY));
             var chest = plate.c.neighbor_list.SelectMany(n => n.get_interactive().OfType<Chest>().Select(ch => (n, ch))).Single();
@@ -286,7 +285,7 @@ namespace SoulsRescue.Tests
 
             // A plate whose row holds a plain wall within 10 cells on both sides, with only open
             // floor up to it (no door, no decoration that stops a missile): whichever side the
-            // arrow comes from, it reaches the plate. Taken on the first floor below that has one.
+            // arrow comes from, it reaches the plate.
             Func<Plate, bool> walled = p => field<int>(p, "type_fx") == 2 && new[] { -1, 1 }.All(side =>
             {
                 Cell at = field<Cell>(p, "cell");
@@ -298,8 +297,7 @@ namespace SoulsRescue.Tests
                 }
                 return false;
             });
-            int f = Enumerable.Range(1, 4).First(k => all<Plate>(k).Any(x => walled(x.it) && beside(x.c) != null));
-            var arrow = next_to<Plate>(f, walled);
+            var arrow = next_to<Plate>(1, walled);
             for (int i = 0; i < 2; i++)
             {
                 double life = P["life"].Value;
