@@ -87,6 +87,17 @@ namespace SoulsRescue.Tests
             return null;
         }
 
+        // Every other monster of the floor dead (no xp given), so that none gets between the
+        // player and m, shoots or logs while a test watches them.
+        void alone_with(Monster m)
+        {
+            foreach (Monster e in Floor.entities.OfType<Monster>().Where(e => e != m && e["life"].Value > 0))
+            {
+                e["life"].set(0);
+                e.check_life();
+            }
+        }
+
         [Fact]
         public void steps_straight_and_diagonal_and_a_wall_stops_the_step()
         {
@@ -176,6 +187,7 @@ namespace SoulsRescue.Tests
                 // An unhurt old mummy (melee, always drops coins) next to the player.
                 Monster m = line_up(e => e is MOldMummy && e["life"].Value == e["life"].Max, 1);
                 Assert.NotNull(m);
+                alone_with(m);
                 P["life"].set(P["life"].Max);
                 int mx = m.CX, my = m.CY;
                 int dx = m.CX - P.CX, dy = m.CY - P.CY;
@@ -292,6 +304,7 @@ namespace SoulsRescue.Tests
                 // Beyond the bow's range (dexterity 5: 66 px, 4 cells) the arrow falls short.
                 Monster far = line_up(e => !(e is MPriest), 5);
                 Assert.NotNull(far);
+                alone_with(far);
                 P.select_one_monster(far);
                 mlife = far["life"].Value;
                 turn = TurnManager.instance.TurnCounter;
@@ -442,6 +455,9 @@ namespace SoulsRescue.Tests
             g.ensure_game();
             g.settle();
             Dungeon.instance.go(1, Dungeon.instance[1].StartX, Dungeon.instance[1].StartY);
+            g.settle();
+            // no monster to act or log while the player dies
+            Dungeon.instance.kill_em_all();
             g.settle();
             // A free cell beside a lava or fire tile; the step onto the tile kills.
             Cell t = Enumerable.Range(0, 128 * 128).Select(i => Floor[i % 128, i / 128])
