@@ -371,6 +371,14 @@ namespace SoulsRescue.Tests
             g.frames(2);
             g.press(USERINPUT.DEBUG);
             Assert.False(Gui.instance["windebug"].Visible);
+
+            // F3 twice over the menu: the menu still answers its keys.
+            menu_row("CONTINUE");
+            g.press(USERINPUT.DEBUG);
+            g.press(USERINPUT.DEBUG);
+            g.press(USERINPUT.MOVE_S);
+            Assert.True(lit(row("OPTIONS")));
+            Assert.Equal(1, Gui.instance.Mode);
         }
 
         [Fact]

@@ -13,6 +13,7 @@ namespace welleren.soulsrescue.roguelike.gui
         public WinDebug() : base(true)
         {
             Title = "";
+            mode_system = false;
             Name = "windebug";
             Location = new PointF(Troll.UIWidth - 128 - 100, 0);
             Size = new SizeF(128, 160);
