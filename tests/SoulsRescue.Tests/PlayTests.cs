@@ -456,7 +456,7 @@ namespace SoulsRescue.Tests
             g.settle();
             Dungeon.instance.go(1, Dungeon.instance[1].StartX, Dungeon.instance[1].StartY);
             g.settle();
-            // no monster to act or log while the player dies
+            // No monster to act or log while the player dies.
             Dungeon.instance.kill_em_all();
             g.settle();
             // A free cell beside a lava or fire tile; the step onto the tile kills.
