@@ -46,10 +46,14 @@ namespace SoulsRescue.Tests
             return null;
         }
 
-        // Puts the player on a cell, as a teleport does.
+        // Puts the player on a cell, as a teleport does: its room opened (an arrow shot from a
+        // hidden cell is never updated) and the cells' entity slots set again, as the teleport's
+        // closing turn sets them (the old cell kept the player, and his own arrow hit him there).
         void put(Cell c)
         {
-            P.set_worldpos(c.X * 16, c.Y * 16);
+            Dungeon.instance.go(Floor.ID, c.X, c.Y);
+            Floor.assign_entity();
+            Floor[c.X, c.Y].Entity = P;
         }
 
         // The crypt (floor 1) for the body of a test.
