@@ -230,10 +230,13 @@ namespace welleren.troll
 				int i_model = a - start_at;
 				SpriteModel s_model = char_model[i_model];
 				var add_ = true;
-				// Glyphs outside the box are skipped and leave null slots in chars, but the pen
-				// still advances past them.
-				if (mx + s_model.W > bx + mw) add_ = false;
-				if (mx + s_model.W < bx) add_ = false;
+				// With text_limit and a box width, glyphs outside the box are skipped and leave null
+				// slots in chars, but the pen still advances past them.
+				if (text_limit && mw > 0)
+				{
+					if (mx + s_model.W > bx + mw) add_ = false;
+					if (mx + s_model.W < bx) add_ = false;
+				}
 
 				if (add_)
 				{

@@ -119,13 +119,15 @@ namespace welleren.troll
         private void update_keyboard(){
             KeyboardState keys_state = Keyboard.GetState();
             // Only bound keys are checked, so unbound keys never raise events.
-            foreach(Keys key in key_events.Keys){
+            // A snapshot of the keys, so a handler may clear or bind; keys it unbound are passed over.
+            foreach(Keys key in new List<Keys>(key_events.Keys)){
+                if (!key_events.ContainsKey(key)) continue;
                 old_key_state[key] = key_state[key];
                 key_state[key] = keys_state[key] == KeyState.Down;
                 // old_keys_state defaults to every key up, so a key held at start raises a press
                 // on the first poll.
                 if(action_pressed != null && keys_state[key] == KeyState.Down && old_keys_state[key] == KeyState.Up){
-                    foreach (int code in key_events[key]) action_pressed(code);
+                    foreach (int code in key_events[key]) action_pressed?.Invoke(code);
                 }
                 // action_down fires on every update while the key is held, not only on the edge.
                 if (action_down != null && keys_state[key] == KeyState.Down){
@@ -190,80 +192,78 @@ namespace welleren.troll
             // Trigger travel needed for a press. Triggers run from 0 to 1.
             float threshold2 = 0.75f;
 
-            foreach(GamePadElement gpe in gp_events.Keys){
+            foreach(GamePadElement gpe in new List<GamePadElement>(gp_events.Keys)){
+                if (!gp_events.ContainsKey(gpe)) continue;
                 switch(gpe){
                     case GamePadElement.button_a:
                         if(gps.Buttons.A == ButtonState.Pressed && old_gp_state.Buttons.A == ButtonState.Released){
-                            // action_pressed is invoked without a null check here and in
-                            // gamepad_pressed, so binding a gamepad element with no action_pressed
-                            // subscriber throws on the first press.
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.button_b:
                         if (gps.Buttons.B == ButtonState.Pressed && old_gp_state.Buttons.B == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.button_x:
                         if (gps.Buttons.X == ButtonState.Pressed && old_gp_state.Buttons.X == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.button_y:
                         if (gps.Buttons.Y == ButtonState.Pressed && old_gp_state.Buttons.Y == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.button_start:
                         if (gps.Buttons.Start == ButtonState.Pressed && old_gp_state.Buttons.Start == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.button_back:
                         if (gps.Buttons.Back == ButtonState.Pressed && old_gp_state.Buttons.Back == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.cross_down:
                         if (gps.DPad.Down == ButtonState.Pressed && old_gp_state.DPad.Down == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.cross_up:
                         if (gps.DPad.Up == ButtonState.Pressed && old_gp_state.DPad.Up == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.cross_right:
                         if (gps.DPad.Right == ButtonState.Pressed && old_gp_state.DPad.Right == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.cross_left:
                         if (gps.DPad.Left == ButtonState.Pressed && old_gp_state.DPad.Left == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.button_lshoulder:
                         if (gps.Buttons.LeftShoulder == ButtonState.Pressed && old_gp_state.Buttons.LeftShoulder == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.button_rshoulder:
                         if (gps.Buttons.RightShoulder == ButtonState.Pressed && old_gp_state.Buttons.RightShoulder == ButtonState.Released)
                         {
-                            foreach (int code in gp_events[gpe]) action_pressed(code);
+                            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
                         }
                         break;
                     case GamePadElement.ltrigger:
@@ -282,6 +282,10 @@ namespace welleren.troll
                         break;
                     case GamePadElement.lstick_click:
                         if (gps.Buttons.LeftStick == ButtonState.Pressed && old_gp_state.Buttons.LeftStick == ButtonState.Released)
+                            gamepad_pressed(gpe);
+                        break;
+                    case GamePadElement.bigbutton:
+                        if (gps.Buttons.BigButton == ButtonState.Pressed && old_gp_state.Buttons.BigButton == ButtonState.Released)
                             gamepad_pressed(gpe);
                         break;
                     case GamePadElement.lstick_down:
@@ -320,8 +324,8 @@ namespace welleren.troll
                         break;
                 }
             }
-            // Second pass for held state, which isActionDown reads. Triggers and stick clicks have
-            // no case, so bound ones stay false.
+            // Second pass for held state, which isActionDown reads. Triggers have no case, so bound
+            // ones stay false.
             foreach (GamePadElement gpe in gp_events.Keys)
             {
                 switch (gpe)
@@ -386,6 +390,12 @@ namespace welleren.troll
                     case GamePadElement.button_back:
                         if (gps.Buttons.Back == ButtonState.Pressed) gp_state[gpe] = true; else gp_state[gpe] = false; 
                         break;
+                    case GamePadElement.bigbutton:
+                        if (gps.Buttons.BigButton == ButtonState.Pressed) gp_state[gpe] = true; else gp_state[gpe] = false;
+                        break;
+                    case GamePadElement.lstick_click:
+                        if (gps.Buttons.LeftStick == ButtonState.Pressed) gp_state[gpe] = true; else gp_state[gpe] = false;
+                        break;
                 }
             }
 
@@ -394,7 +404,7 @@ namespace welleren.troll
             old_gp_state = gps;
         }
         private void gamepad_pressed(GamePadElement gpe){
-            foreach (int code in gp_events[gpe]) action_pressed(code);
+            foreach (int code in gp_events[gpe]) action_pressed?.Invoke(code);
         }
         /// <summary>
         /// True if any bound key or gamepad element is held. Unknown ids return false.

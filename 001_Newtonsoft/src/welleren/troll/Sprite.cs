@@ -444,6 +444,8 @@ namespace welleren.troll{
             screen_r = screen_x + screen_w;
             screen_b = screen_y + screen_h;
 
+            _calcul_pivot_angle_distance();
+            _calcul_angle_offset();
             _set_vertices_pos();
         }
 
@@ -467,6 +469,8 @@ namespace welleren.troll{
             screen_r = screen_x + screen_w;
             screen_b = screen_y + screen_h;
 
+            _calcul_pivot_angle_distance();
+            _calcul_angle_offset();
             _set_vertices_pos();
         }
         #endregion

@@ -108,6 +108,8 @@ namespace welleren.troll
                     
                     //sprites
                     if (!(sprite is Emitter)){
+                        // Quads past the capacity given at construction are not drawn.
+                        if (sprites_count == max_sprites_count) continue;
                         sprite.fill_buffer(vertices, counter);
 
                         TrollTexture texture = sprite.Texture;

@@ -20,7 +20,7 @@ namespace welleren.troll
 		{
 			this.key = key;
 
-			System.IO.FileStream fs = new System.IO.FileStream(Troll.path_res + filename, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite);
+			System.IO.FileStream fs = new System.IO.FileStream(Troll.path_res + filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
 			System.IO.BinaryReader br = new System.IO.BinaryReader(fs);
 			// Read little-endian; both sizes must match the following data.
 			int png_size = br.ReadInt32(); // first 4 bytes = texture size
@@ -50,7 +50,7 @@ namespace welleren.troll
 			mfs.Close();
 
 			XDocument basenode = XDocument.Parse(xml);			
-			foreach (XNode node in basenode.Nodes())
+			foreach (XNode node in basenode.Elements())
 			{
 				XElement node_root = XElement.Parse(node.ToString());				
 				XName name = node_root.Name;

@@ -72,9 +72,9 @@ namespace welleren.troll
 				if (os_platform == 4 || os_platform == 128) // nux or Unix
 				{
 					// Tries a chain of launchers through the shell; each "||" falls back to the
-					// next.
-					string command = String.Format("gnome-open {0} || open {0} || firefox {0} || mozilla-firefox {0} || konqueror {0}", address);
-					System.Diagnostics.Process process = System.Diagnostics.Process.Start(command);
+					// next. The address goes in as the shell's $1, not as command text.
+					string command = "gnome-open \"$1\" || open \"$1\" || firefox \"$1\" || mozilla-firefox \"$1\" || konqueror \"$1\"";
+					System.Diagnostics.Process process = System.Diagnostics.Process.Start("/bin/sh", new string[] { "-c", command, "sh", address });
 					System.Threading.Thread.Sleep(250);
 					// After 250 ms a still running process counts as success.
 					return (!process.HasExited || process.ExitCode == 0);

@@ -200,11 +200,10 @@ namespace welleren.troll
 			param.WindowsWidth = w;
 			param.WindowsHeight = h;
 
-			// Integer division: windows narrower than 640 give scale 0; set_scale below then
-			// clamps it to 1.
-			Troll.scale = param.WindowsWidth/640;
+			// Integer division, at least 1: windows narrower than 640 get scale 1.
+			Troll.scale = System.Math.Max(1, param.WindowsWidth/640);
 			Troll.min_scale = 1;
-			Troll.uiscale = param.WindowsWidth/640;
+			Troll.uiscale = System.Math.Max(1, param.WindowsWidth/640);
 			Sprite.Sprite_Right_Bound = param.WindowsWidth / Troll.scale;
 			Sprite.Sprite_Bottom_Bound = param.WindowsHeight / Troll.scale;
 

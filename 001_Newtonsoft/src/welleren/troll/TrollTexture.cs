@@ -49,9 +49,8 @@ namespace welleren.troll
 			if (System.IO.Path.GetExtension(filename.ToLower()) == ".png")
 			{
 				// FileShare.ReadWrite lets the file stay open in other programs while it is read.
-				System.IO.FileStream stream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
-				xna_texture = Microsoft.Xna.Framework.Graphics.Texture2D.FromStream(Troll.device, stream);
-				stream.Close();
+				using (System.IO.FileStream stream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
+					xna_texture = Microsoft.Xna.Framework.Graphics.Texture2D.FromStream(Troll.device, stream);
 			}
 			else
 			{
@@ -116,6 +115,8 @@ namespace welleren.troll
 			if (!use_local_data) this.xna_texture.SetData<uint>(data);
 			else
 			{ 
+				// The local copy takes the same 4 bytes per pixel.
+				System.Buffer.BlockCopy(data, 0, this.data, 0, data.Length * 4);
 				this.xna_texture.SetData<uint>(data);
 			}
 		}

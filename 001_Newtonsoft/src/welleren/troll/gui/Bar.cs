@@ -13,8 +13,7 @@ namespace welleren.troll.gui
         Sprite bar_border;
         Sprite black = null;
         /// <summary>
-        /// The fill starts at zero height until set_ratio is called, because wh starts at 0 and is
-        /// only set there.
+        /// The fill starts at full height until set_ratio is called.
         /// </summary>
         float ratio = 0.5f;
         float full = 0f;
@@ -38,6 +37,7 @@ namespace welleren.troll.gui
 
             // Full fill height, measured once from the sprite before any scaling by set_ratio.
             full = bar_back.WH;
+            wh = full;
         }
         /// <summary>
         /// r is not clamped. Values above 1 overflow above the border and negative values invert

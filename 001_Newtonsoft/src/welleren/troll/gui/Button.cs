@@ -81,8 +81,7 @@ namespace welleren.troll.gui
         }
         public override void on_mouseup(int mx, int my, int buttons)
         {
-            // Forwards to the base mousedown handler, not mouseup.
-            base.on_mousedown(mx, my, buttons);
+            base.on_mouseup(mx, my, buttons);
             if (buttons > 0)
             {
                 // Leaving the button clears pressed in on_lostover, so dragging off and back

@@ -126,7 +126,8 @@ namespace welleren.troll.gui
                 for(int a = 0; a < 9; a++)
                 {
                     s = new Sprite(models_back[a]);
-                    s.LayerID = 0;
+                    s.LayerID = layer_id;
+                    s.set_color(background_color);
                     s.scroll_linked = false;
                     s.linked_ui_scale = true;
                     sprites_back[a] = s;
@@ -134,7 +135,7 @@ namespace welleren.troll.gui
                 for (int a = 0; a < 8; a++)
                 {
                     s = new Sprite(models_border[a]);
-                    s.LayerID = 0;
+                    s.LayerID = layer_id;
                     s.set_color(border_color);
                     s.scroll_linked = false;
                     s.linked_ui_scale = true;
@@ -147,7 +148,7 @@ namespace welleren.troll.gui
                     for (int a = 0; a < 3; a++)
                     {
                         s = new Sprite(model_title_0[a]);
-                        s.LayerID = 0;
+                        s.LayerID = layer_id;
                         s.set_color(Color.White);
                         s.scroll_linked = false;
                         s.linked_ui_scale = true;
@@ -162,13 +163,13 @@ namespace welleren.troll.gui
                 sprites_back = new Sprite[1];
                 sprites_border = new Sprite[1];
                 s = new Sprite(sm);
-                s.LayerID = 0;
+                s.LayerID = layer_id;
                 s.set_color(border_color);
                 s.scroll_linked = false;
                 s.linked_ui_scale = true;
                 sprites_border[0] = s;
                 s = new Sprite(sm);
-                s.LayerID = 0;
+                s.LayerID = layer_id;
                 s.set_color(background_color);
                 s.scroll_linked = false;
                 s.linked_ui_scale = true;
@@ -307,8 +308,8 @@ namespace welleren.troll.gui
             get { return layer_offset; }
             set
             {
+                layer_id += value - layer_offset;
                 layer_offset = value;
-                layer_id += layer_offset;
                 for (int a = 0; a < sprites_back.Length; a++)
                     sprites_back[a].LayerID = layer_id;
                 for (int a = 0; a < sprites_border.Length; a++)
@@ -519,15 +520,15 @@ namespace welleren.troll.gui
 
         /// <summary>
         /// The parent link has to be set before calcul_bounds, because the child's absolute
-        /// position is computed from parent.tx/ty. The child's layer is the parent's layer_id plus
-        /// layer_offset. Adding the same child twice puts it in the list twice.
+        /// position is computed from parent.tx/ty. The child's layer is the parent's layer_id, which
+        /// holds its layer_offset. Adding the same child twice puts it in the list twice.
         /// </summary>
         public void add_child(Control child)
         {
             children.Add(child);
             child.parent = this;
             child.calcul_bounds();
-            child.LayerID = layer_id+layer_offset;
+            child.LayerID = layer_id;
         }
         /// <summary>
         /// Only unlinks the child. Its absolute position and layer are left as they were.
@@ -555,11 +556,12 @@ namespace welleren.troll.gui
                 for (int a = 0; a < sprites_title.Length; a++)
                     sprites_title[a].update_all();
             }
-            // old_tx/old_ty are never reset here, so moved() runs on every update after the first
-            // position change.
+            // moved() runs once per position change; old_tx/old_ty then catch up.
             if (old_tx != tx || old_ty != ty)
             {
                 moved();
+                old_tx = tx;
+                old_ty = ty;
             }
             foreach (Control c in children)
                 if (c.visible) c.update();

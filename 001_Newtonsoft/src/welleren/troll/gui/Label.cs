@@ -43,14 +43,12 @@ namespace welleren.troll.gui
         public override void draw(SpriteBuffer sb)
         {
             base.draw(sb);
+            Font.layer_id = layer_id;
             if (shadow)
             {
                 Font.set(tx + margin_left + 1, ty + margin_top + 1, w - margin_left - margin_right, h - margin_top - margin_bottom, align, Color.Black);
                 Font.print(text);
             }
-            // Shadow text is printed before the layer is set here, so it uses whatever layer the
-            // font held before.
-            Font.layer_id = layer_id;
             Font.set(tx + margin_left, ty + margin_top, w - margin_left - margin_right, h - margin_top - margin_bottom, align, fore_color);
             Font.print(text);
         }

@@ -113,7 +113,7 @@ namespace welleren.troll.gui
                 for (int i = 0; i < this.elements.Count;i++ )
                 {
                     ListElement element = this.elements[i];
-                    if (y >= element.Y && y <= element.B)
+                    if (element.Visible && y >= element.Y && y <= element.B)
                     {
                         if (element.disabled)
                         {
@@ -125,10 +125,9 @@ namespace welleren.troll.gui
                             // A click toggles the row, so clicking a selected row deselects it.
                             element.selected = !element.selected;
                             if (element.selected && select_an_item != null)
-                            {
                                 select_an_item(element);
+                            if (element.selected)
                                 this.current_idx = i;
-                            }
                             if (!multi_selection)
                             {
                                 break;
@@ -147,7 +146,7 @@ namespace welleren.troll.gui
                 else
                     element.BackColor = Microsoft.Xna.Framework.Color.FromNonPremultiplied(0, 0,0, 100);
             }
-            // current_idx can be past the end, for example after remove or clear, so it is checked
+            // current_idx can be past the end, for example after clear, so it is checked
             // before indexing.
             if (this.current_idx < this.elements.Count)
             {
@@ -195,7 +194,7 @@ namespace welleren.troll.gui
             element.Y = (this.elements.Count - 1 - this.current_idx) * element.H;
             if (element.Y < 0)
                 element.Visible = false;
-            else if (element.B >= this.h)
+            else if (element.B > this.h)
                 element.Visible = false;
             // For example, h 100 with rows 20 high gives 5 visible rows. With 8 rows that leaves
             // invisible_count 3, which shows the scroll bar.
@@ -237,6 +236,8 @@ namespace welleren.troll.gui
                     e.BackColor = Microsoft.Xna.Framework.Color.FromNonPremultiplied(0, 0, 0, 50);
                 else
                     e.BackColor = Microsoft.Xna.Framework.Color.FromNonPremultiplied(0, 0, 0, 100);
+                if (e.selected)
+                    e.BackColor = this.select_color;
                 if (e.Y < 0)
                     e.Visible = false;
                 else if (e.B > this.h)
@@ -251,6 +252,10 @@ namespace welleren.troll.gui
         {
             this.elements.Remove(element);
             this.rmv_child(element);
+            // The rows below move up, and the counts and scroll bar follow.
+            this.invisible_count = System.Math.Max(0, this.elements.Count - this.visible_count);
+            this.cursor.Visible = this.backcursor.Visible = this.invisible_count > 0;
+            this.update_idx(0);
         }
 
         public void clear()
@@ -258,6 +263,8 @@ namespace welleren.troll.gui
             foreach (ListElement e in this.elements)
                 this.rmv_child(e);
             this.elements.Clear();
+            this.current_idx = 0;
+            this.start_idx = 0;
         }
 
         public override void draw(SpriteBuffer sb)
@@ -284,15 +291,14 @@ namespace welleren.troll.gui
                 this.current_idx = 0;
 
             // offset_i is minus the first row to show. For example, with visible_count 5, jumping
-            // to row 7 gives -(7-4) = -3, so rows 3 to 7 are shown. A row above the view scrolls
-            // the view up by one row.
+            // to row 7 gives -(7-4) = -3, so rows 3 to 7 are shown. A row above the view becomes
+            // the first row shown.
             int offset_i = 0;
             if (this.current_idx == 0)
                 offset_i = 0;
             else if (this.current_idx < this.start_idx)
             {
-                offset_i = -this.start_idx;
-                offset_i++;
+                offset_i = -this.current_idx;
             }
             else if (this.current_idx < this.start_idx + visible_count && this.current_idx > visible_count-1)
             {
@@ -362,8 +368,7 @@ namespace welleren.troll.gui
                 offset_i = 0;
             else if (this.current_idx < this.start_idx)
             {
-                offset_i = -this.start_idx;
-                offset_i++;
+                offset_i = -this.current_idx;
             }
             else if (this.current_idx < this.start_idx + visible_count && this.current_idx > visible_count - 1)
             {

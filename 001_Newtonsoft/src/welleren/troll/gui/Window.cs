@@ -188,6 +188,8 @@ namespace welleren.troll.gui
             this.win_focused = v;
             if (v)
                 WinFocused = this;
+            else if (WinFocused == this)
+                WinFocused = null;
 
             // A focused title turns white. An unfocused title goes back to the label's default
             // colour.
