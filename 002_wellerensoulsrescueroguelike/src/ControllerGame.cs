@@ -498,6 +498,10 @@ namespace welleren.soulsrescue.roguelike
                 case Keys.OemComma: return ',';
                 case Keys.OemPeriod: return '.';
                 case Keys.OemQuestion: return '?';
+                case Keys.OemSemicolon: return ';';
+                case Keys.OemPlus: return '+';
+                case Keys.OemMinus: return '-';
+                case Keys.OemTilde: return '~';
                 // Other keys map straight to their code, which matches the character for letters
                 // and digits (Keys.D0 is 48, '0').
                 default: return (char)idx;

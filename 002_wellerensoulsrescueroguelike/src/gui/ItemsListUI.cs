@@ -55,9 +55,9 @@ namespace welleren.soulsrescue.roguelike.gui
                 }
             }
 
-            // Height uses integer division, so a partly filled last row is not counted. Example:
-            // 10 items in 4 columns gives 2 rows.
-            this.Size = new SizeF(columns_count * 25, (list.Count / columns_count) * 25);
+            // Height counts a partly filled last row too. Example: 10 items in 4 columns gives 3
+            // rows.
+            this.Size = new SizeF(columns_count * 25, ((list.Count + columns_count - 1) / columns_count) * 25);
 
             tooltip = new ToolTip(false);
             add_child(tooltip);

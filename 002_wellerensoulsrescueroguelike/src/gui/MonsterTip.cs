@@ -112,7 +112,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 else text_scroll = false;
 
                 base.Visible = true;
-                text_scroll_idx = 0;
+                if (old_entity != entity) text_scroll_idx = 0;
                 old_entity = entity;
             }
             else

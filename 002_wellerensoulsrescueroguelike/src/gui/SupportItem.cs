@@ -262,6 +262,12 @@ namespace welleren.soulsrescue.roguelike.gui
         public void set_selected(bool v)
         {
             selected = v;
+            // The icon leaves its pulse at its resting place and size.
+            if (!v)
+            {
+                iitem.Location = new PointF(0, 3);
+                iitem.Size = new SizeF(16, 16);
+            }
         }
     }
 }

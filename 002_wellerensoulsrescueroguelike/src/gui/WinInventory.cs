@@ -294,7 +294,8 @@ namespace welleren.soulsrescue.roguelike.gui
                             list_slots.select_offset(0, 1);
                             break;
                         case 550:
-                            bAction_click(bAction, 0);
+                            if (any_action)
+                                bAction_click(bAction, 0);
                             break;
                         case 1554:
                             if (bDrop.Visible)

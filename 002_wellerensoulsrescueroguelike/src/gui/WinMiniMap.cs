@@ -137,7 +137,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 					continue;
 
 				for (int i = cx - 20; i <= cx + 20; i++) {
-					if (i < 0 || i > h - 1)
+					if (i < 0 || i > w - 1)
 						continue;
 
 					int ii = (i - (cx - 15)) * 3;

@@ -64,7 +64,8 @@ namespace welleren.soulsrescue.roguelike.gui
                 list_magic.add(elt);
             }
             list_magic.update_idx(0);
-            // The handler is added again on every show, so it is subscribed once per opening.
+            // Taken off before it is added, so the handler stays subscribed once.
+            list_magic.select_an_item -= List_select_an_item;
             list_magic.select_an_item += List_select_an_item;
 
             list = item.Recipe.get_all(item.Recipe.RecipeType.alchemy, true);
@@ -75,6 +76,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 list_alchemy.add(elt);
             }
             list_alchemy.update_idx(0);
+            list_alchemy.select_an_item -= List_select_an_item;
             list_alchemy.select_an_item += List_select_an_item;
 
             base.show_dialog();

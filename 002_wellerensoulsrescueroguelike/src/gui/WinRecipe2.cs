@@ -101,7 +101,7 @@ namespace welleren.soulsrescue.roguelike.gui
         public override void show_dialog()
         {
             update_lists();
-            list_magic.select_item_byid(0);
+            current_list.select_item_byid(0);
             base.show_dialog();
         }
 

@@ -139,6 +139,8 @@ namespace welleren.soulsrescue.roguelike.gui
                     support_item[t].lqty.Text = qty.ToString();
                     support_item[t].Visible = true;
                 }
+                else
+                    support_item[t].Visible = true;
             }
         }
 

@@ -153,10 +153,10 @@ namespace welleren.soulsrescue.roguelike.item
                 int min = loot.qty_min;
                 int max = loot.qty_max;
 
-                // Time.rnd(max - min) + min yields min..max-1 if rnd(n) returns 0..n-1, so qty_max
-                // itself is never rolled. With qty_min 1 and qty_max 1 the roll is always 1; with
-                // qty_min 0 a zero roll adds nothing.
-                out_num = Time.rnd(max - min) + min;
+                // Time.rnd(max - min + 1) + min yields min..max, since rnd(n) returns 0..n-1. With
+                // qty_min 1 and qty_max 1 the roll is always 1; with qty_min 0 a zero roll adds
+                // nothing.
+                out_num = Time.rnd(max - min + 1) + min;
 
                 // Only mandatory entries are added in this first pass; optional entries are only
                 // counted here and get their chance in the loop below.
@@ -208,7 +208,7 @@ namespace welleren.soulsrescue.roguelike.item
                     int min = loot.qty_min;
                     int max = loot.qty_max;
 
-                    out_num = Time.rnd(max - min) + min;
+                    out_num = Time.rnd(max - min + 1) + min;
 
                     if (out_num > 0)
                     {

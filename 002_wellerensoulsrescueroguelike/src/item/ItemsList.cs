@@ -13,6 +13,8 @@ namespace welleren.soulsrescue.roguelike.item
 
         private Item[] list = null;
         private int count = 0;
+        // The slot of the stack that took the last of a push merged whole.
+        private int merged_idx = -1;
 
         public ItemsList(int count)
         {
@@ -24,6 +26,7 @@ namespace welleren.soulsrescue.roguelike.item
         {
             Item litem = new Item(ItemType.get(item_name), qty);
             bool ret = this.push(litem);
+            if (litem.Qty == 0) litem = list[merged_idx];
             if (ret && toequip)
                 Player.instance.equip(litem, -1);
             return ret;
@@ -33,6 +36,7 @@ namespace welleren.soulsrescue.roguelike.item
         {
             Item litem = new Item(ItemType.get(item_name), qty);
             bool ret = this.push(litem);
+            if (litem.Qty == 0) litem = list[merged_idx];
             if (ret)
                 ret_item = litem;
             else
@@ -72,6 +76,7 @@ namespace welleren.soulsrescue.roguelike.item
 
                     if (item.Qty == 0)
                     {
+                        merged_idx = d;
                         break;
                     }
                 }

@@ -15,9 +15,8 @@ namespace welleren.soulsrescue.roguelike.item
         private static string[] runes_key = new string[]{ "", "rEarth", "rAir", "rWater", "rFire", "rDeath", "rVoid", "rEvil", "rNeutral", "rGood", "rSelf", "rOther", "rFree", "rObj", "rEnv" };
 
         /// <summary>
-        /// Builds one recipe for each item description with a positive recipe_final_qty. These
-        /// recipes go through the ItemType constructor, which does not call add_recipe, so nothing
-        /// here adds them to the lookup dictionaries.
+        /// Builds one recipe for each item description with a positive recipe_final_qty. The
+        /// constructor taking the output key registers each one by name and by that key.
         /// </summary>
         public static void create_recipes()
         {
@@ -45,6 +44,7 @@ namespace welleren.soulsrescue.roguelike.item
         static private void add_recipe(Recipe recipe)
         {
             recipes.Add(recipe.name, recipe);
+            recipes_by_key[recipe.type.RecipeKey] = recipe;
         }
 
         public static Recipe get(string key)

@@ -213,7 +213,7 @@ namespace welleren.soulsrescue.roguelike.life
             this["level"] = new Attribut("level", 1, 0, 0);
             this["str"] = new Attribut("strength", char_att[id_soul, 0], 0, 1000);
             this["dex"] = new Attribut("dexterity", char_att[id_soul, 1], 0, 1000);
-            this["int"] = new Attribut("willpower", char_att[id_soul, 2], 0, 1000);
+            this["int"] = new Attribut("intelligence", char_att[id_soul, 2], 0, 1000);
             this["def"] = new Attribut("defence", char_att[id_soul, 3], 0, 1000);
             this["will"] = new Attribut("willpower", char_att[id_soul, 4], 0, 1000);
             this["cons"] = new Attribut("constitution", char_att[id_soul, 5], 0, 1000);
@@ -698,12 +698,11 @@ namespace welleren.soulsrescue.roguelike.life
 
 
 
-                // current_level can reach level_step.Length (10 with the constructor's values),
-                // and then level_step[current_level] reads past the end of the array; this
-                // indexing only holds while the player is below the last step.
+                // At the last level (level_step.Length) there is no next step and the bar stays
+                // full.
                 int cur_step_last = this.level_step[current_level - 1];
-                int cur_step_next = this.level_step[current_level];
-                float cur_step_ratio = (float)(allxp - cur_step_last) / (float)(cur_step_next - cur_step_last);
+                int cur_step_next = this.level_step[System.Math.Min(current_level, this.level_step.Length - 1)];
+                float cur_step_ratio = cur_step_next > cur_step_last ? (float)(allxp - cur_step_last) / (float)(cur_step_next - cur_step_last) : 1f;
                 this.RatioXP = cur_step_ratio;
 
                 SoundLibrary.play("levelup", 1f, 0f, 0f);
@@ -715,8 +714,8 @@ namespace welleren.soulsrescue.roguelike.life
             else {
 
                 int cur_step_last = this.level_step[current_level - 1];
-                int cur_step_next = this.level_step[current_level];
-                float cur_step_ratio = (float)(allxp - cur_step_last) / (float)(cur_step_next - cur_step_last);
+                int cur_step_next = this.level_step[System.Math.Min(current_level, this.level_step.Length - 1)];
+                float cur_step_ratio = cur_step_next > cur_step_last ? (float)(allxp - cur_step_last) / (float)(cur_step_next - cur_step_last) : 1f;
                 this.RatioXP = cur_step_ratio;
 
                 // Truncates the ratio to two decimals as a percentage, for example 0.123456
@@ -739,8 +738,8 @@ namespace welleren.soulsrescue.roguelike.life
             this["cons"].set_bonus(0);
 
 
-            // enchantments from ranged weapon and rings
-            for (int i = 2; i < this.item_equipped.Length; i++)
+            // enchantments from rings; the ranged weapon's come with the armor and weapon below
+            for (int i = 3; i < this.item_equipped.Length; i++)
             {
                 Item itm = this.item_equipped[i];
                 if (itm == null) continue;

@@ -225,6 +225,7 @@ namespace welleren.soulsrescue.roguelike.light
         {
             rt.release();
             rt = null;
+            sb.release();
         }
 
         /******************************************************************************/

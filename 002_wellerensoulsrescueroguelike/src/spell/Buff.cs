@@ -226,14 +226,15 @@ namespace welleren.soulsrescue.roguelike.spell
     {
         public BuffIce(TurnEntity entity) : base(entity, Sprite.get_m("gui.buff_iced"))
         {
-            // can_move works as a counter: each freeze adds 1 and remove_effect takes 1 away, so
-            // freezes that overlap must be balanced.
+            // can_move works as a counter: each freeze adds 1 and remove_effect takes 1 away, so a
+            // freeze merged into the one already there takes its 1 back.
             entity.can_move++;
             entity.Sprite.set_animation("frozen", true, false, true);
 
             SoundLibrary.play("freeze");
 
             if (try_to_add(entity, this)) turn_update();
+            else entity.can_move--;
         }
 
         public override void remove_effect()
@@ -411,11 +412,10 @@ namespace welleren.soulsrescue.roguelike.spell
                     if (light_sz < light_sz_min) light_sz = light_sz_min;
 
                     ((Player)entity).spell_light(light_sz);
-
-					// force_stop lets turn_update report the buff as done once the light starts
-					// shrinking, despite stay_invisible.
-					force_stop = true;
                 }
+				// force_stop lets turn_update report the buff as done once the light has shrunk,
+				// despite stay_invisible.
+				else force_stop = true;
             }
             base.update();
         }

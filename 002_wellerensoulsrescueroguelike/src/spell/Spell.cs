@@ -106,9 +106,8 @@ namespace welleren.soulsrescue.roguelike.spell
         public void cast(int cx, int cy, int wx, int wy, TurnEntity final_select, float dmg)
         {
             this.dmg = dmg;
-			// A target that is already dead gets no arrow. A null final_select still reaches the
-			// direction calculation below.
-			if (final_select != null && final_select["life"].Value <= 0) return;
+			// No target, or one that is already dead, gets no arrow.
+			if (final_select == null || final_select["life"].Value <= 0) return;
 			
             Emitter.d_init_particle e_init = PArrow.init_particle_func;
             EmitterMissile em = new EmitterMissile(e_init, true, max_distance);
@@ -126,7 +125,7 @@ namespace welleren.soulsrescue.roguelike.spell
         public override void cast(TurnEntity from, TurnEntity final_select)
         {
             this.from = from;
-            if (final_select != null && final_select["life"].Value<=0) return;
+            if (final_select == null || final_select["life"].Value<=0) return;
 
             Emitter.d_init_particle e_init = PArrow.init_particle_func;
             EmitterMissile em = new EmitterMissile(e_init, true, max_distance);

@@ -32,8 +32,8 @@ namespace welleren.soulsrescue.roguelike.spell
         {
             this.from = from;
 
-            // Casting at an already dead target does nothing; a null target passes this check.
-            if(final_select != null && final_select["life"].Value <= 0) return;
+            // Casting at no target or an already dead one does nothing.
+            if(final_select == null || final_select["life"].Value <= 0) return;
 
             Emitter.d_init_particle func = PMissileFire.init_particle_func;
             EmitterMissile em = new EmitterMissile(func, true, max_distance);

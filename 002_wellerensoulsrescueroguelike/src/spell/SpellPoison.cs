@@ -40,7 +40,7 @@ namespace welleren.soulsrescue.roguelike.spell
             dir.Normalize();
 
             // emitter start position is dependant from the damage type animation
-            em.start(dir.X, dir.Y, Dungeon.instance[p.CX, p.CY], final_select);
+            em.start(dir.X, dir.Y, Dungeon.instance[from.CX, from.CY], final_select);
             
             em.on_targettouched += Emitter_on_targettouched;
 

@@ -139,6 +139,8 @@ namespace welleren.soulsrescue.roguelike.zone
 					for (int i = 0; i < 4; i++)
 					{
 						Cell n = c1.neighbors[i];
+						// A cell on the image border has no neighbour on that side.
+						if (n == null) continue;
 						if (!n.done && n.floor)
 							inqueue.Add(new PointF(n.X, n.Y));
 						// Non-floor neighbours are marked done too, so later fill steps can tell
@@ -176,8 +178,7 @@ namespace welleren.soulsrescue.roguelike.zone
 							if (rg.broom_id.and(c.broom_id))
 							{
 								rg.doors.Add(c);
-								foreach (RoomGen rg1 in c.rooms)
-									rg1.floors.Add(new PathPoint(j, i));
+								rg.floors.Add(new PathPoint(j, i));
 							}
 						}
 					}

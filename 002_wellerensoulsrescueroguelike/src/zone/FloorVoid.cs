@@ -257,7 +257,7 @@ namespace welleren.soulsrescue.roguelike.zone
                     if (Time.rnd100() > 50)
                         m2.FlipH = true;
                     // r1 picks one footprint cell by row-major index; r2 counts cells, so exactly
-                    // one overlay is added, always anchored at fc.
+                    // one overlay is added, on that cell.
                     int c = sh * sw;
                     int r1 = Time.rnd(c);
                     int r2 = 0;
@@ -268,7 +268,7 @@ namespace welleren.soulsrescue.roguelike.zone
                             this[x, y].large_deco = true;
                             if (r1 == r2)
                             {
-                                Sprite s = fc.add_sprite(lifes[Time.rnd(2)], 2, 0);
+                                Sprite s = this[x, y].add_sprite(lifes[Time.rnd(2)], 2, 0);
                                 s.set_default_animation("idle", false);
                             }
                             r2++;

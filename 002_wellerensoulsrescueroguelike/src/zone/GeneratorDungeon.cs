@@ -152,7 +152,7 @@ namespace welleren.soulsrescue.roguelike.zone
                     // a random bind.
                     if (prev_is_corridor > 0)
                     {
-                        pp.x = cor_x; pp.y = cor_y;
+                        pp = new PathPoint(cor_x, cor_y);
                     }
 
                     // sens is the growth direction: 0 is up, 1 is right, 2 is down, 3 is left. It
@@ -168,6 +168,8 @@ namespace welleren.soulsrescue.roguelike.zone
 
                     if (cells[pp.y][pp.x].rooms.Count == 1)
                         parent_room_id = cells[pp.y][pp.x].rooms[0].idx;
+                    else
+                        parent_room_id = -1;
 
                     if (sens > -1)
                     {
@@ -284,7 +286,7 @@ namespace welleren.soulsrescue.roguelike.zone
             {
                 RoomGen rgen = new RoomGen(room_idx, w, h);
                 rgen.broom_id[room_idx] = true;
-                if (parent_room_id > 0)
+                if (parent_room_id >= 0)
                     rgen.parent_room = rooms[parent_room_id];
                 rooms.Add(rgen);
 

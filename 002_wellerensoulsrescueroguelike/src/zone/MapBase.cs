@@ -614,8 +614,6 @@ namespace welleren.soulsrescue.roguelike.zone
 
         /// <summary>
         /// Brightness falls off linearly to 0 at 5 cells: distance 2 gives 0.6, distance 5 gives 0.
-        /// The loops use &lt; on the far bounds, so the last column and row of the square get no
-        /// update.
         /// </summary>
         public void calcul_light()
         {
@@ -632,9 +630,9 @@ namespace welleren.soulsrescue.roguelike.zone
             if (ex >= w) ex = w - 1;
             if (ey >= h) ey = h - 1;
 
-            for (int j = sy; j < ey; j++)
+            for (int j = sy; j <= ey; j++)
             {
-                for (int i = sx; i < ex; i++)
+                for (int i = sx; i <= ex; i++)
                 {
                     int dx = i - cx; dx = dx * dx;
                     int dy = j - cy; dy = dy * dy;

@@ -18,7 +18,7 @@ namespace welleren.soulsrescue.roguelike.zone
         protected Cell[][] cells = null;
         protected int w = 0;
         protected int h = 0;
-        protected int parent_room_id = 0;
+        protected int parent_room_id = -1; // -1: no parent room
         public List<RoomGen> rooms = new List<RoomGen>();
         public List<PathPoint> walls = new List<PathPoint>();
         public List<PathPoint> binds = new List<PathPoint>();
@@ -171,7 +171,7 @@ namespace welleren.soulsrescue.roguelike.zone
                 // Index into rooms assumes room_idx equals the current count, since the room is
                 // appended right after.
                 r.broom_id[room_idx] = true;
-                if (parent_room_id > 0)
+                if (parent_room_id >= 0)
                     r.parent_room = rooms[parent_room_id];
                 rooms.Add(r);
                 rw = m_w;

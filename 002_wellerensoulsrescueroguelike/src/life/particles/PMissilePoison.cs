@@ -110,6 +110,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 				// Burns 384 life per second, so about a quarter second from 100 to 0.
 				life -= Time.elapsedf * 32 * 12;
 				position.X = emitter.position.X + (float)Math.Cos(angle2) * 8;
+				position.Y -= Time.elapsedf * speed;
 				// Fade in above 75, hold between 25 and 75, fade out below 25.
 				if (life > 75)
 				{

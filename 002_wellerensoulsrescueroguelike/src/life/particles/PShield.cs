@@ -39,10 +39,9 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			speed = (float)emitter.rnd.Next(200) / 100 + 1;
 			size = (float)Time.rnd(500) / 1000 + 0.1f;
 			b = (float)(emitter.rnd.Next(75) / 100f + 0.25f);
-			// Reads g before g is set here, so red and green depend on the value left over from
-			// earlier.
-			r = g * (float)(emitter.rnd.Next(50) / 100f);
-			g = g * (float)(emitter.rnd.Next(50) / 100f);
+			// Red and green are a part of blue, so each particle is a shade of blue.
+			r = b * (float)(emitter.rnd.Next(50) / 100f);
+			g = b * (float)(emitter.rnd.Next(50) / 100f);
 			a = 1f;
 			
 			angle2 = emitter.rnd.Next(10000) / 1000f;

@@ -47,11 +47,10 @@ partial class Program {
         }
         SoundLibrary.set_volume(sound_volume, music_volume);
         // Integer division gives a whole pixel scale over a 640-wide base: 1280 gives 2, 1920
-        // gives 3, and any width under 640 gives 0, which would make the sprite bounds below
-        // divide by zero.
-        Troll.scale = (int)param.WindowsWidth / 640;
+        // gives 3, and any width under 640 gives 1.
+        Troll.scale = Math.Max(1, (int)param.WindowsWidth / 640);
         Troll.min_scale = 1;
-        Troll.uiscale = param.WindowsWidth / 640;
+        Troll.uiscale = Math.Max(1, param.WindowsWidth / 640);
         // Sprite bounds are in unscaled pixels, so a 1920x1080 window at scale 3 gives 640x360.
         Sprite.Sprite_Right_Bound = param.WindowsWidth / Troll.scale;
         Sprite.Sprite_Bottom_Bound = param.WindowsHeight / Troll.scale;
@@ -95,7 +94,7 @@ partial class Program {
         pns.Add("music-volume", 3);
         int[] values = new int[10];
         // Window sizes by window-size index; index 0 is 0x0, which means use the desktop size. An
-        // index above 8 or below 0 throws outside the try.
+        // index above 8 or below 0 keeps the default size.
         int[] wwind  = { 0,  640,  640, 1280, 1280, 1920, 1920, 2560, 2560 }; 
         int[] hwind  = { 0,  360,  400,  720,  800, 1080, 1200, 1440, 1600 }; 
         bool succes = false;
@@ -134,8 +133,10 @@ partial class Program {
         if (succes) {
             // Only exactly 1 turns fullscreen on; any other value leaves it off.
             if (values[0] == 1) fullscreen = true;
-            win_w = wwind[values[1]];
-            win_h = hwind[values[1]];
+            if (values[1] >= 0 && values[1] < wwind.Length) {
+                win_w = wwind[values[1]];
+                win_h = hwind[values[1]];
+            }
             // Volumes are stored on a 0 to 10 scale; set_volume divides them by 10.
             sound_volume = values[2];
             music_volume = values[3];
