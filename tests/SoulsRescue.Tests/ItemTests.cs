@@ -169,6 +169,11 @@ namespace SoulsRescue.Tests
             while (bag.get(n) != null) n++;
             for (int i = n; i < bag.Count; i++) Assert.Null(bag.get(i));
 
+            // A push by name that merges whole hands back the bag's own stack.
+            Item ga_ref = null;
+            bag.push("reag_ga", 1, ref ga_ref);
+            Assert.Same(bag.get(slot_of("reag_ga")), ga_ref);
+
             // Arrows move the selection over the 10-slot rows.
             list.select_byid(0);
             g.press(USERINPUT.MOVE_E);
@@ -345,8 +350,16 @@ namespace SoulsRescue.Tests
             g.press(USERINPUT.SHORTCUT_4);
             Assert.Equal(pots - 1, bag.get_qty("pot_heal01"));
             Assert.True(p["life"].iValue > 1);
+            // A slot emptied earlier shows again when given an item the player holds one of.
+            bag.remove("pot_heal01", bag.get_qty("pot_heal01") - 1);
+            g.frames(1);
+            slots[6].Visible = false;
+            bar.set_item(6, bag.get(slot_of("pot_heal01")));
+            g.frames(1);
+            Assert.True(slots[6].Visible);
             bar.set_item(3, null);
             bar.set_item(5, null);
+            bar.set_item(6, null);
         }
 
         [Fact]
@@ -427,6 +440,14 @@ namespace SoulsRescue.Tests
             Assert.Equal(water - 1, bag.get_qty("bot_water01"));
             close_bag();
             bag.push("reag_gs", gs - 1);
+
+            // Opened again, the alchemy list shown has its first row chosen; a recipe is found by
+            // its item's key.
+            open_bag();
+            Assert.Equal("Recipes - Alchemy", win("recipes").Title);
+            Assert.True(field<System.Collections.Generic.List<ListElement>>(field<ListBox>(win("recipes"), "list_alchemy"), "elements")[0].selected);
+            Assert.Same(ItemType.get("pot_heal01"), Recipe.get("pot_heal01").ItemType);
+            close_bag();
         }
 
         [Fact]

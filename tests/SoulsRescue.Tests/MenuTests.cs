@@ -93,6 +93,11 @@ namespace SoulsRescue.Tests
                 File.WriteAllText("settings.sr", "window-size:2\nsound-volume:x\n");
                 load.Invoke(null, null);
                 Assert.Equal((0, 0, 10), ((int)field("win_w"), (int)field("win_h"), (int)field("sound_volume")));
+
+                // A window size past the list keeps the default size; the other lines still count.
+                File.WriteAllText("settings.sr", "window-size:12\nsound-volume:4\n");
+                load.Invoke(null, null);
+                Assert.Equal((0, 0, 4), ((int)field("win_w"), (int)field("win_h"), (int)field("sound_volume")));
             }
             finally
             {
@@ -279,6 +284,12 @@ namespace SoulsRescue.Tests
             g.press(USERINPUT.MENU_SHOW);
             Assert.Equal(0, Gui.instance.Mode);
             step_to_free_cell();
+
+            // A window narrower than 640 gets scale 1.
+            TrollGame.instance.set_screen(false, 600, 360);
+            Assert.Equal((1, 1), (Troll.scale, Troll.uiscale));
+            TrollGame.instance.set_screen(false, 640, 360);
+            Assert.Equal((640, 360), (Troll.param.WindowsWidth, Troll.param.WindowsHeight));
         }
 
         [Fact]

@@ -380,6 +380,14 @@ namespace SoulsRescue.Tests
                 Assert.Equal(points + 1, P["pspend"].iValue);
                 Assert.Equal(P["life"].Max, P["life"].Value);
                 Assert.Contains("You are level 2", string.Concat(Log.get_last(3).SelectMany(l => l.text)));
+
+                // A kill past the last step gives the last level, its bar full.
+                m = Floor.entities.OfType<Monster>().First(e => e["life"].Value > 0 && e.Category < 7);
+                P["xp"].set(100000000);
+                m["life"].set(1);
+                m.been_attacked(P, -1);
+                Assert.Equal(10, P["level"].iValue);
+                Assert.Equal(1f, P.RatioXP);
             });
         }
 

@@ -203,6 +203,31 @@ namespace SoulsRescue.Tests
             turn();
             Assert.Null(buff<BuffLight>(p));
             Assert.Equal(base_light, p.lights[0].BaseRayon);
+
+            // A turn that comes as the light starts shrinking keeps it until it has shrunk, then
+            // it leaves.
+            cast("spell04");
+            light = buff<BuffLight>(p);
+            for (int i = 0; i < 100 && p.lights[0].BaseRayon < 64; i++) g.frames(1);
+            typeof(Buff).GetField("turn_count", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(light, 1);
+            light.turn_update();
+            g.frames(1);
+            Assert.True(light.turn_update());
+            for (int i = 0; i < 100 && p.lights[0].BaseRayon > base_light; i++) g.frames(1);
+            Assert.Equal(base_light, p.lights[0].BaseRayon);
+            turn();
+            Assert.Null(buff<BuffLight>(p));
+        }
+
+        [Fact]
+        public void a_second_freeze_merges_and_the_player_moves_again_once_it_ends()
+        {
+            Player p = Player.instance;
+            new BuffIce(p);
+            new BuffIce(p);
+            for (int i = 0; i < 20 && buff<BuffIce>(p) != null; i++) turn();
+            Assert.Null(buff<BuffIce>(p));
+            Assert.Equal(0, p.can_move);
         }
 
         [Fact]
@@ -216,6 +241,12 @@ namespace SoulsRescue.Tests
             cast("spell06", 2);
             Assert.Equal(1, scrolls("spell06"));
             Assert.Equal(turn0, turn_counter);
+            // Cast at no target, a fireball or an arrow does nothing.
+            new SpellFireball().cast(p, null);
+            new Arrow().cast(p, null);
+            new Arrow().cast(p.CX, p.CY, (int)p.WX, (int)p.WY, null, 1f);
+            Assert.Empty(emitters<PMissileFire>());
+            Assert.Empty(emitters<PArrow>());
 
             TurnEntity m = target();
             double life0 = m["life"].Value;

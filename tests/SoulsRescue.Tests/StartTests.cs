@@ -1,4 +1,6 @@
 // The start: the warning, the menu, a new game on the entrance floor, moves turn by turn.
+using System.IO;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using welleren.troll;
 using welleren.troll.gui;
@@ -57,6 +59,58 @@ namespace SoulsRescue.Tests
             Assert.Equal((16f, 16f), (raven.W, raven.H));
             Assert.True(raven.Animations.ContainsKey("idle"));
             Assert.Equal(128f, Sprite.get_m("sheettest.landscape").W);
+
+            // A comment before the sheet's root is passed over.
+            byte[] file = File.ReadAllBytes(Troll.path_res + "death.sheet");
+            int png = System.BitConverter.ToInt32(file, 0);
+            byte[] xml = System.Text.Encoding.UTF8.GetBytes("<!-- death -->" + System.Text.Encoding.UTF8.GetString(file, 8 + png, file.Length - 8 - png));
+            string res = Troll.path_res;
+            Troll.path_res = Path.GetTempPath();
+            using (BinaryWriter w = new BinaryWriter(File.Create(Troll.path_res + "commented.sheet")))
+            {
+                w.Write(png);
+                w.Write(xml.Length);
+                w.Write(file, 8, png);
+                w.Write(xml);
+            }
+            try { new SpriteSheet("commented.sheet", "sheettest2"); }
+            finally { Troll.path_res = res; }
+            Assert.Equal(16f, Sprite.get_m("sheettest2.raven").W);
+        }
+
+        [Fact]
+        public void text_prints_without_a_box_a_rotated_sprite_resizes_and_buffers_keep_their_data()
+        {
+            // Text set at a position only (no box) is printed whole.
+            BitmapFont font = Gui.instance.font;
+            var sorted = GameFixture.field<System.Collections.IDictionary>(GameFixture.field<SpriteBuffer>(font, "sprite_buffer"), "sorted_sprites");
+            int n = sorted.Count;
+            font.set(10, 10);
+            font.print("AB");
+            Assert.Equal(n + 2, sorted.Count);
+
+            // A rotated sprite resized takes the corners of one made at that size.
+            SpriteModel white = Sprite.get_m("gui.white");
+            Sprite a = new Sprite(white), b = new Sprite(white);
+            a.Angle = 30;
+            a.set_wh(40, 20);
+            b.set_wh(40, 20);
+            b.Angle = 30;
+            var da = GameFixture.field<VertexPositionColorTexture[]>(a, "dk");
+            var db = GameFixture.field<VertexPositionColorTexture[]>(b, "dk");
+            for (int i = 0; i < 4; i++) Assert.Equal(db[i].Position, da[i].Position);
+
+            // A texture keeps the pixels set as words; a full buffer draws what it holds.
+            TrollTexture t = new TrollTexture(2, 1);
+            t.set_data(new uint[] { 0xFF0000FF, 0xFF00FF00 });
+            Assert.Equal(new byte[] { 0xFF, 0, 0, 0xFF, 0, 0xFF, 0, 0xFF }, t.get_data());
+            SpriteBuffer sb = new SpriteBuffer(1);
+            sb.begin();
+            sb.add(new Sprite(white));
+            sb.add(new Sprite(white));
+            sb.end();
+            Assert.Equal(1, sb.Counter);
+            sb.release();
         }
     }
 }

@@ -1,5 +1,6 @@
 // The map the generator builds and the cell rules the world rests on.
 using System.Collections.Generic;
+using System.Linq;
 using welleren.troll.gui;
 using welleren.soulsrescue.roguelike;
 using welleren.soulsrescue.roguelike.gui;
@@ -51,6 +52,12 @@ namespace SoulsRescue.Tests
             foreach (Cell c in seen) if (c.floor) reached++;
             Assert.True(floors > 100);
             Assert.Equal(floors, reached);
+
+            // A map image with floor on its edge builds too: the edge cell has no neighbour there.
+            uint wall = 0xFF3C3C3C, ground = 0xFF003C00;
+            welleren.troll.TrollTexture map = new welleren.troll.TrollTexture(3, 3);
+            map.set_data(new uint[] { wall, wall, wall, ground, ground, wall, wall, wall, wall }.SelectMany(System.BitConverter.GetBytes).ToArray());
+            Assert.True(new FloorEntrance(9, map)[0, 1].floor);
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace welleren.soulsrescue.roguelike.item
         {
             Item litem = new Item(ItemType.get(item_name), qty);
             bool ret = this.push(litem);
-            if (litem.Qty == 0) litem = list[merged_idx];
+            if (litem.Qty == 0 && qty > 0) litem = list[merged_idx];
             if (ret && toequip)
                 Player.instance.equip(litem, -1);
             return ret;
@@ -36,7 +36,7 @@ namespace welleren.soulsrescue.roguelike.item
         {
             Item litem = new Item(ItemType.get(item_name), qty);
             bool ret = this.push(litem);
-            if (litem.Qty == 0) litem = list[merged_idx];
+            if (litem.Qty == 0 && qty > 0) litem = list[merged_idx];
             if (ret)
                 ret_item = litem;
             else

@@ -415,7 +415,7 @@ namespace welleren.soulsrescue.roguelike.spell
                 }
 				// force_stop lets turn_update report the buff as done once the light has shrunk,
 				// despite stay_invisible.
-				else force_stop = true;
+				if (light_sz <= light_sz_min) force_stop = true;
             }
             base.update();
         }
