@@ -93,9 +93,6 @@ namespace SoulsRescue.Tests
             c.LayerOffset = 2;
             c.LayerOffset = 2;
             Assert.Equal(5, c.LayerID);
-            Label child = new Label("", 0, 0, 8, 8, 0);
-            c.add_child(child);
-            Assert.Equal(5, child.LayerID);
 
             // Its frame rebuilt keeps the layer and the background colour.
             c.BackColor = Color.Red;

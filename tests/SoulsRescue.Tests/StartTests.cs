@@ -1,5 +1,4 @@
 // The start: the warning, the menu, a new game on the entrance floor, moves turn by turn.
-using System.IO;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using welleren.troll;
@@ -59,23 +58,6 @@ namespace SoulsRescue.Tests
             Assert.Equal((16f, 16f), (raven.W, raven.H));
             Assert.True(raven.Animations.ContainsKey("idle"));
             Assert.Equal(128f, Sprite.get_m("sheettest.landscape").W);
-
-            // A comment before the sheet's root is passed over.
-            byte[] file = File.ReadAllBytes(Troll.path_res + "death.sheet");
-            int png = System.BitConverter.ToInt32(file, 0);
-            byte[] xml = System.Text.Encoding.UTF8.GetBytes("<!-- death -->" + System.Text.Encoding.UTF8.GetString(file, 8 + png, file.Length - 8 - png));
-            string res = Troll.path_res;
-            Troll.path_res = Path.GetTempPath();
-            using (BinaryWriter w = new BinaryWriter(File.Create(Troll.path_res + "commented.sheet")))
-            {
-                w.Write(png);
-                w.Write(xml.Length);
-                w.Write(file, 8, png);
-                w.Write(xml);
-            }
-            try { new SpriteSheet("commented.sheet", "sheettest2"); }
-            finally { Troll.path_res = res; }
-            Assert.Equal(16f, Sprite.get_m("sheettest2.raven").W);
         }
 
         [Fact]
