@@ -402,6 +402,9 @@ namespace SoulsRescue.Tests
                 tough();
                 Monster m = line_up(e => e is MOldMummy, 1);
                 Assert.NotNull(m);
+                // The floor's other monsters out: one that starts hunting after its move, or hits
+                // the player too, would make the watched turn another.
+                alone_with(m);
                 P["life"].set(P["life"].Max);
                 P.next_turn();
                 g.settle();
