@@ -29,7 +29,7 @@ namespace SoulsRescue.Tests
             string work = Path.Combine(Path.GetTempPath(), "soulsrescue-tests-" + Environment.ProcessId);
             Directory.CreateDirectory(work);
             if (!Directory.Exists(Path.Combine(work, "res")))
-                Directory.CreateSymbolicLink(Path.Combine(work, "res"), Path.Combine(root, "002_wellerensoulsrescueroguelike", "res"));
+                Directory.CreateSymbolicLink(Path.Combine(work, "res"), Path.Combine(root, "SoulsRescue", "res"));
             File.WriteAllText(Path.Combine(work, "settings.sr"), "fullscreen:0\nwindow-size:1\nsound-volume:10\nmusic-volume:10\n");
             Directory.SetCurrentDirectory(work);
 

@@ -1,5 +1,5 @@
 # Packs res/shader/2DBasic.vert.glsl and 2DBasic.frag.glsl into res/shader/2DBasic.mgfx (MonoGame 3.8 OpenGL effect, MGFX version 10).
-# Run: python3 tools/make_shader.py   (from 002_wellerensoulsrescueroguelike; standard library only)
+# Run: python3 tools/make_shader.py   (from SoulsRescue; standard library only)
 import os
 import struct
 import zlib
