@@ -78,8 +78,8 @@ namespace SoulsRescue.Tests
             a.set_wh(40, 20);
             b.set_wh(40, 20);
             b.Angle = 30;
-            var da = GameFixture.field<VertexPositionColorTexture[]>(a, "dk");
-            var db = GameFixture.field<VertexPositionColorTexture[]>(b, "dk");
+            var da = GameFixture.field<VertexPositionColorTexture[]>(a, "quad");
+            var db = GameFixture.field<VertexPositionColorTexture[]>(b, "quad");
             for (int i = 0; i < 4; i++) Assert.Equal(db[i].Position, da[i].Position);
 
             // A texture keeps the pixels set as words; a full buffer draws what it holds.

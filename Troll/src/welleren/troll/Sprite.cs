@@ -72,7 +72,7 @@ namespace welleren.troll{
         /// Corner order is top-left, top-right, bottom-right, bottom-left; index building and UV
         /// flipping rely on it.
         /// </summary>
-        protected VertexPositionColorTexture[] dk = new VertexPositionColorTexture[4];
+        protected VertexPositionColorTexture[] quad = new VertexPositionColorTexture[4];
         protected Vector3 dl;
 
         protected Vector3 world_position;
@@ -524,42 +524,42 @@ namespace welleren.troll{
             //simple mode
             if (angle == 0){
                 // Unrotated corners come straight from the cached bounds.
-                dk[0].Position.X = screen_x;
-                dk[0].Position.Y = screen_y;
+                quad[0].Position.X = screen_x;
+                quad[0].Position.Y = screen_y;
 
-                dk[1].Position.X = screen_r;
-                dk[1].Position.Y = screen_y;
+                quad[1].Position.X = screen_r;
+                quad[1].Position.Y = screen_y;
 
-                dk[2].Position.X = screen_r; ;
-                dk[2].Position.Y = screen_b;
+                quad[2].Position.X = screen_r; ;
+                quad[2].Position.Y = screen_b;
 
-                dk[3].Position.X = screen_x;
-                dk[3].Position.Y = screen_b; ;
+                quad[3].Position.X = screen_x;
+                quad[3].Position.Y = screen_b; ;
             }
             //angle mode
             else{
                 // Rotated corners are pivot position plus each corner's offset turned by the
                 // angle.
-                dk[0].Position.X = screen_x + pivot_pos.X + angle_offset[0].X;
-                dk[0].Position.Y = screen_y + pivot_pos.Y + angle_offset[0].Y;
+                quad[0].Position.X = screen_x + pivot_pos.X + angle_offset[0].X;
+                quad[0].Position.Y = screen_y + pivot_pos.Y + angle_offset[0].Y;
 
-                dk[1].Position.X = screen_x + pivot_pos.X + angle_offset[1].X;
-                dk[1].Position.Y = screen_y + pivot_pos.Y + angle_offset[1].Y;
+                quad[1].Position.X = screen_x + pivot_pos.X + angle_offset[1].X;
+                quad[1].Position.Y = screen_y + pivot_pos.Y + angle_offset[1].Y;
 
-                dk[2].Position.X = screen_x + pivot_pos.X + angle_offset[2].X;
-                dk[2].Position.Y = screen_y + pivot_pos.Y + angle_offset[2].Y;
+                quad[2].Position.X = screen_x + pivot_pos.X + angle_offset[2].X;
+                quad[2].Position.Y = screen_y + pivot_pos.Y + angle_offset[2].Y;
 
-                dk[3].Position.X = screen_x + pivot_pos.X + angle_offset[3].X;
-                dk[3].Position.Y = screen_y + pivot_pos.Y + angle_offset[3].Y;
+                quad[3].Position.X = screen_x + pivot_pos.X + angle_offset[3].X;
+                quad[3].Position.Y = screen_y + pivot_pos.Y + angle_offset[3].Y;
             }
         }
 
         public void _set_vertices_color()
         {
-            dk[0].Color = final_color;
-            dk[1].Color = final_color;
-            dk[2].Color = final_color;
-            dk[3].Color = final_color;
+            quad[0].Color = final_color;
+            quad[1].Color = final_color;
+            quad[2].Color = final_color;
+            quad[3].Color = final_color;
         }
 
         public void _set_vertices_uv()
@@ -567,30 +567,30 @@ namespace welleren.troll{
             switch (flip_mode)
             {                
                 case 0:    //nada
-                    dk[0].TextureCoordinate = uv.LeftTop;
-                    dk[1].TextureCoordinate = uv.RightTop;
-                    dk[2].TextureCoordinate = uv.RightBottom;
-                    dk[3].TextureCoordinate = uv.LeftBottom;
+                    quad[0].TextureCoordinate = uv.LeftTop;
+                    quad[1].TextureCoordinate = uv.RightTop;
+                    quad[2].TextureCoordinate = uv.RightBottom;
+                    quad[3].TextureCoordinate = uv.LeftBottom;
                     break;
                 case 1:    //horizontal
                     // Horizontal flip swaps left and right texture edges while keeping the vertex
                     // order.
-                    dk[0].TextureCoordinate = uv.RightTop;
-                    dk[1].TextureCoordinate = uv.LeftTop;
-                    dk[2].TextureCoordinate = uv.LeftBottom;
-                    dk[3].TextureCoordinate = uv.RightBottom;
+                    quad[0].TextureCoordinate = uv.RightTop;
+                    quad[1].TextureCoordinate = uv.LeftTop;
+                    quad[2].TextureCoordinate = uv.LeftBottom;
+                    quad[3].TextureCoordinate = uv.RightBottom;
                     break;
                 case 2:    //vertical
-                    dk[0].TextureCoordinate = uv.LeftBottom;
-                    dk[1].TextureCoordinate = uv.RightBottom;
-                    dk[2].TextureCoordinate = uv.RightTop;
-                    dk[3].TextureCoordinate = uv.LeftTop;
+                    quad[0].TextureCoordinate = uv.LeftBottom;
+                    quad[1].TextureCoordinate = uv.RightBottom;
+                    quad[2].TextureCoordinate = uv.RightTop;
+                    quad[3].TextureCoordinate = uv.LeftTop;
                     break;                
                 case 3:     //h+v
-                    dk[0].TextureCoordinate = uv.RightBottom;
-                    dk[1].TextureCoordinate = uv.LeftBottom;
-                    dk[2].TextureCoordinate = uv.LeftTop;
-                    dk[3].TextureCoordinate = uv.RightTop;
+                    quad[0].TextureCoordinate = uv.RightBottom;
+                    quad[1].TextureCoordinate = uv.LeftBottom;
+                    quad[2].TextureCoordinate = uv.LeftTop;
+                    quad[3].TextureCoordinate = uv.RightTop;
                     break;
             }
         }
@@ -653,10 +653,10 @@ namespace welleren.troll{
 
         public void fill_buffer(VertexPositionColorTexture[] buffer, int counter){            
             // Writes four vertices starting at counter; the caller must leave room for them.
-            buffer[counter] = dk[0];
-            buffer[counter + 1] = dk[1];
-            buffer[counter + 2] = dk[2];
-            buffer[counter + 3] = dk[3];            
+            buffer[counter] = quad[0];
+            buffer[counter + 1] = quad[1];
+            buffer[counter + 2] = quad[2];
+            buffer[counter + 3] = quad[3];            
         }
 
         public virtual void update_all(){
