@@ -200,8 +200,8 @@ namespace welleren.troll
             else if (linked_ui_scale)
                 multiplier = Troll.uiscale;
 
-            float ox = dl.X - world_position.X;
-            float oy = dl.Y - world_position.Y;
+            float ox = draw_position.X - world_position.X;
+            float oy = draw_position.Y - world_position.Y;
             float[] corners = (vcount == 3) ? triangle_corners : quad_corners;
 
             for (int i = 0; i < count; i++)

@@ -73,7 +73,7 @@ namespace welleren.troll{
         /// flipping rely on it.
         /// </summary>
         protected VertexPositionColorTexture[] quad = new VertexPositionColorTexture[4];
-        protected Vector3 dl;
+        protected Vector3 draw_position;
 
         protected Vector3 world_position;
         public Vector3 world_offset = new Vector3();
@@ -132,13 +132,13 @@ namespace welleren.troll{
                 // The bounds check only applies with virtual_bound; otherwise only the visibility
                 // flag counts.
                 if (virtual_bound){
-                    if (dl.X >= Sprite_Right_Bound)
+                    if (draw_position.X >= Sprite_Right_Bound)
                         return false;
-                    if (dl.Y >= Sprite_Bottom_Bound)
+                    if (draw_position.Y >= Sprite_Bottom_Bound)
                         return false;
-                    if (dl.X + size.X < 0)
+                    if (draw_position.X + size.X < 0)
                         return false;
-                    if (dl.Y + size.Y < 0)
+                    if (draw_position.Y + size.Y < 0)
                         return false;
                 }
 
@@ -319,12 +319,12 @@ namespace welleren.troll{
         // for sorting = y + h
         public int iB{
             // Bottom edge in screen units, used as a depth key for top-down sorting.
-            get { return (int)(dl.Y + size.Y); }
+            get { return (int)(draw_position.Y + size.Y); }
         }
         public int SortValue {
             // Truncated to int; the batcher multiplies it by 10000, so it must stay non-negative
             // there.
-            get { return (int)(dl.Y + size.Y + offset_sort); }
+            get { return (int)(draw_position.Y + size.Y + offset_sort); }
         }
 
         public BlendState Blend{
@@ -361,7 +361,7 @@ namespace welleren.troll{
             }
             
             // Position must be reset before the pivot and vertex steps below read it.
-            dl = new Vector3(0, 0, 0);
+            draw_position = new Vector3(0, 0, 0);
             world_position = new Vector3(0, 0, 0);            
 
             //angle calculation (needs abover)
@@ -420,13 +420,13 @@ namespace welleren.troll{
         #region set xyzwh
         public virtual void set_xyz(float x, float y, float z = 0)
         {
-            dl.X = x;
-            dl.Y = y;
-            dl.Z = z;                   
+            draw_position.X = x;
+            draw_position.Y = y;
+            draw_position.Z = z;                   
 
             // The cached bounds are rounded ints, so vertices snap to whole pixels.
-            screen_x = Convert.ToInt32(dl.X);
-            screen_y = Convert.ToInt32(dl.Y);
+            screen_x = Convert.ToInt32(draw_position.X);
+            screen_y = Convert.ToInt32(draw_position.Y);
             screen_w = Convert.ToInt32(size.X);
             screen_h = Convert.ToInt32(size.Y);
             screen_r = screen_x + screen_w;
@@ -456,14 +456,14 @@ namespace welleren.troll{
 
         public virtual void set_xyzwh(float x, float y, float z = 0, float w = -1, float h = -1)
         {
-            dl.X = x;
-            dl.Y = y;
-            dl.Z = z;            
+            draw_position.X = x;
+            draw_position.Y = y;
+            draw_position.Z = z;            
             if (w >= 0) size.X = w;
             if (h >= 0) size.Y = h;
 
-            screen_x = Convert.ToInt32(dl.X);
-            screen_y = Convert.ToInt32(dl.Y);
+            screen_x = Convert.ToInt32(draw_position.X);
+            screen_y = Convert.ToInt32(draw_position.Y);
             screen_w = Convert.ToInt32(size.X);
             screen_h = Convert.ToInt32(size.Y);
             screen_r = screen_x + screen_w;
@@ -692,9 +692,9 @@ namespace welleren.troll{
         public void update_screen_position(){
             // Unlinked sprites ignore the layer's scroll offset.
             if (scroll_linked)
-                dl = world_position + world_offset + local_offset + Scrolling.scrolls[scroll_id[layer_id]];
+                draw_position = world_position + world_offset + local_offset + Scrolling.scrolls[scroll_id[layer_id]];
             else
-                dl = world_position + world_offset + local_offset;
+                draw_position = world_position + world_offset + local_offset;
 
             int multiplier = 1;
             if (linked_scale)
@@ -703,8 +703,8 @@ namespace welleren.troll{
                 multiplier = Troll.uiscale;
 
             // Rounded before scaling, so with scale 2 a position of 10.6 becomes 22.
-            screen_x = Convert.ToInt32(dl.X) * multiplier;
-            screen_y = Convert.ToInt32(dl.Y) * multiplier;
+            screen_x = Convert.ToInt32(draw_position.X) * multiplier;
+            screen_y = Convert.ToInt32(draw_position.Y) * multiplier;
             // Width and height come from the cache set by set_wh or set_xyzwh.
             screen_r = screen_x + screen_w * multiplier;
             screen_b = screen_y + screen_h * multiplier;
