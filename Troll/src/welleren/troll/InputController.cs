@@ -190,7 +190,7 @@ namespace welleren.troll
             // 0.25 is a quarter of full travel.
             float threshold = 0.25f;
             // Trigger travel needed for a press. Triggers run from 0 to 1.
-            float threshold2 = 0.75f;
+            float trigger_threshold = 0.75f;
 
             foreach(GamePadElement gpe in new List<GamePadElement>(gp_events.Keys)){
                 if (!gp_events.ContainsKey(gpe)) continue;
@@ -269,7 +269,7 @@ namespace welleren.troll
                     case GamePadElement.ltrigger:
                         // Strict on both sides, so a trigger resting exactly on 0.75 in the
                         // previous frame never fires.
-                        if (gps.Triggers.Left > threshold2 && old_gp_state.Triggers.Left < threshold2)
+                        if (gps.Triggers.Left > trigger_threshold && old_gp_state.Triggers.Left < trigger_threshold)
                         {
                             // The left trigger doubles as shift for the rest of this update.
                             shiftkey = true;
@@ -277,7 +277,7 @@ namespace welleren.troll
                         }
                         break;
                     case GamePadElement.rtrigger:
-                        if (gps.Triggers.Right > threshold2 && old_gp_state.Triggers.Right < threshold2)
+                        if (gps.Triggers.Right > trigger_threshold && old_gp_state.Triggers.Right < trigger_threshold)
                             gamepad_pressed(gpe);
                         break;
                     case GamePadElement.lstick_click:
