@@ -19,7 +19,7 @@ namespace welleren.troll
 
 		public static void release_all()
 		{
-			foreach (TrollTexture tttex in TrollTexture.textures.Values) tttex.release();
+			foreach (TrollTexture texture in TrollTexture.textures.Values) texture.release();
 			TrollTexture.textures.Clear();
 		}
 
