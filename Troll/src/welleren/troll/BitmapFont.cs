@@ -224,10 +224,10 @@ namespace welleren.troll
 
 			for (int i = 0; i < chars.Length; i++)
 			{
-				int a = s[i];
+				int code = s[i];
 				// Each character must be at least start_at and map to a filled cell, or the lookup
 				// fails.
-				int i_model = a - start_at;
+				int i_model = code - start_at;
 				SpriteModel s_model = char_model[i_model];
 				var add_ = true;
 				// With text_limit and a box width, glyphs outside the box are skipped and leave null
@@ -289,8 +289,8 @@ namespace welleren.troll
 
 			for (int i = 0; i < s.Length; i++)
 			{
-				int a = s[i];
-				int i_model = a - start_at;
+				int code = s[i];
+				int i_model = code - start_at;
 				SpriteModel s_model = char_model[i_model];
 				
 				w += s_model.W + char_space;
