@@ -426,15 +426,15 @@ namespace welleren.troll.gui
             if (frame_type == 1) a = 8;
             if (parent != null)
             {
-                int tx2 = (int)x + parent.tx;
-                int ty2 = (int)y + parent.ty;
+                int new_tx = (int)x + parent.tx;
+                int new_ty = (int)y + parent.ty;
                 // old_tx/old_ty only change when the absolute position really moves, so update()
                 // can detect the move and call moved().
-                if (tx2 != tx || ty2 != ty)
+                if (new_tx != tx || new_ty != ty)
                 {
                     old_tx = tx;
                     old_ty = ty;
-                    tx = tx2; ty = ty2;
+                    tx = new_tx; ty = new_ty;
                     update_true_position();
                 }
             }
