@@ -60,7 +60,7 @@ namespace welleren.troll.gui
         public override void draw(SpriteBuffer sb)
         {
             base.draw(sb);
-            sb.add((Sprite)emitter);
+            sb.add(emitter);
         }
         public void set_value(float life, float max_life)
         {
