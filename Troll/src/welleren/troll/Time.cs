@@ -80,11 +80,11 @@ namespace welleren.troll
 		{
 			// TimeSpan ticks are 100 ns, so 10,000,000 per second; tick_counter is not advanced in
 			// this overload.
-			Time.elapsed = (double)(gameTime.ElapsedGameTime.Ticks) / (double)(10000000);
+			Time.elapsed = (double)gameTime.ElapsedGameTime.Ticks / TimeSpan.TicksPerSecond;
 			Time.elapsedf = (float)Time.elapsed;
 
 			Time.fps_counter++;
-			if (gameTime.TotalGameTime.Ticks - Time.fps_tick >= 10000000)
+			if (gameTime.TotalGameTime.Ticks - Time.fps_tick >= TimeSpan.TicksPerSecond)
 			{
 				Time.fps = Time.fps_counter;
 				Time.fps_counter = 0;
