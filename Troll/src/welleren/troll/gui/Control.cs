@@ -641,8 +641,8 @@ namespace welleren.troll.gui
                         // Gui.break_mouse_event stops all further dispatch at once.
                         if (Gui.break_mouse_event) return true;
                         
-                        bool ret2 = c.gui_mouse_down(mx, my, buttons);
-                        if (ret2) ret = true;
+                        bool child_ret = c.gui_mouse_down(mx, my, buttons);
+                        if (child_ret) ret = true;
                         if (Gui.break_mouse_event) return true;
                     }
                     if (!ret && !pass_through)
@@ -670,8 +670,8 @@ namespace welleren.troll.gui
                 {
                     foreach (Control c in children)
                     {
-                        bool ret2 = c.gui_mouse_up(mx, my, buttons);
-                        if (ret2) ret = true;
+                        bool child_ret = c.gui_mouse_up(mx, my, buttons);
+                        if (child_ret) ret = true;
                     }
                     if (!ret && !pass_through)
                     {
@@ -695,8 +695,8 @@ namespace welleren.troll.gui
                 {
                     foreach (Control c in children)
                     {
-                        bool ret2 = c.gui_mouse_move(mx, my, buttons);
-                        if (ret2) ret = true;
+                        bool child_ret = c.gui_mouse_move(mx, my, buttons);
+                        if (child_ret) ret = true;
                     }
                     if (!ret && !pass_through)
                     {
@@ -722,8 +722,8 @@ namespace welleren.troll.gui
                 {
                     foreach (Control c in children)
                     {
-                        bool ret2 = c.gui_mouse_wheel(mx, my, offset);
-                        if (ret2) ret = true;
+                        bool child_ret = c.gui_mouse_wheel(mx, my, offset);
+                        if (child_ret) ret = true;
                     }
                     if (!ret && !pass_through)
                     {
