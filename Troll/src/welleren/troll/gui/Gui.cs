@@ -157,8 +157,7 @@ namespace welleren.troll.gui
         }
         public virtual bool mouse_wheel(int mx, int my, int offset)
         {
-            bool b = main_control.gui_mouse_wheel(mx, my, offset);
-            return b;
+            return main_control.gui_mouse_wheel(mx, my, offset);
         }
         public virtual void set_mouse_xy(int x, int y)
         {
