@@ -90,7 +90,7 @@ namespace welleren.soulsrescue.roguelike.gui
         {
             // Example: full 200 and ratio 0.25 give iall 50, so the bar moves down to Y 154
             // (200-50+4) and keeps its bottom edge fixed at 204.
-            int iall = (int)((float)full * ratio);
+            int iall = (int)(full * ratio);
             bar_life.Y = full - iall+4;
             bar_life.Size = new SizeF(16, iall);
         }

@@ -218,7 +218,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
                     if(recipe.elements_qty[i] > 0)
                     {
-                        int value = (int)(qty / rqty);
+                        int value = qty / rqty;
                         if (value < qty_min) qty_min = value;                  
                     }
                 }

@@ -46,7 +46,7 @@ namespace welleren.soulsrescue.roguelike.gui
             mode = 1;
             Title = "Menu";
             Location = new PointF(0f, 0f);
-            Size = new SizeF((float)Troll.UIWidth, (float)Troll.UIHeight);
+            Size = new SizeF(Troll.UIWidth, Troll.UIHeight);
 
             border = false;
             background = false;
@@ -137,7 +137,7 @@ namespace welleren.soulsrescue.roguelike.gui
         {
             frCredit = new Frame();
             frCredit.Location = new PointF(0f, 112);
-            frCredit.Size = new SizeF((float)Troll.UIWidth, (float)Troll.UIHeight-112);
+            frCredit.Size = new SizeF(Troll.UIWidth, Troll.UIHeight-112);
             frCredit.BackColor = Color.Black;
             frCredit.border = false;
             add_child(frCredit);
@@ -199,7 +199,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
             frOption = new Frame();
             frOption.Location = new PointF(0f, 112);
-            frOption.Size = new SizeF((float)Troll.UIWidth, (float)Troll.UIHeight - 112);
+            frOption.Size = new SizeF(Troll.UIWidth, Troll.UIHeight - 112);
             frOption.BackColor = Color.Black;
             frOption.border = false;
             add_child(frOption);

@@ -212,7 +212,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 		/// </summary>
 		public override void update() {
 			Player p = Player.instance;
-			Attribut pp = (Attribut)p["pspend"];
+			Attribut pp = p["pspend"];
 			int zz = 0;
 			string ac;
 			Attribut d = null;
@@ -232,7 +232,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 				labels_title[bstart+sel_idx].ForeColor = Color.White;
 
 			foreach (string key in keyp2) {
-				d = (Attribut)p[key];
+				d = p[key];
 				l = labels_title[zz];
 				l.Visible = true;
 
@@ -248,7 +248,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 			}
 
 			foreach (string key in keyp1) {
-				d = (Attribut)p[key];
+				d = p[key];
 				l = labels_title[zz];
 				l.Visible = true;
 
@@ -288,7 +288,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 
 			ac = "pspend";
 
-			d = (Attribut)p[ac];
+			d = p[ac];
 			l = labels_title[zz];
 			l.Visible = true;
 			l = labels_value[zz];

@@ -499,7 +499,7 @@ namespace welleren.soulsrescue.roguelike.gui
             if(bAction.Text != "")
                 bAction.Text = "[E]" + bAction.Text;
 
-            if ((int)bAction.id2 == 0)
+            if (bAction.id2 == 0)
                 bAction.Visible = false;
             else
                 bAction.Visible = true;

@@ -423,8 +423,8 @@ namespace welleren.soulsrescue.roguelike.gui {
 		/// writes it out, then releases it.
 		/// </summary>
 		void save_a_map(MapBase floor, int id = 0) {
-			int w = (int)Dungeon.instance.w;
-			int h = (int)Dungeon.instance.h;
+			int w = Dungeon.instance.w;
+			int h = Dungeon.instance.h;
 
 			RenderTarget mrt = new RenderTarget(w * 3, h * 3, Troll.shader_2DBasic);
 			mrt.clear_color = Color.Transparent;
