@@ -39,15 +39,13 @@ namespace welleren.soulsrescue.roguelike.gui
 
             mouse_marge_b = 8;
 
-            // The names are swapped: top is used as the width (258) and left as the height (163);
-            // the buttons sit at left - 8.
-            int top = 258;
-            int left = 163;
+            int width = 258;
+            int height = 163;
 
             // Places the window's right edge 16 pixels left of the screen centre, since the width
-            // (top) is subtracted from the midpoint.
-            this.Location = new PointF((Troll.UIWidth / 2) - 16 - top, 32);
-            this.Size = new SizeF(top, left);
+            // is subtracted from the midpoint.
+            this.Location = new PointF((Troll.UIWidth / 2) - 16 - width, 32);
+            this.Size = new SizeF(width, height);
 
             iGold = new Image(Sprite.get_m("items.goldcoin00"));
             iGold.Location = new PointF(4, this.Size.h - 20);
@@ -76,17 +74,17 @@ namespace welleren.soulsrescue.roguelike.gui
             // Centres the three 64-wide buttons with 4-pixel gaps: x1 is the middle button's left
             // edge minus one button and one gap.
             int x1 = (int)(this.w / 2) - (bw / 2) - 4 - bw;
-            bRecycle = new Button("[Z]Recycle", x1, left - 8, bw, 16);
+            bRecycle = new Button("[Z]Recycle", x1, height - 8, bw, 16);
             bRecycle.click += bRecycle_click;
             bRecycle.Visible = false;
             this.add_child(bRecycle);
 
-            bDrop = new Button("[U]Drop", (int)bRecycle.R + 4, left - 8, bw, 16);
+            bDrop = new Button("[U]Drop", (int)bRecycle.R + 4, height - 8, bw, 16);
             bDrop.click += bDrop_click;
             bDrop.Visible = false;
             this.add_child(bDrop);
 
-            bAction = new Button("Eat", (int)bDrop.R + 4, left - 8, bw, 16);
+            bAction = new Button("Eat", (int)bDrop.R + 4, height - 8, bw, 16);
             bAction.click += bAction_click;
             bAction.Visible = false;
             this.add_child(bAction);
@@ -99,7 +97,7 @@ namespace welleren.soulsrescue.roguelike.gui
             winrecipes = new WinRecipe2();
             winhero = new WinHero();
 
-            b_az = new ButtonImage(top-32, 4, Sprite.get_m("gui.button_az"));
+            b_az = new ButtonImage(width-32, 4, Sprite.get_m("gui.button_az"));
             b_az.mousedown += B_az_mousedown;
             this.add_child(b_az);
         }
