@@ -384,13 +384,13 @@ namespace welleren.soulsrescue.roguelike.gui
             else if (list_slots.SelectedItem != null)
                 item = list_slots.SelectedItem;
 
-            bool b = false;
+            bool item_changed = false;
 
-            // b forces a button refresh when the inspected item changes, even if visibility itself
-            // stayed the same.
+            // item_changed forces a button refresh when the inspected item changes, even if
+            // visibility itself stayed the same.
             if (old_selected != item)
             {
-                b = true;
+                item_changed = true;
                 old_selected = item;
             }
 
@@ -408,7 +408,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
             if (WinFocused == this)
             {
-                if ((bRecycle.Visible != button_visible) || b)
+                if ((bRecycle.Visible != button_visible) || item_changed)
                 {
                     bRecycle.Visible = button_visible;
                     bDrop.Visible = button_visible;
