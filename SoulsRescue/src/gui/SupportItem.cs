@@ -161,7 +161,7 @@ namespace welleren.soulsrescue.roguelike.gui
         void SupportItem_mousedown(Control control, int x, int y, int button)
         {
             GuiGame gg = (GuiGame)gui;
-            Item item = gg.CursorItem;
+            Item cursor_item = gg.CursorItem;
             // Clicks are ignored unless the interface mode is 2 or higher.
             if (Gui.instance.Mode == 0) return;
             if (Gui.instance.Mode < 2) return;
@@ -181,11 +181,11 @@ namespace welleren.soulsrescue.roguelike.gui
             }
             else if (button == 1)
             {
-                if (item != null)
+                if (cursor_item != null)
                 {
                     // Items whose description does not allow the shortcut bar are refused and the
                     // cursor keeps them.
-                    if (support_type == 0 && item.ItemType.ItemDesc.shortcut_bar == false)
+                    if (support_type == 0 && cursor_item.ItemType.ItemDesc.shortcut_bar == false)
                     {
                         Log.print("█|c|FF0000█You can't put this item in your shortcut bar!", true);
                         return;
@@ -194,16 +194,16 @@ namespace welleren.soulsrescue.roguelike.gui
                     if (limit_type > -1)
                     {
                         // Items of another type are silently refused and stay on the cursor.
-                        if (item.ItemType.ItemDesc.item_type != limit_type) return;
+                        if (cursor_item.ItemType.ItemDesc.item_type != limit_type) return;
                         Player pl = Player.instance;
-                        pl.equip(item, id);
+                        pl.equip(cursor_item, id);
                         // Equipping moves the item out of its inventory list, whereas a shortcut
                         // leaves it there.
-                        item.source_list.remove(item);
+                        cursor_item.source_list.remove(cursor_item);
                     }
                     else
                     {
-                        Item = item;
+                        Item = cursor_item;
                         Item.source_list.set(Item.source_idx, Item);
                     }
 
