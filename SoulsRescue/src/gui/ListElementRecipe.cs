@@ -208,9 +208,9 @@ namespace welleren.soulsrescue.roguelike.gui
                     // count.
                     if (rqty == 0) rqty = 1;
 
-                    int qty = bag.get_qty(recipe.elements[i]);
+                    int stock = bag.get_qty(recipe.elements[i]);
 
-                    if(qty < rqty)
+                    if(stock < rqty)
                     {
                         break_ok = false;
                         break;
@@ -218,7 +218,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
                     if(recipe.elements_qty[i] > 0)
                     {
-                        int value = qty / rqty;
+                        int value = stock / rqty;
                         if (value < qty_min) qty_min = value;                  
                     }
                 }
