@@ -145,7 +145,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
             if (disabled)
             { 
-                lnom.ForeColor = lnom.ForeColor = disabled_color;
+                lnom.ForeColor = disabled_color;
             }
             else if (selected && winfocus)
             {
