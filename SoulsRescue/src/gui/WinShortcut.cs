@@ -59,10 +59,10 @@ namespace welleren.soulsrescue.roguelike.gui
                     support_weapon[t].Location = new PointF(t * 16, H - 41 - 8);
                     add_child(support_weapon[t]);
 
-                    if (t == 0) support_weapon[t].limit_type = 7;
-                    else if (t == 1) support_weapon[t].limit_type = 14;
-                    else if (t == 2) support_weapon[t].limit_type = 8;
-                    else support_weapon[t].limit_type = 13;
+                    if (t == 0) support_weapon[t].limit_type = (int)ItemType.type.sword;
+                    else if (t == 1) support_weapon[t].limit_type = (int)ItemType.type.bow;
+                    else if (t == 2) support_weapon[t].limit_type = (int)ItemType.type.armor;
+                    else support_weapon[t].limit_type = (int)ItemType.type.ring;
                 }
             }
         }
@@ -154,16 +154,16 @@ namespace welleren.soulsrescue.roguelike.gui
         {
             switch (item.ItemType.ItemDesc.item_type)
             {
-                case 7:
+                case (int)ItemType.type.sword:
                     support_weapon[0].Item = item;
                     break;
-                case 14:
+                case (int)ItemType.type.bow:
                     support_weapon[1].Item = item;
                     break;
-                case 8:
+                case (int)ItemType.type.armor:
                     support_weapon[2].Item = item;
                     break;
-                case 13:
+                case (int)ItemType.type.ring:
                     // idx must be 3, 4 or 5 for a type 13 item; the default -1 would be out of
                     // range.
                     support_weapon[idx].Item = item;
