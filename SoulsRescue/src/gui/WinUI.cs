@@ -40,7 +40,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 foreach (Log.LogInfo tinfo in logs)
                 {
                     // Each log line is placed 8 pixels below the previous one.
-                    Font.@set(tx + 16, ty + 4 + offset, w, h, 0, fore_color);
+                    Font.set(tx + 16, ty + 4 + offset, w, h, 0, fore_color);
                     draw_log_line(tinfo);
                     offset += 8;
                 }
@@ -64,7 +64,7 @@ namespace welleren.soulsrescue.roguelike.gui
                     int rouge = int.Parse(color1, NumberStyles.HexNumber);
                     int vert = int.Parse(color2, NumberStyles.HexNumber);
                     int bleu = int.Parse(color3, NumberStyles.HexNumber);
-                    Font.@set(Color.FromNonPremultiplied(rouge, vert, bleu, 255));
+                    Font.set(Color.FromNonPremultiplied(rouge, vert, bleu, 255));
                     continue;
                 }
                 else // print text
