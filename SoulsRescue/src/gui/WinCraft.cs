@@ -90,7 +90,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 sb.gotover += sb_gotover;
                 sb.lostover += sb_lostover;
                 sb.itemchange += Sb_itemchange;
-                this.add_child(sb); ;
+                this.add_child(sb);
             }
             for (int i = 0; i < sitems.Length; i++)
             {
@@ -102,7 +102,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 sb.DragDropEnabled = true;
                 sb.shortcut = true;
                 sb.gotover += sb_gotover;
-                sb.lostover += sb_lostover; ;
+                sb.lostover += sb_lostover;
                 sb.itemchange += Sb_itemchange;
                 this.add_child(sb);
             }
@@ -388,8 +388,7 @@ namespace welleren.soulsrescue.roguelike.gui
             }
             string str  = strb.ToString();
             str = str.Substring(0, str.Length - 1);
-            Recipe recipe = Recipe.get2(str);
-            return recipe;
+            return Recipe.get2(str);
         }
 
         /// <summary>
