@@ -191,15 +191,15 @@ namespace welleren.soulsrescue.roguelike.gui
         {
             Button button = control as Button;
             if (button.tag == null) return;
-            bool b = button.Selected;
-            b = !b;
+            bool now_selected = button.Selected;
+            now_selected = !now_selected;
             Item item = (Item)button.tag;
             SlotButton[] stuff = stools;
             // Items with craft type 0 go to the item slots; every other craft type goes to the
             // tool slots.
             if (item.ItemType.CraftType == 0)
                 stuff = sitems;
-            if (!b)//unselect
+            if (!now_selected)//unselect
             {
                 for (int i = 0; i < stuff.Length; i++)
                     if (stuff[i].Item == item)
@@ -207,7 +207,7 @@ namespace welleren.soulsrescue.roguelike.gui
                         stuff[i].Item = null;
                         break;
                     }
-                button.Selected = b;
+                button.Selected = now_selected;
             }
             else
             {
@@ -457,10 +457,10 @@ namespace welleren.soulsrescue.roguelike.gui
         {
             Player player = Player.instance;
             ItemsList bag = player.Bag;
-            int x = bag.get_qty(key);
+            int stock = bag.get_qty(key);
             // The bag must hold at least the required quantity, and the item must also be shown
             // among the item buttons to be placed in a slot.
-            if (x < qty) return null;
+            if (stock < qty) return null;
             for (int i = 0; i < bitems.Length; i++)
             {
                 Item item = (Item)bitems[i].tag;
