@@ -184,8 +184,8 @@ namespace welleren.soulsrescue.roguelike.gui
 
         void no_shortcut_mode(int buttons)
         {
-            GuiGame w = (GuiGame)gui;
-            Item citem = w.CursorItem;
+            GuiGame gg = (GuiGame)gui;
+            Item citem = gg.CursorItem;
 
             if (slot_item == null)
             {
@@ -198,12 +198,12 @@ namespace welleren.soulsrescue.roguelike.gui
                     {
                         slot_item = new Item(citem.ItemType, 1);
                         citem.Qty--;
-                        if (citem.Qty == 0) w.CursorItem = null;
+                        if (citem.Qty == 0) gg.CursorItem = null;
                     }
                     else
                     {
                         slot_item = citem;
-                        w.CursorItem = null;
+                        gg.CursorItem = null;
                     }
                 }
             }
@@ -235,14 +235,14 @@ namespace welleren.soulsrescue.roguelike.gui
                                 else
                                 {
                                     slot_item.Qty += citem.Qty;
-                                    w.CursorItem = null;
+                                    gg.CursorItem = null;
                                 }
                             }
                             else
                             {
                                 // A full stack cannot take more, so slot and cursor swap instead.
                                 slot_item = citem;
-                                w.CursorItem = oldslot_item;
+                                gg.CursorItem = oldslot_item;
                             }
                         }
                         else if (buttons == 4)
@@ -252,13 +252,13 @@ namespace welleren.soulsrescue.roguelike.gui
                             slot_item.Qty--;
                             if (slot_item.Qty == 0)
                                 slot_item = null;
-                            w.CursorItem.Qty++;
+                            gg.CursorItem.Qty++;
                         }
                     }
                     else
                     {
                         slot_item = citem;
-                        w.CursorItem = oldslot_item;
+                        gg.CursorItem = oldslot_item;
                     }
                 }
                 else
@@ -267,14 +267,14 @@ namespace welleren.soulsrescue.roguelike.gui
                     //if button is 1 extract all item to cursor
                     if (buttons == 1 || slot_item.Qty == 1)
                     {
-                        w.CursorItem = slot_item;
+                        gg.CursorItem = slot_item;
                         slot_item = null;
                     }
                     else if (buttons == 4)
                     {
                         //extract just 1 item to cursor
                         citem = new Item(slot_item.ItemType, 1);
-                        w.CursorItem = citem;
+                        gg.CursorItem = citem;
                         slot_item.Qty--;
                     }
                 }
@@ -283,8 +283,8 @@ namespace welleren.soulsrescue.roguelike.gui
 
         void shortcut_mode(int buttons)
         {
-            GuiGame w = (GuiGame)gui;
-            Item citem = w.CursorItem;
+            GuiGame gg = (GuiGame)gui;
+            Item citem = gg.CursorItem;
 
             if (buttons == 4)
             {
@@ -296,7 +296,7 @@ namespace welleren.soulsrescue.roguelike.gui
                 if (citem != null)
                 {
                     Item = citem;
-                    w.CursorItem = null;
+                    gg.CursorItem = null;
                     // The shortcut holds the same item object, so it is also put back at its
                     // source position instead of being consumed from the cursor.
                     Item.source_list.set(Item.source_idx, Item);
