@@ -21,11 +21,11 @@ namespace welleren.soulsrescue.roguelike.gui {
 		Button bapply;
 		Button bcancel;
 
-		string[] keyp1;
-		string[] txtp1;
+		string[] attr_keys;
+		string[] attr_names;
 
-		string[] keyp2;
-		string[] txtp2;
+		string[] stat_keys;
+		string[] stat_names;
 
 		/// <summary>
 		/// Only slots 4-9 get buttons; other slots stay null, so index these arrays only through
@@ -39,7 +39,8 @@ namespace welleren.soulsrescue.roguelike.gui {
 		/// </summary>
 		int sel_idx;
 		/// <summary>
-		/// First attribute slot, equal to the number of combat stat rows (keyp2 has four entries).
+		/// First attribute slot, equal to the number of combat stat rows (stat_keys has four
+		/// entries).
 		/// </summary>
 		int bstart;
 		bool tospend;
@@ -52,18 +53,18 @@ namespace welleren.soulsrescue.roguelike.gui {
 			labels_value = new Label[20];
 
 
-			// keyp1 and txtp1 must stay the same length and order, since labels index txtp1 by
-			// position and the tooltip switches on that position.
-			keyp1 = new string[] { "str", "dex", "int", "def", "will", "cons" };
-			txtp1 = new string[] { "Strength", "Dextirity", "Intelligence", "Defence", "Willpower", "Constitution" };
+			// attr_keys and attr_names must stay the same length and order, since labels index
+			// attr_names by position and the tooltip switches on that position.
+			attr_keys = new string[] { "str", "dex", "int", "def", "will", "cons" };
+			attr_names = new string[] { "Strength", "Dextirity", "Intelligence", "Defence", "Willpower", "Constitution" };
 
-			keyp2 = new string[] { "atk", "atk_ranged", "ac", "life" };
-			txtp2 = new string[] { "Attack", "Ranged Attack", "Armor Class", "Life Point(max)" };
+			stat_keys = new string[] { "atk", "atk_ranged", "ac", "life" };
+			stat_names = new string[] { "Attack", "Ranged Attack", "Armor Class", "Life Point(max)" };
 
 			button_plus = new ButtonImage[20];
 			button_minus = new ButtonImage[20];
 			sel_idx = 0;
-			// Must match keyp2.Length, or keyboard selection and highlighting land on the wrong
+			// Must match stat_keys.Length, or keyboard selection and highlighting land on the wrong
 			// rows.
 			bstart = 4;
 			tospend = false;
@@ -84,9 +85,9 @@ namespace welleren.soulsrescue.roguelike.gui {
 			int bx = 2 + lx + 22;
 			int py = 24;
 			int zz = 0;
-			foreach (string key in keyp2) {
+			foreach (string key in stat_keys) {
 
-				labels_title[zz] = l = new Label(txtp2[zz], 2, py, lx, 8, 12);
+				labels_title[zz] = l = new Label(stat_names[zz], 2, py, lx, 8, 12);
 				l.Visible = false;
 				add_child(l);
 
@@ -101,13 +102,13 @@ namespace welleren.soulsrescue.roguelike.gui {
 			py += 20;
 
 			int i = 0;
-			foreach (string key in keyp1) {
+			foreach (string key in attr_keys) {
 
-				labels_title[zz] = l = new Label(txtp1[i], 2, py, lx, 8, 12);
+				labels_title[zz] = l = new Label(attr_names[i], 2, py, lx, 8, 12);
 				l.Visible = false;
 				l.gotover += L_gotover;
 				l.lostover += L_lostover;
-				// Position in keyp1, used by L_gotover to pick the tooltip text.
+				// Position in attr_keys, used by L_gotover to pick the tooltip text.
 				l.id1 = i;
 				add_child(l);
 
@@ -231,7 +232,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 			if (tospend && WinFocused == this)
 				labels_title[bstart+sel_idx].ForeColor = Color.White;
 
-			foreach (string key in keyp2) {
+			foreach (string key in stat_keys) {
 				d = p[key];
 				l = labels_title[zz];
 				l.Visible = true;
@@ -247,7 +248,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 				zz++;
 			}
 
-			foreach (string key in keyp1) {
+			foreach (string key in attr_keys) {
 				d = p[key];
 				l = labels_title[zz];
 				l.Visible = true;
@@ -342,8 +343,8 @@ namespace welleren.soulsrescue.roguelike.gui {
 		}
 
 		/// <summary>
-		/// Commits all six attributes and the points pool together; the list must match keyp1 plus
-		/// "pspend".
+		/// Commits all six attributes and the points pool together; the list must match
+		/// attr_keys plus "pspend".
 		/// </summary>
 		void Bapply_click(Control control, int button) {
 			bcancel.Visible = false;
