@@ -300,9 +300,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 			else
 				l.ForeColor = l.default_text_color;
 
-			bool f = WinFocused == this;
-
-			if (f) {
+			if (WinFocused == this) {
 				BorderColor = border_color_default;
 			} else {
 				BorderColor = border_color_dark;
