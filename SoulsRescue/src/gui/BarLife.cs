@@ -88,11 +88,11 @@ namespace welleren.soulsrescue.roguelike.gui
 
         public void apply_ratio()
         {
-            // Example: full 200 and ratio 0.25 give iall 50, so the bar moves down to Y 154
+            // Example: full 200 and ratio 0.25 give filled 50, so the bar moves down to Y 154
             // (200-50+4) and keeps its bottom edge fixed at 204.
-            int iall = (int)(full * ratio);
-            bar_life.Y = full - iall+4;
-            bar_life.Size = new SizeF(16, iall);
+            int filled = (int)(full * ratio);
+            bar_life.Y = full - filled+4;
+            bar_life.Size = new SizeF(16, filled);
         }
     }
 }
