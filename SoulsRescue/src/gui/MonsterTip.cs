@@ -101,13 +101,13 @@ namespace welleren.soulsrescue.roguelike.gui
                 this.image.set_image(entity. Sprite.Model);
 
                 //rend intelligent
-                float wend = base.Font.measure(entity.Name, true);
+                float name_w = base.Font.measure(entity.Name, true);
 
                 // The measured width is in scaled pixels; dividing by uiscale compares it with the
                 // 68-pixel label space in UI units.
-                wend /= Troll.uiscale;
+                name_w /= Troll.uiscale;
 
-                if (wend > (68))
+                if (name_w > 68)
                     text_scroll = true;
                 else text_scroll = false;
 
@@ -154,7 +154,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
                 if (text_scroll_countdown <= 0f)
                 {
-                    string model = entity.Name;
+                    string npc_name = entity.Name;
 
                     // The name moves one character every 0.5 seconds.
                     text_scroll_countdown = 0.5f;
@@ -163,11 +163,11 @@ namespace welleren.soulsrescue.roguelike.gui
 
                     // Each cycle is name length plus 4 steps. Example: "Orc" cycles through 7
                     // offsets of "Orc   Orc", and the doubled string keeps Substring in range.
-                    if (text_scroll_idx == model.Length + 4)
+                    if (text_scroll_idx == npc_name.Length + 4)
                         text_scroll_idx = 0;
                     
-                    string m = model + "   " + model;
-                    last_text = m.Substring(text_scroll_idx);
+                    string doubled = npc_name + "   " + npc_name;
+                    last_text = doubled.Substring(text_scroll_idx);
                     lname.Text = last_text;
                 }
             }
