@@ -78,8 +78,6 @@ namespace welleren.soulsrescue.roguelike.gui
             lqty = new Label("", 0, (int)h-8, 16, 8, 21);
             add_child(lqty);
 
-            int ictype = -1;
-
             int idx = 0;
             for (int i = 0; i < items.Length; i++)
             {
@@ -88,8 +86,6 @@ namespace welleren.soulsrescue.roguelike.gui
                 if (idx < str_items.Length - 3)
                 {
                     ItemType it = ItemType.get(str_items[idx]);
-
-                    ictype = it.CraftType;
 
                     Image iimage = items[i] = new Image(it.Model);
                     iimage.Size = new SizeF(16, 16);
