@@ -259,7 +259,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
                     // The result is not used; check_qty runs anyway so the slot shows the new
                     // count.
-                    bool used = Player.instance.use_shortcut(type);
+                    Player.instance.use_shortcut(type);
 
                     check_qty();
                     return;
