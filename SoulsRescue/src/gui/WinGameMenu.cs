@@ -173,9 +173,9 @@ namespace welleren.soulsrescue.roguelike.gui
             c = new Label("Tools / Frameworks", 0, y, Troll.UIWidth, 16, 11);
             frCredit.add_child(c);
             c.ForeColor = c.dark_text_color;
-            Image p2 = new Image("credit.fna_logo");
-            p2.Location = new PointF(Troll.UIWidth / 2 - 24, y + 16);
-            frCredit.add_child(p2);
+            Image logo = new Image("credit.fna_logo");
+            logo.Location = new PointF(Troll.UIWidth / 2 - 24, y + 16);
+            frCredit.add_child(logo);
 
             c = new Label("Uses FNA => https://fna-xna.github.io", 0, y + 12 + 18, Troll.UIWidth, 16, 11);
             frCredit.add_child(c);
@@ -235,20 +235,20 @@ namespace welleren.soulsrescue.roguelike.gui
             {
                 // Each button's tag is the option index, which Bplus_mousedown and
                 // Bminus_mousedown use to pick the option row.
-                ButtonImage to = new ButtonImage(Troll.UIWidth / 2 + 8, yy[i]+4, Sprite.get_m("gui.smallbutton_left"));
-                to.mousedown += Bminus_mousedown;
-                to.tag = i;
-                bminus[i] = to;
-                frOption.add_child(to);
-                ButtonImage to2 = new ButtonImage(Troll.UIWidth / 2 +12+8, yy[i] + 4, Sprite.get_m("gui.smallbutton_right"));
-                to2.tag = i;
-                to2.mousedown += Bplus_mousedown;
-                bplus[i] = to2;
-                frOption.add_child(to2);
+                ButtonImage minus = new ButtonImage(Troll.UIWidth / 2 + 8, yy[i]+4, Sprite.get_m("gui.smallbutton_left"));
+                minus.mousedown += Bminus_mousedown;
+                minus.tag = i;
+                bminus[i] = minus;
+                frOption.add_child(minus);
+                ButtonImage plus = new ButtonImage(Troll.UIWidth / 2 +12+8, yy[i] + 4, Sprite.get_m("gui.smallbutton_right"));
+                plus.tag = i;
+                plus.mousedown += Bplus_mousedown;
+                bplus[i] = plus;
+                frOption.add_child(plus);
 
 
                 // The value label sits 8 units to the right of the right arrow button.
-                Label f = new Label(get_option_text(i), (int)to2.R + 8, yy[i], 128, 16, 10);
+                Label f = new Label(get_option_text(i), (int)plus.R + 8, yy[i], 128, 16, 10);
                 frOption.add_child(f);
                 loptions[i] = f;
 
@@ -743,8 +743,8 @@ namespace welleren.soulsrescue.roguelike.gui
                         StreamReader s = new StreamReader(fileStream, Encoding.UTF8);
                         while (!s.EndOfStream)
                         {
-                            string b = s.ReadLine();
-                            string[] ss = b.Split(new char[] { ':' });
+                            string line = s.ReadLine();
+                            string[] ss = line.Split(new char[] { ':' });
                             if (conv.ContainsKey(ss[0]))
                             {
 
