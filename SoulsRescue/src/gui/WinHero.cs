@@ -213,7 +213,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 		/// </summary>
 		public override void update() {
 			Player p = Player.instance;
-			Attribut pp = p["pspend"];
+			Attribut pspend = p["pspend"];
 			int zz = 0;
 			string ac;
 			Attribut d = null;
@@ -222,7 +222,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 
 			// Plus/minus buttons and keyboard editing only work while points remain committed;
 			// spending all staged points does not hide them because Value is read here.
-			tospend = pp.Value > 0;
+			tospend = pspend.Value > 0;
 
 			// Clear color
 			for (int k = bstart; k < bstart + 6; k++)
