@@ -84,18 +84,18 @@ namespace welleren.soulsrescue.roguelike.gui {
 			int lx = 90;
 			int bx = 2 + lx + 22;
 			int py = 24;
-			int zz = 0;
+			int row = 0;
 			foreach (string key in stat_keys) {
 
-				labels_title[zz] = l = new Label(stat_names[zz], 2, py, lx, 8, 12);
+				labels_title[row] = l = new Label(stat_names[row], 2, py, lx, 8, 12);
 				l.Visible = false;
 				add_child(l);
 
-				labels_value[zz] = l = new Label("", bx, py, 24, 8, 12);
+				labels_value[row] = l = new Label("", bx, py, 24, 8, 12);
 				l.Visible = false;
 				add_child(l);
 				py += 10;
-				zz++;
+				row++;
 			}
 
 			// gap
@@ -104,7 +104,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 			int i = 0;
 			foreach (string key in attr_keys) {
 
-				labels_title[zz] = l = new Label(attr_names[i], 2, py, lx, 8, 12);
+				labels_title[row] = l = new Label(attr_names[i], 2, py, lx, 8, 12);
 				l.Visible = false;
 				l.gotover += L_gotover;
 				l.lostover += L_lostover;
@@ -112,12 +112,12 @@ namespace welleren.soulsrescue.roguelike.gui {
 				l.id1 = i;
 				add_child(l);
 
-				labels_value[zz] = l = new Label("", bx, py, 24, 8, 12);
+				labels_value[row] = l = new Label("", bx, py, 24, 8, 12);
 				l.Visible = false;
 				add_child(l);
 
 				ButtonImage b;
-				button_plus[zz] = b = new ButtonImage(bx + 8 * 8, py, Sprite.get_m("gui.button_plus"));
+				button_plus[row] = b = new ButtonImage(bx + 8 * 8, py, Sprite.get_m("gui.button_plus"));
 				b.Visible = false;
 				b.mousedown += B_mousedown;
 				// Sign of id1 is both the step added to the attribute and, negated, the step taken
@@ -125,28 +125,28 @@ namespace welleren.soulsrescue.roguelike.gui {
 				b.id1 = 1; // modif pts+1
 				add_child(b);
 
-				button_minus[zz] = b = new ButtonImage(bx + 10 * 8, py, Sprite.get_m("gui.button_minus"));
+				button_minus[row] = b = new ButtonImage(bx + 10 * 8, py, Sprite.get_m("gui.button_minus"));
 				b.Visible = false;
 				b.mousedown += B_mousedown;
 				b.id1 = -1; // modif pts-1
 				add_child(b);
 
 				py += 10;
-				zz++;
+				row++;
 				i++;
 			}
 
 			// gap
 			py += 20;
 
-			labels_title[zz] = l = new Label("Points to spend", 2, py, lx, 8, 12);
+			labels_title[row] = l = new Label("Points to spend", 2, py, lx, 8, 12);
 			l.Visible = false;
 			add_child(l);
 
-			labels_value[zz] = l = new Label("", bx, py, 24, 8, 12);
+			labels_value[row] = l = new Label("", bx, py, 24, 8, 12);
 			l.Visible = false;
 			add_child(l);
-			zz++;
+			row++;
 
 			int buttonx = 10 * 8;
 			// Buttons sit at the bottom right, Apply left of Cancel; each is 80 px wide.
@@ -214,7 +214,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 		public override void update() {
 			Player p = Player.instance;
 			Attribut pspend = p["pspend"];
-			int zz = 0;
+			int row = 0;
 			string ac;
 			Attribut d = null;
 
@@ -234,10 +234,10 @@ namespace welleren.soulsrescue.roguelike.gui {
 
 			foreach (string key in stat_keys) {
 				d = p[key];
-				l = labels_title[zz];
+				l = labels_title[row];
 				l.Visible = true;
 
-				l = labels_value[zz];
+				l = labels_value[row];
 				// Life shows its maximum rather than the current amount.
 				if (key == "life")
 					l.Text = d.Max.ToString();
@@ -245,15 +245,15 @@ namespace welleren.soulsrescue.roguelike.gui {
 					l.Text = d.Tempo.ToString();
 
 				l.Visible = true;
-				zz++;
+				row++;
 			}
 
 			foreach (string key in attr_keys) {
 				d = p[key];
-				l = labels_title[zz];
+				l = labels_title[row];
 				l.Visible = true;
 
-				l = labels_value[zz];
+				l = labels_value[row];
 				l.Text = d.Tempo.ToString();
 				l.Visible = true;
 
@@ -267,32 +267,32 @@ namespace welleren.soulsrescue.roguelike.gui {
 					l.ForeColor = l.default_text_color;
 
 				if (tospend) {
-					ButtonImage bp = button_plus[zz];
+					ButtonImage bp = button_plus[row];
 					bp.Visible = true;
 					// The tag carries the attribute key to B_mousedown; a button with no tag is
 					// ignored there.
 					bp.tag = key;
 
-					bp = button_minus[zz];
+					bp = button_minus[row];
 					bp.Visible = true;
 					bp.tag = key;
 				} else {
-					ButtonImage bp = button_plus[zz];
+					ButtonImage bp = button_plus[row];
 					bp.Visible = false;
 
-					bp = button_minus[zz];
+					bp = button_minus[row];
 					bp.Visible = false;
 				}
 
-				zz++;
+				row++;
 			}
 
 			ac = "pspend";
 
 			d = p[ac];
-			l = labels_title[zz];
+			l = labels_title[row];
 			l.Visible = true;
-			l = labels_value[zz];
+			l = labels_value[row];
 			l.Text = d.Tempo.ToString();
 			l.Visible = true;
 			if (tospend)
