@@ -78,8 +78,6 @@ namespace welleren.soulsrescue.roguelike.gui
             lqty = new Label("", 0, (int)h-8, 16, 8, 21);
             add_child(lqty);
 
-            int ictype = -1;
-
             int idx = 0;
             for (int i = 0; i < items.Length; i++)
             {
@@ -88,8 +86,6 @@ namespace welleren.soulsrescue.roguelike.gui
                 if (idx < str_items.Length - 3)
                 {
                     ItemType it = ItemType.get(str_items[idx]);
-
-                    ictype = it.CraftType;
 
                     Image iimage = items[i] = new Image(it.Model);
                     iimage.Size = new SizeF(16, 16);
@@ -145,7 +141,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
             if (disabled)
             { 
-                lnom.ForeColor = lnom.ForeColor = disabled_color;
+                lnom.ForeColor = disabled_color;
             }
             else if (selected && winfocus)
             {
@@ -208,9 +204,9 @@ namespace welleren.soulsrescue.roguelike.gui
                     // count.
                     if (rqty == 0) rqty = 1;
 
-                    int qty = bag.get_qty(recipe.elements[i]);
+                    int stock = bag.get_qty(recipe.elements[i]);
 
-                    if(qty < rqty)
+                    if(stock < rqty)
                     {
                         break_ok = false;
                         break;
@@ -218,7 +214,7 @@ namespace welleren.soulsrescue.roguelike.gui
 
                     if(recipe.elements_qty[i] > 0)
                     {
-                        int value = (int)(qty / rqty);
+                        int value = stock / rqty;
                         if (value < qty_min) qty_min = value;                  
                     }
                 }

@@ -21,11 +21,11 @@ namespace welleren.soulsrescue.roguelike.gui {
 		Button bapply;
 		Button bcancel;
 
-		string[] keyp1;
-		string[] txtp1;
+		string[] attr_keys;
+		string[] attr_names;
 
-		string[] keyp2;
-		string[] txtp2;
+		string[] stat_keys;
+		string[] stat_names;
 
 		/// <summary>
 		/// Only slots 4-9 get buttons; other slots stay null, so index these arrays only through
@@ -39,7 +39,8 @@ namespace welleren.soulsrescue.roguelike.gui {
 		/// </summary>
 		int sel_idx;
 		/// <summary>
-		/// First attribute slot, equal to the number of combat stat rows (keyp2 has four entries).
+		/// First attribute slot, equal to the number of combat stat rows (stat_keys has four
+		/// entries).
 		/// </summary>
 		int bstart;
 		bool tospend;
@@ -52,18 +53,18 @@ namespace welleren.soulsrescue.roguelike.gui {
 			labels_value = new Label[20];
 
 
-			// keyp1 and txtp1 must stay the same length and order, since labels index txtp1 by
-			// position and the tooltip switches on that position.
-			keyp1 = new string[] { "str", "dex", "int", "def", "will", "cons" };
-			txtp1 = new string[] { "Strength", "Dextirity", "Intelligence", "Defence", "Willpower", "Constitution" };
+			// attr_keys and attr_names must stay the same length and order, since labels index
+			// attr_names by position and the tooltip switches on that position.
+			attr_keys = new string[] { "str", "dex", "int", "def", "will", "cons" };
+			attr_names = new string[] { "Strength", "Dextirity", "Intelligence", "Defence", "Willpower", "Constitution" };
 
-			keyp2 = new string[] { "atk", "atk_ranged", "ac", "life" };
-			txtp2 = new string[] { "Attack", "Ranged Attack", "Armor Class", "Life Point(max)" };
+			stat_keys = new string[] { "atk", "atk_ranged", "ac", "life" };
+			stat_names = new string[] { "Attack", "Ranged Attack", "Armor Class", "Life Point(max)" };
 
 			button_plus = new ButtonImage[20];
 			button_minus = new ButtonImage[20];
 			sel_idx = 0;
-			// Must match keyp2.Length, or keyboard selection and highlighting land on the wrong
+			// Must match stat_keys.Length, or keyboard selection and highlighting land on the wrong
 			// rows.
 			bstart = 4;
 			tospend = false;
@@ -83,40 +84,40 @@ namespace welleren.soulsrescue.roguelike.gui {
 			int lx = 90;
 			int bx = 2 + lx + 22;
 			int py = 24;
-			int zz = 0;
-			foreach (string key in keyp2) {
+			int row = 0;
+			foreach (string key in stat_keys) {
 
-				labels_title[zz] = l = new Label(txtp2[zz], 2, py, lx, 8, 12);
+				labels_title[row] = l = new Label(stat_names[row], 2, py, lx, 8, 12);
 				l.Visible = false;
 				add_child(l);
 
-				labels_value[zz] = l = new Label("", bx, py, 24, 8, 12);
+				labels_value[row] = l = new Label("", bx, py, 24, 8, 12);
 				l.Visible = false;
 				add_child(l);
 				py += 10;
-				zz++;
+				row++;
 			}
 
 			// gap
 			py += 20;
 
 			int i = 0;
-			foreach (string key in keyp1) {
+			foreach (string key in attr_keys) {
 
-				labels_title[zz] = l = new Label(txtp1[i], 2, py, lx, 8, 12);
+				labels_title[row] = l = new Label(attr_names[i], 2, py, lx, 8, 12);
 				l.Visible = false;
 				l.gotover += L_gotover;
 				l.lostover += L_lostover;
-				// Position in keyp1, used by L_gotover to pick the tooltip text.
+				// Position in attr_keys, used by L_gotover to pick the tooltip text.
 				l.id1 = i;
 				add_child(l);
 
-				labels_value[zz] = l = new Label("", bx, py, 24, 8, 12);
+				labels_value[row] = l = new Label("", bx, py, 24, 8, 12);
 				l.Visible = false;
 				add_child(l);
 
 				ButtonImage b;
-				button_plus[zz] = b = new ButtonImage(bx + 8 * 8, py, Sprite.get_m("gui.button_plus"));
+				button_plus[row] = b = new ButtonImage(bx + 8 * 8, py, Sprite.get_m("gui.button_plus"));
 				b.Visible = false;
 				b.mousedown += B_mousedown;
 				// Sign of id1 is both the step added to the attribute and, negated, the step taken
@@ -124,28 +125,28 @@ namespace welleren.soulsrescue.roguelike.gui {
 				b.id1 = 1; // modif pts+1
 				add_child(b);
 
-				button_minus[zz] = b = new ButtonImage(bx + 10 * 8, py, Sprite.get_m("gui.button_minus"));
+				button_minus[row] = b = new ButtonImage(bx + 10 * 8, py, Sprite.get_m("gui.button_minus"));
 				b.Visible = false;
 				b.mousedown += B_mousedown;
 				b.id1 = -1; // modif pts-1
 				add_child(b);
 
 				py += 10;
-				zz++;
+				row++;
 				i++;
 			}
 
 			// gap
 			py += 20;
 
-			labels_title[zz] = l = new Label("Points to spend", 2, py, lx, 8, 12);
+			labels_title[row] = l = new Label("Points to spend", 2, py, lx, 8, 12);
 			l.Visible = false;
 			add_child(l);
 
-			labels_value[zz] = l = new Label("", bx, py, 24, 8, 12);
+			labels_value[row] = l = new Label("", bx, py, 24, 8, 12);
 			l.Visible = false;
 			add_child(l);
-			zz++;
+			row++;
 
 			int buttonx = 10 * 8;
 			// Buttons sit at the bottom right, Apply left of Cancel; each is 80 px wide.
@@ -212,8 +213,8 @@ namespace welleren.soulsrescue.roguelike.gui {
 		/// </summary>
 		public override void update() {
 			Player p = Player.instance;
-			Attribut pp = (Attribut)p["pspend"];
-			int zz = 0;
+			Attribut pspend = p["pspend"];
+			int row = 0;
 			string ac;
 			Attribut d = null;
 
@@ -221,7 +222,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 
 			// Plus/minus buttons and keyboard editing only work while points remain committed;
 			// spending all staged points does not hide them because Value is read here.
-			tospend = pp.Value > 0;
+			tospend = pspend.Value > 0;
 
 			// Clear color
 			for (int k = bstart; k < bstart + 6; k++)
@@ -231,12 +232,12 @@ namespace welleren.soulsrescue.roguelike.gui {
 			if (tospend && WinFocused == this)
 				labels_title[bstart+sel_idx].ForeColor = Color.White;
 
-			foreach (string key in keyp2) {
-				d = (Attribut)p[key];
-				l = labels_title[zz];
+			foreach (string key in stat_keys) {
+				d = p[key];
+				l = labels_title[row];
 				l.Visible = true;
 
-				l = labels_value[zz];
+				l = labels_value[row];
 				// Life shows its maximum rather than the current amount.
 				if (key == "life")
 					l.Text = d.Max.ToString();
@@ -244,15 +245,15 @@ namespace welleren.soulsrescue.roguelike.gui {
 					l.Text = d.Tempo.ToString();
 
 				l.Visible = true;
-				zz++;
+				row++;
 			}
 
-			foreach (string key in keyp1) {
-				d = (Attribut)p[key];
-				l = labels_title[zz];
+			foreach (string key in attr_keys) {
+				d = p[key];
+				l = labels_title[row];
 				l.Visible = true;
 
-				l = labels_value[zz];
+				l = labels_value[row];
 				l.Text = d.Tempo.ToString();
 				l.Visible = true;
 
@@ -266,32 +267,32 @@ namespace welleren.soulsrescue.roguelike.gui {
 					l.ForeColor = l.default_text_color;
 
 				if (tospend) {
-					ButtonImage bp = button_plus[zz];
+					ButtonImage bp = button_plus[row];
 					bp.Visible = true;
 					// The tag carries the attribute key to B_mousedown; a button with no tag is
 					// ignored there.
 					bp.tag = key;
 
-					bp = button_minus[zz];
+					bp = button_minus[row];
 					bp.Visible = true;
 					bp.tag = key;
 				} else {
-					ButtonImage bp = button_plus[zz];
+					ButtonImage bp = button_plus[row];
 					bp.Visible = false;
 
-					bp = button_minus[zz];
+					bp = button_minus[row];
 					bp.Visible = false;
 				}
 
-				zz++;
+				row++;
 			}
 
 			ac = "pspend";
 
-			d = (Attribut)p[ac];
-			l = labels_title[zz];
+			d = p[ac];
+			l = labels_title[row];
 			l.Visible = true;
-			l = labels_value[zz];
+			l = labels_value[row];
 			l.Text = d.Tempo.ToString();
 			l.Visible = true;
 			if (tospend)
@@ -299,9 +300,7 @@ namespace welleren.soulsrescue.roguelike.gui {
 			else
 				l.ForeColor = l.default_text_color;
 
-			bool f = WinFocused == this;
-
-			if (f) {
+			if (WinFocused == this) {
 				BorderColor = border_color_default;
 			} else {
 				BorderColor = border_color_dark;
@@ -342,8 +341,8 @@ namespace welleren.soulsrescue.roguelike.gui {
 		}
 
 		/// <summary>
-		/// Commits all six attributes and the points pool together; the list must match keyp1 plus
-		/// "pspend".
+		/// Commits all six attributes and the points pool together; the list must match
+		/// attr_keys plus "pspend".
 		/// </summary>
 		void Bapply_click(Control control, int button) {
 			bcancel.Visible = false;
