@@ -24,8 +24,8 @@ namespace welleren.soulsrescue.roguelike.life
 			set_ai(new AI(this));
 			
 			// Life starts at the maximum of 25.
-			this["life"] = new Attribut("life", (double)25, (double)0, (double)25);
-			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			this["life"] = new Attribut("life", 25, 0, 25);
+			this["atk"] = new Attribut("attack", 10, 0, 0);
 			
 			name = "Caveman Warrior";
 			breed = "caveman warrior";

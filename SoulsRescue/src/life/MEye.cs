@@ -16,8 +16,8 @@ namespace welleren.soulsrescue.roguelike.life
 			set_ai(new AI(this));
 
 			// Life is 100 and attack is 15.
-			this["life"] = new Attribut("life", (double)100, (double)0, (double)100);
-			this["atk"] = new Attribut("attack", (double)15, (double)0, (double)0);
+			this["life"] = new Attribut("life", 100, 0, 100);
+			this["atk"] = new Attribut("attack", 15, 0, 0);
 			
 			name = "Eye";
 			breed = "eye";

@@ -21,8 +21,8 @@ namespace welleren.soulsrescue.roguelike.life
 			set_ai(new AI(this));
 			
 			// Life starts at the maximum of 75.
-			this["life"] = new Attribut("life", (double)75, (double)0, (double)75);
-			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			this["life"] = new Attribut("life", 75, 0, 75);
+			this["atk"] = new Attribut("attack", 10, 0, 0);
 			
 			name = "Lizard Warrior";
 			// The breed is shared with the other lizard men.

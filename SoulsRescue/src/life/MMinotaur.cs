@@ -16,8 +16,8 @@ namespace welleren.soulsrescue.roguelike.life
 			set_ai(new AI(this));
 			
 			// Life starts at the maximum of 30.
-			this["life"] = new Attribut("life", (double)30, (double)0, (double)30);
-			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			this["life"] = new Attribut("life", 30, 0, 30);
+			this["atk"] = new Attribut("attack", 10, 0, 0);
 			
 			name = "Minotaur";
 			breed = "minotaur";

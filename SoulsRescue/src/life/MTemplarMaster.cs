@@ -26,8 +26,8 @@ namespace welleren.soulsrescue.roguelike.life
 			set_ai(new AI(this));
 			
 			// Life starts at the maximum of 50.
-			this["life"] = new Attribut("life", (double)50, (double)0, (double)50);
-			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			this["life"] = new Attribut("life", 50, 0, 50);
+			this["atk"] = new Attribut("attack", 10, 0, 0);
             
 			
 			name = "Templar Master";
