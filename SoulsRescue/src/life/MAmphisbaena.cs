@@ -1,6 +1,5 @@
 using welleren.troll;
 using welleren.soulsrescue.roguelike.classic;
-using AnimatedSprite = welleren.troll.SpriteScaled;
 
 
 namespace welleren.soulsrescue.roguelike.life
@@ -30,8 +29,8 @@ namespace welleren.soulsrescue.roguelike.life
 			loot_families.Add("boss01");
 			loot_families.Add("humanoid01");
 			
-			((Sprite as AnimatedSprite).local_offset.X) = -8;
-			((Sprite as AnimatedSprite).local_offset.Y) = -24;
+			Sprite.local_offset.X = -8;
+			Sprite.local_offset.Y = -24;
 			
 			// Category 7, the boss tier.
 			category = 7;

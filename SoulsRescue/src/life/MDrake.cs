@@ -1,6 +1,5 @@
 using welleren.troll;
 using welleren.soulsrescue.roguelike.classic;
-using AnimatedSprite = welleren.troll.SpriteScaled;
 
 
 namespace welleren.soulsrescue.roguelike.life
@@ -39,8 +38,8 @@ namespace welleren.soulsrescue.roguelike.life
 			loot_families.Add("humanoid03");
 			loot_families.Add("boss03");
 			
-			((Sprite as AnimatedSprite).local_offset.X) = -8;
-			((Sprite as AnimatedSprite).local_offset.Y) = -24;
+			Sprite.local_offset.X = -8;
+			Sprite.local_offset.Y = -24;
 			
 			// Category 7, the boss tier.
 			category = 7;

@@ -1,6 +1,5 @@
 using welleren.troll;
 using welleren.soulsrescue.roguelike.classic;
-using AnimatedSprite = welleren.troll.SpriteScaled;
 
 namespace welleren.soulsrescue.roguelike.life
 {
@@ -38,8 +37,8 @@ namespace welleren.soulsrescue.roguelike.life
 			loot_families.Add("boss00");
 			loot_families.Add("humanoid00");
 			
-			((Sprite as AnimatedSprite).local_offset.X) = -8;
-			((Sprite as AnimatedSprite).local_offset.Y) = -24;
+			Sprite.local_offset.X = -8;
+			Sprite.local_offset.Y = -24;
 			
 			classic_tile = new ClassicTile(troll.Sprite.get_m("classic.boss00"));
 			// Category 7 is shared by every boss.
