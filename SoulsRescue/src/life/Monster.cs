@@ -309,7 +309,6 @@ namespace welleren.soulsrescue.roguelike.life
         public static void set_monster(Monster monster, int floor = 1, int level = 1)
         {
             int mcat = monster.category;
-            int[] DM  = Dungeon.monster_level_per_floor;
             monster.level = level;
 
             Attribut att;
@@ -340,7 +339,7 @@ namespace welleren.soulsrescue.roguelike.life
             // Category must be 1 to 7 here; the default of 0 would index -1 and throw.
             int xpt = xa[monster.category - 1];
             xpt = (int)(xpt*flev);
-            monster["xp_to_give"].set((double)xpt);
+            monster["xp_to_give"].set(xpt);
 
             //set life
             float life = 0;
@@ -348,24 +347,24 @@ namespace welleren.soulsrescue.roguelike.life
             // Life grows 20% per level from the category base: level 3 gives base * 1.44.
             life *= (float)Math.Pow(1.2f, (level-1));
             // Current and maximum life are both set, so this also heals the monster fully.
-            att.set((double)life,0,(double)life);
+            att.set(life,0,life);
 
             //set ATK
             float atk = Calcul.compose(Dungeon.monster_base_dmg[mcat-1], 0.2f, monster.level);
             // Melee and ranged damage start from the same base curve and differ only by their
             // multipliers; life_mul is not applied here.
             atk *= monster.atk_mul;
-            monster["atk"].set((double)atk, atk, atk);
+            monster["atk"].set(atk, atk, atk);
 
             //ATK RANGED
             atk = Calcul.compose(Dungeon.monster_base_dmg[mcat-1], 0.2f, monster.level);
             atk *= monster.atk_ranged_mul;
-            monster["atk_ranged"].set((double)atk, atk, atk);
+            monster["atk_ranged"].set(atk, atk, atk);
 
-            monster["level"].set((double)monster.level);
+            monster["level"].set(monster.level);
             // Int and dex are zero at level 1 and rise by one per level.
-            monster["int"].set((double)(monster.level-1));
-            monster["dex"].set((double)(monster.level-1));
+            monster["int"].set(monster.level-1);
+            monster["dex"].set(monster.level-1);
         }
 
     }
