@@ -313,8 +313,8 @@ namespace welleren.soulsrescue.roguelike.life
 
             Attribut att;
             att = monster["life"];
-            int ii = 0;
-            ii = level-1;
+            int level_offset = 0;
+            level_offset = level-1;
 
             float flev = 1;
             // Floor scales experience by 40% per floor above the first, then by 1000: floor 3
@@ -324,20 +324,20 @@ namespace welleren.soulsrescue.roguelike.life
             flev *= 1000;
 
             //set xp
-            int[] xa = new int[]{
-            1 + ii,
-            2 + ii,
-            3 + ii,
-            4 + ii,
-            4 + ii,
-            5 + ii,
+            int[] cat_xp = new int[]{
+            1 + level_offset,
+            2 + level_offset,
+            3 + level_offset,
+            4 + level_offset,
+            4 + level_offset,
+            5 + level_offset,
             0};
             // The seventh entry is the sum of the first six, so category 7 gives as much
             // experience as one of each lower category combined.
-            xa[6] = xa[0] + xa[1] + xa[2] + xa[3] + xa[4] + xa[5];
+            cat_xp[6] = cat_xp[0] + cat_xp[1] + cat_xp[2] + cat_xp[3] + cat_xp[4] + cat_xp[5];
 
             // Category must be 1 to 7 here; the default of 0 would index -1 and throw.
-            int xpt = xa[monster.category - 1];
+            int xpt = cat_xp[monster.category - 1];
             xpt = (int)(xpt*flev);
             monster["xp_to_give"].set(xpt);
 
