@@ -264,10 +264,10 @@ namespace welleren.soulsrescue.roguelike.life
 				{
 						if(nc.MonsterDontPass == false)
 						{
-							int px = Math.Abs(p.DestCX - nc.X);
-							int py = Math.Abs(p.DestCY - nc.Y);
+							int dist_x = Math.Abs(p.DestCX - nc.X);
+							int dist_y = Math.Abs(p.DestCY - nc.Y);
 							
-							if(px > 1 || py > 1)
+							if(dist_x > 1 || dist_y > 1)
 								return new ActionMove(entity, nc.X, nc.Y);
 						}
 				}
