@@ -200,8 +200,8 @@ namespace welleren.soulsrescue.roguelike.life
 				for(float i=0; i<distance; i+=0.1f)
 				{
 					// Convert.ToInt32 rounds to the nearest integer rather than truncating.
-					int cx = Convert.ToInt32((float)(entity.WX + dx*i) / 16f);
-					int cy = Convert.ToInt32((float)(entity.WY + dy*i) / 16f);
+					int cx = Convert.ToInt32((entity.WX + dx*i) / 16f);
+					int cy = Convert.ToInt32((entity.WY + dy*i) / 16f);
 					
 					if(p.DestCX == cx && p.DestCY == cy)
 					{
