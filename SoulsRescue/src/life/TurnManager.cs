@@ -140,8 +140,8 @@ namespace welleren.soulsrescue.roguelike.life
 				
 				foreach (Buff buff in entity.buffs)
 				{
-					bool render_stop = buff.turn_update();
-					if (!render_stop)
+					bool still_active = buff.turn_update();
+					if (!still_active)
 						buffs2rmv.Add(buff);
 				}
 				
