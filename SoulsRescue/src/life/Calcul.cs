@@ -23,14 +23,14 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public static float calcul_weapon(Item item, TurnEntity entity, string attr)
 		{
-			double skill_qty		= (double) entity[attr].Tempo;
+			double skill_qty		= entity[attr].Tempo;
 			ItemDesc id				= item.ItemType.ItemDesc;
-			int level				= (int) id.level;
+			int level				= id.level;
 			double add_skill		= (skill_qty / (level+4)) + 0.5;			
 			
-			double dmg				= (double) REF_DMG * System.Math.Pow(1.2f, level-1);
+			double dmg				= REF_DMG * System.Math.Pow(1.2f, level-1);
 			// Quality must be between 1 and 3, otherwise the array index is out of range.
-			dmg						*= (double) QUALITY_RATIO[(int) id.quality-1];
+			dmg						*= QUALITY_RATIO[id.quality-1];
 			
 			dmg *= add_skill;
 			
@@ -60,9 +60,9 @@ namespace welleren.soulsrescue.roguelike.life
 			
 			// Integer add and level are cast to float first, so there is no integer truncation.
 			// Level 0 gives infinity, which the cap then reduces to 0.30.
-			float percent_add		= System.Math.Min(((float)max*add/level)+(float)min, 0.30f);
+			float percent_add		= System.Math.Min((max*add/level)+min, 0.30f);
 			
-			float add_raw			= (float)id.fx_qty[0];
+			float add_raw			= id.fx_qty[0];
 			add_raw					+= add_raw*percent_add;
 			
 			
@@ -73,7 +73,7 @@ namespace welleren.soulsrescue.roguelike.life
 		public static float calcul_no_weapon(TurnEntity entity, string attr)
 		{
 			// Bare-hand damage is 3 × 1.2^attr. With attr 5 that is about 7.46, which rounds to 7.
-			double dmg				= (double) REF_DMG_HAND * System.Math.Pow(1.2f, entity[attr].iValue);
+			double dmg				= REF_DMG_HAND * System.Math.Pow(1.2f, entity[attr].iValue);
 			
 			return System.Convert.ToInt32(dmg);
 		}
@@ -133,8 +133,8 @@ namespace welleren.soulsrescue.roguelike.life
 			{
 				dmg					= compose(REF_DMG, STEP, from["level"].iValue);
 				
-				float add_skill		= ( (float) from["int"].iValue / (from["level"].fValue+4) ) + 0.5f;
-				dmg					*= (float) add_skill;
+				float add_skill		= ( from["int"].iValue / (from["level"].fValue+4) ) + 0.5f;
+				dmg					*= add_skill;
 				
 				dmg					*= 0.94f;
 			}
