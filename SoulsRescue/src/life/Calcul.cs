@@ -88,8 +88,7 @@ namespace welleren.soulsrescue.roguelike.life
 			// "dex". Everything else uses "str".
 			if (id.item_type==TYPE_ARMOR)
 			{
-				string attr_armor	= "def";
-				return calcul_armor(item, entity, attr_armor);
+				return calcul_armor(item, entity, "def");
 			}
 			else
 			{
@@ -109,11 +108,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public static float compose(float reference, float step, int count)
 		{
-			float new_value			= 0;
-			
-			new_value				= (float) ( reference * System.Math.Pow((double)(1.0+step), (double)(count-1)) );
-
-			return new_value;
+			return (float) ( reference * System.Math.Pow(1.0+step, count-1) );
 		}
 
 
