@@ -590,15 +590,15 @@ namespace welleren.soulsrescue.roguelike.life
             float d = 0f;
             if (from != null && !ranged)
             {
-                d = (float)from["atk"].fValue;
-                d -= (float)this["ac"].fValue;
+                d = from["atk"].fValue;
+                d -= this["ac"].fValue;
                 if (d < 0)
                     d = 0f;
 
                 // Melee damage is attack minus armour class, clamped at zero, plus ten percent of
                 // the raw attack, so a hit is never reduced to nothing: atk 20 against ac 30 still
                 // deals 2.
-                d += (float)from["atk"].fValue * 0.1f;
+                d += from["atk"].fValue * 0.1f;
             }
             else if (dmg > -1f)
             {
@@ -609,7 +609,7 @@ namespace welleren.soulsrescue.roguelike.life
                 // without the ten percent bonus.
                 if (!noarmor)
                 {
-                    d -= (float)this["ac"].fValue;
+                    d -= this["ac"].fValue;
                     if (d < 0)
                         d = 0f;
 
