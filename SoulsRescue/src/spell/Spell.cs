@@ -154,7 +154,7 @@ namespace welleren.soulsrescue.roguelike.spell
 				if (entity != null)
 				{
 					SoundLibrary.play("arrow_touch", Time.rnd(25) / 100f + 0.75f, 0f, Time.rnd(50) / 100f - 0.25f);
-					float dmg = (float)from["atk_ranged"].fValue;
+					float dmg = from["atk_ranged"].fValue;
 					entity.been_attacked(from, dmg);
 				}
 				if (from is Player) ((Player)from).next_turn();

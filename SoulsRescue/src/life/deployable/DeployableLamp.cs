@@ -28,7 +28,7 @@ namespace welleren.soulsrescue.roguelike.life.deployable
 			// The sprite must be initialised before it is added to the cell.
 			init(Sprite.get_m("items.lamp00"));
 			this.from = from;
-			from.add_sprite((Sprite)this, 4, 0, true, 0, false);
+			from.add_sprite(this, 4, 0, true, 0, false);
 			// Warm orange light; the light object is kept so it can be removed from the same cell
 			// later.
 			light = new Light(96, 1);
