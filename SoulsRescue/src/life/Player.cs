@@ -906,11 +906,10 @@ namespace welleren.soulsrescue.roguelike.life
             // wow : 5xx, 8xx, 13xx, 21xx (diff * 1.6)
             // diablo 2 : 1xx, 2xx, 5xx, 11xx (diff * 2)
 
-            int first_at = start_at;
             this.level_step[0] = 0;
             // Level 2 starts at ten times start_at, so with the constructor's arguments the first
             // threshold is 113730 xp, not 11373.
-            this.level_step[1] = first_at * 10;
+            this.level_step[1] = start_at * 10;
 
 
 

@@ -45,8 +45,7 @@ namespace welleren.soulsrescue.roguelike.spell
         {
             this.entity = entity;
             this.sm = sm;
-            int turn_counter = TurnManager.instance.TurnCounter;
-            turn_start = turn_counter;
+            turn_start = TurnManager.instance.TurnCounter;
             stay_invisible = false;
 
         }

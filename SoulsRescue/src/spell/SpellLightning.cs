@@ -31,7 +31,6 @@ namespace welleren.soulsrescue.roguelike.spell
 
             Emitter.d_init_particle func = PLightning.init_particle_func;
             EmitterLightning em = new EmitterLightning(func, true);
-            Player p = Player.instance;
 
             // emitter start position is dependant from the damage type animation
             em.start(-4, -32, Dungeon.instance[final_select.CX, final_select.CY], final_select, 5);

@@ -32,7 +32,6 @@ namespace welleren.soulsrescue.roguelike.spell
 
             Emitter.d_init_particle func = PMissilePoison.init_particle_func;
             EmitterMissile em = new EmitterMissile(func, true, 64.0f);
-            Player p = Player.instance;
 
             // Direction is built from world coordinates and normalized; caster and target on the
             // same spot give a zero vector.
