@@ -398,12 +398,12 @@ namespace welleren.soulsrescue.roguelike.life
             if (this.current_action != null) return;
 
             Cell cell = Dungeon.instance[CX, CY];
-            bool f = cell.interact_by_actionkey();
-            if (!f) {
+            bool interacted = cell.interact_by_actionkey();
+            if (!interacted) {
                 for (int i = 0; i < 8; i++) {
                     if (cell.neighbors[i] != null) {
-                        f = cell.neighbors[i].interact_by_actionkey();
-                        if (f) {
+                        interacted = cell.neighbors[i].interact_by_actionkey();
+                        if (interacted) {
                             break;
                         }
                     }
@@ -511,9 +511,9 @@ namespace welleren.soulsrescue.roguelike.life
 
             // pathfinding !
             if (!bad_destination) {
-                bool b = pf.path(level_map, 0, 0, internal_w, internal_h, new PathPoint(pcx, pcy), new PathPoint(x, y));
+                bool found = pf.path(level_map, 0, 0, internal_w, internal_h, new PathPoint(pcx, pcy), new PathPoint(x, y));
 
-                if (b) {
+                if (found) {
                     if (pf.result.Count > 0) {
                         foreach (PathPoint pp in pf.result) this.autopilot_path.Add(pp);
 
@@ -1406,7 +1406,7 @@ namespace welleren.soulsrescue.roguelike.life
         }
         #endregion
 
-        public void select_one_monster(int v) {
+        public void select_one_monster(int direction) {
             SortedList<int, TurnEntity> m_by_dist = Dungeon.instance.get_monsters_by_distance(
                 CX, CY
             );
@@ -1430,7 +1430,7 @@ namespace welleren.soulsrescue.roguelike.life
 
 
 
-            switch (v) {
+            switch (direction) {
                 case 0:
                     if (this.old_selected_entity != null && m_by_dist.ContainsValue(this.old_selected_entity)) {
                         this.selected_entity = this.old_selected_entity;
@@ -1575,9 +1575,9 @@ namespace welleren.soulsrescue.roguelike.life
         }
 
 
-        public void spell_light(float v) {
+        public void spell_light(float radius) {
             foreach (Light light in this.lights) {
-                light.BaseRayon = v;
+                light.BaseRayon = radius;
             }
         }
     }
