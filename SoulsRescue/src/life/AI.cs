@@ -55,7 +55,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public virtual Action get()
 		{
-				Action a = null;
+				Action action = null;
 				
 				// Cleared every turn so that only the branches that pursue the player raise it
 				// again.
@@ -73,15 +73,15 @@ namespace welleren.soulsrescue.roguelike.life
 							
 							if(entity.try_keep_distance == true)
 							{
-								a = try_keep_distance();
-								if(a == null)
+								action = try_keep_distance();
+								if(action == null)
 								{
-										a = attack();
+										action = attack();
 								}
 							}
 							else
 							{
-								a = attack();
+								action = attack();
 							}
 						}
 						else if(entity.AttackRangeMin != entity.AttackRangeMax && i_see_player() == true)
@@ -89,28 +89,28 @@ namespace welleren.soulsrescue.roguelike.life
 							if(can_ranged_attack() == true)
 							{
 								entity.isTrackingToAttack = true;
-								a = ranged_attack();
+								action = ranged_attack();
 							}
 							else
 							{
 								entity.isTrackingToAttack = true;
-								a = follow_player();
+								action = follow_player();
 								
-								if(a != null)
+								if(action != null)
 								{
 									// A keep-distance monster will not step into a cell touching
 									// the player's destination. It waits in place instead.
 									if(entity.try_keep_distance == true)
 									{
-										int dstcx_dif = Player.instance.DestCX - a.dst_cell.X;
-										int dstcy_dif = Player.instance.DestCY - a.dst_cell.Y;
+										int dstcx_dif = Player.instance.DestCX - action.dst_cell.X;
+										int dstcy_dif = Player.instance.DestCY - action.dst_cell.Y;
 										
 										dstcx_dif = Math.Abs(dstcx_dif);
 										dstcy_dif = Math.Abs(dstcy_dif);
 										
 										if(dstcx_dif <= 1 && dstcy_dif <= 1)
 										{
-											a = new ActionWait(entity, entity.CX, entity.CY);
+											action = new ActionWait(entity, entity.CX, entity.CY);
 										}
 									}
 								}
@@ -119,18 +119,18 @@ namespace welleren.soulsrescue.roguelike.life
 						else if(i_see_player() == true)
 						{
 							entity.isTrackingToAttack = true;
-							a = follow_player();
+							action = follow_player();
 						}
 						else
-							a = random_step();
+							action = random_step();
 			
 				}
 				else
 				{	
-					a = random_step();
+					action = random_step();
 				}
 					
-				return a;				
+				return action;				
 		}
 		
 		/// <summary>
