@@ -229,9 +229,7 @@ namespace welleren.soulsrescue.roguelike.life
 				if(DEBUGCOLOR == true)
 					(entity.Sprite as troll.Sprite).set_color(Color.Red);
 				
-				ActionAttack aa = new ActionAttack(entity, Player.instance, px, py); 
-				
-				return aa;
+				return new ActionAttack(entity, Player.instance, px, py);
 		}
 		
 		protected virtual Action ranged_attack()
@@ -243,9 +241,7 @@ namespace welleren.soulsrescue.roguelike.life
 			if(DEBUGCOLOR == true)
 					(entity.Sprite as troll.Sprite).set_color(Color.Red);
 			
-			ActionRangedAttack rang = new ActionRangedAttack(entity, Player.instance, px, py);
-			
-			return rang;
+			return new ActionRangedAttack(entity, Player.instance, px, py);
 		}
 		
 		/// <summary>
@@ -376,8 +372,7 @@ namespace welleren.soulsrescue.roguelike.life
 						}
 						else
 						{
-	                        ActionMove am = new ActionMove(entity, next.x, next.y);
-							return am;
+							return new ActionMove(entity, next.x, next.y);
 						}
                     }
                     
