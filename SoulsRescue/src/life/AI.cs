@@ -227,7 +227,7 @@ namespace welleren.soulsrescue.roguelike.life
 				get_player_pos(ref px, ref py);
 				
 				if(DEBUGCOLOR == true)
-					(entity.Sprite as troll.Sprite).set_color(Color.Red);
+					entity.Sprite.set_color(Color.Red);
 				
 				return new ActionAttack(entity, Player.instance, px, py);
 		}
@@ -239,7 +239,7 @@ namespace welleren.soulsrescue.roguelike.life
 			get_player_pos(ref px, ref py);
 			
 			if(DEBUGCOLOR == true)
-					(entity.Sprite as troll.Sprite).set_color(Color.Red);
+					entity.Sprite.set_color(Color.Red);
 			
 			return new ActionRangedAttack(entity, Player.instance, px, py);
 		}
@@ -289,7 +289,7 @@ namespace welleren.soulsrescue.roguelike.life
                 if(find == true && pf.result.Count > 0)
                 {
                 	if(DEBUGCOLOR == true)
-                		(entity.Sprite as troll.Sprite).set_color(Color.Blue);
+                		entity.Sprite.set_color(Color.Blue);
                 	
                 	return true;
                 }
@@ -342,7 +342,7 @@ namespace welleren.soulsrescue.roguelike.life
 		{
 			
 			if(DEBUGCOLOR == true)
-				(entity.Sprite as troll.Sprite).set_color(Color.White);
+				entity.Sprite.set_color(Color.White);
 			
 				bool found = false;
 				int checks = 0;
