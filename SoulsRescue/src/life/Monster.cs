@@ -316,12 +316,12 @@ namespace welleren.soulsrescue.roguelike.life
             int level_offset = 0;
             level_offset = level-1;
 
-            float flev = 1;
+            float floor_mul = 1;
             // Floor scales experience by 40% per floor above the first, then by 1000: floor 3
             // gives 1.8 * 1000 = 1800, so a category 2 monster at level 1 yields 2 * 1800 = 3600.
-            flev += (floor - 1) * 0.4f;
+            floor_mul += (floor - 1) * 0.4f;
 
-            flev *= 1000;
+            floor_mul *= 1000;
 
             //set xp
             int[] cat_xp = new int[]{
@@ -338,7 +338,7 @@ namespace welleren.soulsrescue.roguelike.life
 
             // Category must be 1 to 7 here; the default of 0 would index -1 and throw.
             int xpt = cat_xp[monster.category - 1];
-            xpt = (int)(xpt*flev);
+            xpt = (int)(xpt*floor_mul);
             monster["xp_to_give"].set(xpt);
 
             //set life
