@@ -55,7 +55,7 @@ namespace welleren.soulsrescue.roguelike.life
 		/// </summary>
 		public virtual Action get()
 		{
-				Action a = null;
+				Action action = null;
 				
 				// Cleared every turn so that only the branches that pursue the player raise it
 				// again.
@@ -73,15 +73,15 @@ namespace welleren.soulsrescue.roguelike.life
 							
 							if(entity.try_keep_distance == true)
 							{
-								a = try_keep_distance();
-								if(a == null)
+								action = try_keep_distance();
+								if(action == null)
 								{
-										a = attack();
+										action = attack();
 								}
 							}
 							else
 							{
-								a = attack();
+								action = attack();
 							}
 						}
 						else if(entity.AttackRangeMin != entity.AttackRangeMax && i_see_player() == true)
@@ -89,28 +89,28 @@ namespace welleren.soulsrescue.roguelike.life
 							if(can_ranged_attack() == true)
 							{
 								entity.isTrackingToAttack = true;
-								a = ranged_attack();
+								action = ranged_attack();
 							}
 							else
 							{
 								entity.isTrackingToAttack = true;
-								a = follow_player();
+								action = follow_player();
 								
-								if(a != null)
+								if(action != null)
 								{
 									// A keep-distance monster will not step into a cell touching
 									// the player's destination. It waits in place instead.
 									if(entity.try_keep_distance == true)
 									{
-										int dstcx_dif = Player.instance.DestCX - a.dst_cell.X;
-										int dstcy_dif = Player.instance.DestCY - a.dst_cell.Y;
+										int dstcx_dif = Player.instance.DestCX - action.dst_cell.X;
+										int dstcy_dif = Player.instance.DestCY - action.dst_cell.Y;
 										
 										dstcx_dif = Math.Abs(dstcx_dif);
 										dstcy_dif = Math.Abs(dstcy_dif);
 										
 										if(dstcx_dif <= 1 && dstcy_dif <= 1)
 										{
-											a = new ActionWait(entity, entity.CX, entity.CY);
+											action = new ActionWait(entity, entity.CX, entity.CY);
 										}
 									}
 								}
@@ -119,18 +119,18 @@ namespace welleren.soulsrescue.roguelike.life
 						else if(i_see_player() == true)
 						{
 							entity.isTrackingToAttack = true;
-							a = follow_player();
+							action = follow_player();
 						}
 						else
-							a = random_step();
+							action = random_step();
 			
 				}
 				else
 				{	
-					a = random_step();
+					action = random_step();
 				}
 					
-				return a;				
+				return action;				
 		}
 		
 		/// <summary>
@@ -200,8 +200,8 @@ namespace welleren.soulsrescue.roguelike.life
 				for(float i=0; i<distance; i+=0.1f)
 				{
 					// Convert.ToInt32 rounds to the nearest integer rather than truncating.
-					int cx = Convert.ToInt32((float)(entity.WX + dx*i) / 16f);
-					int cy = Convert.ToInt32((float)(entity.WY + dy*i) / 16f);
+					int cx = Convert.ToInt32((entity.WX + dx*i) / 16f);
+					int cy = Convert.ToInt32((entity.WY + dy*i) / 16f);
 					
 					if(p.DestCX == cx && p.DestCY == cy)
 					{
@@ -227,11 +227,9 @@ namespace welleren.soulsrescue.roguelike.life
 				get_player_pos(ref px, ref py);
 				
 				if(DEBUGCOLOR == true)
-					(entity.Sprite as troll.Sprite).set_color(Color.Red);
+					entity.Sprite.set_color(Color.Red);
 				
-				ActionAttack aa = new ActionAttack(entity, Player.instance, px, py); 
-				
-				return aa;
+				return new ActionAttack(entity, Player.instance, px, py);
 		}
 		
 		protected virtual Action ranged_attack()
@@ -241,11 +239,9 @@ namespace welleren.soulsrescue.roguelike.life
 			get_player_pos(ref px, ref py);
 			
 			if(DEBUGCOLOR == true)
-					(entity.Sprite as troll.Sprite).set_color(Color.Red);
+					entity.Sprite.set_color(Color.Red);
 			
-			ActionRangedAttack rang = new ActionRangedAttack(entity, Player.instance, px, py);
-			
-			return rang;
+			return new ActionRangedAttack(entity, Player.instance, px, py);
 		}
 		
 		/// <summary>
@@ -264,10 +260,10 @@ namespace welleren.soulsrescue.roguelike.life
 				{
 						if(nc.MonsterDontPass == false)
 						{
-							int px = Math.Abs(p.DestCX - nc.X);
-							int py = Math.Abs(p.DestCY - nc.Y);
+							int dist_x = Math.Abs(p.DestCX - nc.X);
+							int dist_y = Math.Abs(p.DestCY - nc.Y);
 							
-							if(px > 1 || py > 1)
+							if(dist_x > 1 || dist_y > 1)
 								return new ActionMove(entity, nc.X, nc.Y);
 						}
 				}
@@ -293,7 +289,7 @@ namespace welleren.soulsrescue.roguelike.life
                 if(find == true && pf.result.Count > 0)
                 {
                 	if(DEBUGCOLOR == true)
-                		(entity.Sprite as troll.Sprite).set_color(Color.Blue);
+                		entity.Sprite.set_color(Color.Blue);
                 	
                 	return true;
                 }
@@ -346,7 +342,7 @@ namespace welleren.soulsrescue.roguelike.life
 		{
 			
 			if(DEBUGCOLOR == true)
-				(entity.Sprite as troll.Sprite).set_color(Color.White);
+				entity.Sprite.set_color(Color.White);
 			
 				bool found = false;
 				int checks = 0;
@@ -376,8 +372,7 @@ namespace welleren.soulsrescue.roguelike.life
 						}
 						else
 						{
-	                        ActionMove am = new ActionMove(entity, next.x, next.y);
-							return am;
+							return new ActionMove(entity, next.x, next.y);
 						}
                     }
                     

@@ -1,6 +1,5 @@
 using welleren.troll;
 using welleren.soulsrescue.roguelike.classic;
-using AnimatedSprite = welleren.troll.SpriteScaled;
 
 
 namespace welleren.soulsrescue.roguelike.life
@@ -19,8 +18,8 @@ namespace welleren.soulsrescue.roguelike.life
 			set_ai(new AI(this));
 			
 			// Life starts at the maximum of 50.
-			this["life"] = new Attribut("life", (double)50, (double)0, (double)50);
-			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			this["life"] = new Attribut("life", 50, 0, 50);
+			this["atk"] = new Attribut("attack", 10, 0, 0);
 			
 			name = "Amphisbaena";
 			breed = "amphisbaena";
@@ -30,8 +29,8 @@ namespace welleren.soulsrescue.roguelike.life
 			loot_families.Add("boss01");
 			loot_families.Add("humanoid01");
 			
-			((Sprite as AnimatedSprite).local_offset.X) = -8;
-			((Sprite as AnimatedSprite).local_offset.Y) = -24;
+			Sprite.local_offset.X = -8;
+			Sprite.local_offset.Y = -24;
 			
 			// Category 7, the boss tier.
 			category = 7;

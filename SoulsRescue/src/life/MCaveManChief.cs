@@ -1,6 +1,5 @@
 using welleren.troll;
 using welleren.soulsrescue.roguelike.classic;
-using AnimatedSprite = welleren.troll.SpriteScaled;
 
 
 namespace welleren.soulsrescue.roguelike.life
@@ -27,8 +26,8 @@ namespace welleren.soulsrescue.roguelike.life
 			set_ai(new AI(this));
 			
 			// Life starts at the maximum of 25.
-			this["life"] = new Attribut("life", (double)25, (double)0, (double)25);
-			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			this["life"] = new Attribut("life", 25, 0, 25);
+			this["atk"] = new Attribut("attack", 10, 0, 0);
 			
 			name = "Caveman Chief";
 			breed = "caveman chief";
@@ -39,8 +38,8 @@ namespace welleren.soulsrescue.roguelike.life
 			loot_families.Add("humanoid02");
 			loot_families.Add("boss02");
 			
-			((Sprite as AnimatedSprite).local_offset.X) = -8;
-			((Sprite as AnimatedSprite).local_offset.Y) = -24;
+			Sprite.local_offset.X = -8;
+			Sprite.local_offset.Y = -24;
 			
 			// Category 7, the boss tier. This type is given no classic tile.
 			category = 7;

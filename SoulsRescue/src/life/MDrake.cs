@@ -1,6 +1,5 @@
 using welleren.troll;
 using welleren.soulsrescue.roguelike.classic;
-using AnimatedSprite = welleren.troll.SpriteScaled;
 
 
 namespace welleren.soulsrescue.roguelike.life
@@ -27,8 +26,8 @@ namespace welleren.soulsrescue.roguelike.life
 			set_ai(new AI(this));
 			
 			// Life starts at the maximum of 30.
-			this["life"] = new Attribut("life", (double)30, (double)0, (double)30);
-			this["atk"] = new Attribut("attack", (double)10, (double)0, (double)0);
+			this["life"] = new Attribut("life", 30, 0, 30);
+			this["atk"] = new Attribut("attack", 10, 0, 0);
 			
 			name = "Drake";
 			breed = "drake";
@@ -39,8 +38,8 @@ namespace welleren.soulsrescue.roguelike.life
 			loot_families.Add("humanoid03");
 			loot_families.Add("boss03");
 			
-			((Sprite as AnimatedSprite).local_offset.X) = -8;
-			((Sprite as AnimatedSprite).local_offset.Y) = -24;
+			Sprite.local_offset.X = -8;
+			Sprite.local_offset.Y = -24;
 			
 			// Category 7, the boss tier.
 			category = 7;

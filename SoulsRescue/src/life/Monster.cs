@@ -309,38 +309,37 @@ namespace welleren.soulsrescue.roguelike.life
         public static void set_monster(Monster monster, int floor = 1, int level = 1)
         {
             int mcat = monster.category;
-            int[] DM  = Dungeon.monster_level_per_floor;
             monster.level = level;
 
             Attribut att;
             att = monster["life"];
-            int ii = 0;
-            ii = level-1;
+            int level_offset = 0;
+            level_offset = level-1;
 
-            float flev = 1;
+            float floor_mul = 1;
             // Floor scales experience by 40% per floor above the first, then by 1000: floor 3
             // gives 1.8 * 1000 = 1800, so a category 2 monster at level 1 yields 2 * 1800 = 3600.
-            flev += (floor - 1) * 0.4f;
+            floor_mul += (floor - 1) * 0.4f;
 
-            flev *= 1000;
+            floor_mul *= 1000;
 
             //set xp
-            int[] xa = new int[]{
-            1 + ii,
-            2 + ii,
-            3 + ii,
-            4 + ii,
-            4 + ii,
-            5 + ii,
+            int[] cat_xp = new int[]{
+            1 + level_offset,
+            2 + level_offset,
+            3 + level_offset,
+            4 + level_offset,
+            4 + level_offset,
+            5 + level_offset,
             0};
             // The seventh entry is the sum of the first six, so category 7 gives as much
             // experience as one of each lower category combined.
-            xa[6] = xa[0] + xa[1] + xa[2] + xa[3] + xa[4] + xa[5];
+            cat_xp[6] = cat_xp[0] + cat_xp[1] + cat_xp[2] + cat_xp[3] + cat_xp[4] + cat_xp[5];
 
             // Category must be 1 to 7 here; the default of 0 would index -1 and throw.
-            int xpt = xa[monster.category - 1];
-            xpt = (int)(xpt*flev);
-            monster["xp_to_give"].set((double)xpt);
+            int xpt = cat_xp[monster.category - 1];
+            xpt = (int)(xpt*floor_mul);
+            monster["xp_to_give"].set(xpt);
 
             //set life
             float life = 0;
@@ -348,24 +347,24 @@ namespace welleren.soulsrescue.roguelike.life
             // Life grows 20% per level from the category base: level 3 gives base * 1.44.
             life *= (float)Math.Pow(1.2f, (level-1));
             // Current and maximum life are both set, so this also heals the monster fully.
-            att.set((double)life,0,(double)life);
+            att.set(life,0,life);
 
             //set ATK
             float atk = Calcul.compose(Dungeon.monster_base_dmg[mcat-1], 0.2f, monster.level);
             // Melee and ranged damage start from the same base curve and differ only by their
             // multipliers; life_mul is not applied here.
             atk *= monster.atk_mul;
-            monster["atk"].set((double)atk, atk, atk);
+            monster["atk"].set(atk, atk, atk);
 
             //ATK RANGED
             atk = Calcul.compose(Dungeon.monster_base_dmg[mcat-1], 0.2f, monster.level);
             atk *= monster.atk_ranged_mul;
-            monster["atk_ranged"].set((double)atk, atk, atk);
+            monster["atk_ranged"].set(atk, atk, atk);
 
-            monster["level"].set((double)monster.level);
+            monster["level"].set(monster.level);
             // Int and dex are zero at level 1 and rise by one per level.
-            monster["int"].set((double)(monster.level-1));
-            monster["dex"].set((double)(monster.level-1));
+            monster["int"].set(monster.level-1);
+            monster["dex"].set(monster.level-1);
         }
 
     }

@@ -398,12 +398,12 @@ namespace welleren.soulsrescue.roguelike.life
             if (this.current_action != null) return;
 
             Cell cell = Dungeon.instance[CX, CY];
-            bool f = cell.interact_by_actionkey();
-            if (!f) {
+            bool interacted = cell.interact_by_actionkey();
+            if (!interacted) {
                 for (int i = 0; i < 8; i++) {
                     if (cell.neighbors[i] != null) {
-                        f = cell.neighbors[i].interact_by_actionkey();
-                        if (f) {
+                        interacted = cell.neighbors[i].interact_by_actionkey();
+                        if (interacted) {
                             break;
                         }
                     }
@@ -511,9 +511,9 @@ namespace welleren.soulsrescue.roguelike.life
 
             // pathfinding !
             if (!bad_destination) {
-                bool b = pf.path(level_map, 0, 0, internal_w, internal_h, new PathPoint(pcx, pcy), new PathPoint(x, y));
+                bool found = pf.path(level_map, 0, 0, internal_w, internal_h, new PathPoint(pcx, pcy), new PathPoint(x, y));
 
-                if (b) {
+                if (found) {
                     if (pf.result.Count > 0) {
                         foreach (PathPoint pp in pf.result) this.autopilot_path.Add(pp);
 
@@ -590,15 +590,15 @@ namespace welleren.soulsrescue.roguelike.life
             float d = 0f;
             if (from != null && !ranged)
             {
-                d = (float)from["atk"].fValue;
-                d -= (float)this["ac"].fValue;
+                d = from["atk"].fValue;
+                d -= this["ac"].fValue;
                 if (d < 0)
                     d = 0f;
 
                 // Melee damage is attack minus armour class, clamped at zero, plus ten percent of
                 // the raw attack, so a hit is never reduced to nothing: atk 20 against ac 30 still
                 // deals 2.
-                d += (float)from["atk"].fValue * 0.1f;
+                d += from["atk"].fValue * 0.1f;
             }
             else if (dmg > -1f)
             {
@@ -609,7 +609,7 @@ namespace welleren.soulsrescue.roguelike.life
                 // without the ten percent bonus.
                 if (!noarmor)
                 {
-                    d -= (float)this["ac"].fValue;
+                    d -= this["ac"].fValue;
                     if (d < 0)
                         d = 0f;
 
@@ -906,11 +906,10 @@ namespace welleren.soulsrescue.roguelike.life
             // wow : 5xx, 8xx, 13xx, 21xx (diff * 1.6)
             // diablo 2 : 1xx, 2xx, 5xx, 11xx (diff * 2)
 
-            int first_at = start_at;
             this.level_step[0] = 0;
             // Level 2 starts at ten times start_at, so with the constructor's arguments the first
             // threshold is 113730 xp, not 11373.
-            this.level_step[1] = first_at * 10;
+            this.level_step[1] = start_at * 10;
 
 
 
@@ -1407,7 +1406,7 @@ namespace welleren.soulsrescue.roguelike.life
         }
         #endregion
 
-        public void select_one_monster(int v) {
+        public void select_one_monster(int direction) {
             SortedList<int, TurnEntity> m_by_dist = Dungeon.instance.get_monsters_by_distance(
                 CX, CY
             );
@@ -1431,7 +1430,7 @@ namespace welleren.soulsrescue.roguelike.life
 
 
 
-            switch (v) {
+            switch (direction) {
                 case 0:
                     if (this.old_selected_entity != null && m_by_dist.ContainsValue(this.old_selected_entity)) {
                         this.selected_entity = this.old_selected_entity;
@@ -1576,9 +1575,9 @@ namespace welleren.soulsrescue.roguelike.life
         }
 
 
-        public void spell_light(float v) {
+        public void spell_light(float radius) {
             foreach (Light light in this.lights) {
-                light.BaseRayon = v;
+                light.BaseRayon = radius;
             }
         }
     }
