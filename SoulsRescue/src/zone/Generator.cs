@@ -108,13 +108,13 @@ namespace welleren.soulsrescue.roguelike.zone
                     y = y - m_h / 2;
                     break;
             }
-            bool _rit = false;
+            bool out_of_bounds = false;
             // The shape must stay inside the mx/my to mr/mb bounds with one cell of margin at the
             // right and bottom.
-            if (x + m_w > mr - 1) _rit = true;
-            if (y + m_h > mb - 1) _rit = true;
-            if (x < mx || y < my) _rit = true;
-            if (_rit)
+            if (x + m_w > mr - 1) out_of_bounds = true;
+            if (y + m_h > mb - 1) out_of_bounds = true;
+            if (x < mx || y < my) out_of_bounds = true;
+            if (out_of_bounds)
             {
                 return false;
             }
@@ -164,8 +164,8 @@ namespace welleren.soulsrescue.roguelike.zone
                     n[2][m_w-1].type = 2;
                 }
             }
-            bool c_p = check_place(m, n, x, y, m_w, m_h);
-            if (c_p)
+            bool fits = check_place(m, n, x, y, m_w, m_h);
+            if (fits)
             {
                 RoomGen r = new RoomGen(room_idx, m_w, m_h);
                 // Index into rooms assumes room_idx equals the current count, since the room is
@@ -184,7 +184,7 @@ namespace welleren.soulsrescue.roguelike.zone
                     m[door_y][door_x].any_door = true;
                 }
             }
-            return c_p;
+            return fits;
         }
 
         protected void copy_place(Cell[][] m, int room_idx, Cell[][] f, int x, int y, int w, int h)
@@ -246,8 +246,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
         protected int get_parent_room_id(UInt64 rid)
         {
-            int r = 0;
-            return r;
+            return 0;
         }
 
         public abstract bool generate(ref int start_x, ref int start_y, int room_count);
