@@ -42,17 +42,10 @@ namespace welleren.soulsrescue.roguelike.zone
         /// </summary>
         public override bool generate(ref int start_x, ref int start_y, int room_count)
         {
-            bool ok = false;
-            bool ok2 = false;
-            bool ok3 = false;
-            bool ok4 = false;
-
             room_idx = 0;
             layer = -1;
 
-            ok = generate_layer(ref start_x, ref start_y, room_count);
-
-            return ok;
+            return generate_layer(ref start_x, ref start_y, room_count);
         }
 
         /// <summary>
