@@ -101,9 +101,9 @@ namespace welleren.soulsrescue.roguelike.zone
 			// used instead of a random one, which keeps vertical wall runs continuous.
 			if (c.neighbors[2] != null && (c.neighbors[2].wall || c.neighbors[2].any_door))
 
-				s = c.add_sprite(ac[0].model, 5, 1, 0, false);
+				s = c.add_sprite(sl_wall[0].model, 5, 1, 0, false);
 			
-			else s = c.add_sprite(ac.get_rm(), 5, 1, 0, false);
+			else s = c.add_sprite(sl_wall.get_rm(), 5, 1, 0, false);
 
 			// Wall sprites sit one tile (16 px) up. The light at the cell centre is moved up by
 			// the same 16 px.
@@ -112,7 +112,7 @@ namespace welleren.soulsrescue.roguelike.zone
 			//lights
 			if (Time.rnd100() > 80)
 			{
-				s = c.add_sprite(ad.get_rm(), 6, 0, 0, false);
+				s = c.add_sprite(sl_walllight.get_rm(), 6, 0, 0, false);
 				s.WY -= 14;
 
 				s.WY -= 4;
@@ -137,7 +137,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
 		public override void set_doors(Cell c)
 		{
-			c.add_sprite(ae.get_rm(), 0, 0, 0, false);
+			c.add_sprite(sl_floor.get_rm(), 0, 0, 0, false);
 			set_shadow(c);
 
 			//door
@@ -146,14 +146,14 @@ namespace welleren.soulsrescue.roguelike.zone
 
 		public override void set_floors(Cell c)
 		{
-			c.add_sprite(ae.get_rm(), 0, 0, 0, false);
+			c.add_sprite(sl_floor.get_rm(), 0, 0, 0, false);
 
 			set_shadow(c);
 
 			// floor decoration
 			if (Time.rnd100() > 90)
 			{
-				var sre = af.get_r();
+				var sre = sl_deco.get_r();
 				var q = c.add_sprite(sre.model, 2, 0, 0, false);
 				q.WY -= 4;
 

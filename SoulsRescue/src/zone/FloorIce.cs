@@ -87,13 +87,13 @@ namespace welleren.soulsrescue.roguelike.zone
 
         public override void set_walls(Cell c)
         {
-            Sprite wall = c.add_sprite(ac.get_rm(), 5, 1);
+            Sprite wall = c.add_sprite(sl_wall.get_rm(), 5, 1);
             // Walls are drawn one 16-pixel cell higher so they rise above the floor row.
             wall.WY -= 16.0f;
             // About one wall in five (rnd100 above 80) gets an extra sprite and a light-blue glow.
             if (Time.rnd100() > 80)
             {
-                wall = c.add_sprite(ad.get_rm(), 6, 0);
+                wall = c.add_sprite(sl_walllight.get_rm(), 6, 0);
                 wall.WY -= 14.0f;
                 Light light = c.add_light(32, Color.LightBlue);
                 // Centre of the cell in pixels, shifted up one cell to match the raised wall
@@ -105,18 +105,18 @@ namespace welleren.soulsrescue.roguelike.zone
 
         public override void set_doors(Cell c)
         {
-            c.add_sprite(ae.get_rm(), 0, 0);
+            c.add_sprite(sl_floor.get_rm(), 0, 0);
             set_shadow(c);
             c.door = new Door(c, this);
         }
 
         public override void set_floors(Cell c)
         {
-            c.add_sprite(ae.get_rm(), 0, 0);
+            c.add_sprite(sl_floor.get_rm(), 0, 0);
             set_shadow(c);
             if (Time.rnd100() > 90)
             {
-                SpriteLibrary.SpriteLibraryInfo lri = af.get_r();
+                SpriteLibrary.SpriteLibraryInfo lri = sl_deco.get_r();
                 Sprite spr = c.add_sprite(lri.model, 2, 0);
                 spr.WY -= 4.0f;
             }

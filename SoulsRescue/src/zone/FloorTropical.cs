@@ -95,7 +95,7 @@ namespace welleren.soulsrescue.roguelike.zone
 			welleren.troll.Sprite s;
 
             // Always uses a random wall model, with no continuity rule for the cell below.
-            s = c.add_sprite(ac.get_rm(), 5, 1, 0, false);
+            s = c.add_sprite(sl_wall.get_rm(), 5, 1, 0, false);
 			
 			s.WY -= 16;
 
@@ -104,7 +104,7 @@ namespace welleren.soulsrescue.roguelike.zone
             if (Time.rnd100() > 50)
 			{
 
-				var info = ad.get_r();
+				var info = sl_walllight.get_r();
 				s = c.add_sprite(info.model, 6, 0, 0, false);
 				s.WY -= 14;
 
@@ -150,7 +150,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
 		public override void set_doors(Cell c)
 		{
-			c.add_sprite(ae.get_rm(), 0, 0, 0, false);
+			c.add_sprite(sl_floor.get_rm(), 0, 0, 0, false);
 			
 			set_shadow(c);
 
@@ -164,7 +164,7 @@ namespace welleren.soulsrescue.roguelike.zone
 			// so they are drawn beneath the floor sprite added after them.
 			if (c.neighbors[(int)MapDir.NORTH] != null && c.neighbors[(int)MapDir.NORTH].floor == false)
 			{//dark area
-				var q = new welleren.troll.SpriteScaled(ac[0].model);
+				var q = new welleren.troll.SpriteScaled(sl_wall[0].model);
 				c.add_sprite(q, 0, 0, true);
 				q.WY -= 2;
 				//shadow
@@ -174,14 +174,14 @@ namespace welleren.soulsrescue.roguelike.zone
 				q.set_wh(16, 16);
 			}
 
-			c.add_sprite(ae.get_rm(), 0, 0, 0, false);
+			c.add_sprite(sl_floor.get_rm(), 0, 0, 0, false);
 
 			set_shadow(c);
 
 			// floor decoration
 			if (Time.rnd100() > 90)
 			{
-				var sre = af.get_r();
+				var sre = sl_deco.get_r();
 				var q = c.add_sprite(sre.model,2, 0, 0, false);
 				q.WY -= 4;
 

@@ -87,25 +87,25 @@ namespace welleren.soulsrescue.roguelike.zone
             {
                 if (c.neighbors[2].wall || c.neighbors[2].any_door)
                 {
-                    Sprite wall = c.add_sprite(ac[0].model, 5, 1);
+                    Sprite wall = c.add_sprite(sl_wall[0].model, 5, 1);
                     wall.WY -= 16.0f;
                 }
                 else
                 {
-                    Sprite wall = c.add_sprite(ac.get_rm(), 5, 1);
+                    Sprite wall = c.add_sprite(sl_wall.get_rm(), 5, 1);
                     wall.WY -= 16.0f;
                 }
             }
             else
             {
-                Sprite wall = c.add_sprite(ac.get_rm(), 5, 1);
+                Sprite wall = c.add_sprite(sl_wall.get_rm(), 5, 1);
                 wall.WY -= 16.0f;
             }
             // About one wall in five gets an extra sprite, a white light in mode 10 and sometimes
             // flies.
             if (Time.rnd100() > 80)
             {
-                SpriteModel m = ad.get_rm();
+                SpriteModel m = sl_walllight.get_rm();
                 Sprite m2 = c.add_sprite(m, 6, 0);
                 m2.WY -= 14;
                 // The extra sprite ends up 18 pixels up in total, 14 then 4.
@@ -132,7 +132,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
         public override void set_doors(Cell c)
         {
-            c.add_sprite(ae.get_rm(), 0, 0);
+            c.add_sprite(sl_floor.get_rm(), 0, 0);
             set_shadow(c);
             c.door = new Door(c, this);
         }
@@ -140,13 +140,13 @@ namespace welleren.soulsrescue.roguelike.zone
         public override void set_floors(Cell c)
         {
             // Floor tiles are chosen using the lucks_floor weights rather than uniformly.
-            c.add_sprite(ae.get_rm(lucks_floor), 0, 0);
+            c.add_sprite(sl_floor.get_rm(lucks_floor), 0, 0);
             set_shadow(c);
             // About one floor in five (rnd100 above 80) gets a small decoration; info1 of 0 marks
             // one that loops its idle animation.
             if (Time.rnd100() > 80)
             {
-                SpriteLibrary.SpriteLibraryInfo lri = af.get_r();
+                SpriteLibrary.SpriteLibraryInfo lri = sl_deco.get_r();
                 Sprite spr = c.add_sprite(lri.model, 2, 0);
                 if (lri.info1 == 0)
                     spr.set_default_animation("idle", true);

@@ -32,10 +32,10 @@ namespace welleren.soulsrescue.roguelike.zone
         public int StairDownY { get { return stair_down_y; } }
 
         public int level = 1;
-        protected SpriteLibrary.SpritesList ac = null;
-        protected SpriteLibrary.SpritesList ad = null;
-        protected SpriteLibrary.SpritesList ae = null;
-        protected SpriteLibrary.SpritesList af = null;
+        protected SpriteLibrary.SpritesList sl_wall = null;
+        protected SpriteLibrary.SpritesList sl_walllight = null;
+        protected SpriteLibrary.SpritesList sl_floor = null;
+        protected SpriteLibrary.SpritesList sl_deco = null;
         protected SpriteLibrary.SpritesList trapswall0 = null;
         protected SpriteLibrary.SpritesList trapsfloor0 = null;
         protected SpriteLibrary.SpritesList trapsdeadly0 = null;
@@ -684,10 +684,10 @@ namespace welleren.soulsrescue.roguelike.zone
         public virtual void load_library()
         {
 
-            ac = SpriteLibrary.get_list(sprite_name, "wall0");
-            ad = SpriteLibrary.get_list(sprite_name, "walllight0");
-            ae = SpriteLibrary.get_list(sprite_name, "floor0");
-            af = SpriteLibrary.get_list(sprite_name, "deco0");
+            sl_wall = SpriteLibrary.get_list(sprite_name, "wall0");
+            sl_walllight = SpriteLibrary.get_list(sprite_name, "walllight0");
+            sl_floor = SpriteLibrary.get_list(sprite_name, "floor0");
+            sl_deco = SpriteLibrary.get_list(sprite_name, "deco0");
 
             trapswall0 = SpriteLibrary.get_list(sprite_name, "trapswall0");
             trapsfloor0 = SpriteLibrary.get_list(sprite_name, "trapsfloor0");
