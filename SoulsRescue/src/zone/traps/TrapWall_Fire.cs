@@ -3,7 +3,6 @@ using welleren.soulsrescue.roguelike.spell;
 using welleren.soulsrescue.roguelike.item;
 using welleren.soulsrescue.roguelike.life.particles;
 using welleren.troll;
-using SoulSprite = welleren.troll.SpriteScaled;
 
 namespace welleren.soulsrescue.roguelike.zone.traps
 {
@@ -44,7 +43,7 @@ namespace welleren.soulsrescue.roguelike.zone.traps
             // Life is checked before the hit animation so that a killing blow does not play "hit".
             entity.check_life();
             if (entity["life"].Value > 0)
-                (entity.Sprite as SoulSprite).set_animation("hit");
+                entity.Sprite.set_animation("hit");
             
             (entity as Player).been_attacked(null, -1);
             base.effect(entity);
