@@ -13,7 +13,7 @@ namespace welleren.soulsrescue.roguelike.zone.traps
     class TrapWall : Interactive
     {
         protected bool hidden = true;
-        protected float rest_countdown = 0;
+        protected float last_launch_turn = 0;
         protected int current_turn = 0;
         protected EmitterMissile emitter = null;
         protected Cell from = null;
@@ -64,7 +64,7 @@ namespace welleren.soulsrescue.roguelike.zone.traps
 
             // Fires only once more than turn_to_relaunch turns have passed since the last launch.
             // At 9, a launch on turn 10 allows the next one on turn 20.
-            if ( current_turn - rest_countdown > turn_to_relaunch)
+            if ( current_turn - last_launch_turn > turn_to_relaunch)
             {
                 bool launched = false;
                 // The player's destination must be in the same column and below the trap, at most
@@ -106,7 +106,7 @@ namespace welleren.soulsrescue.roguelike.zone.traps
             create_new_emitter();
             show();
             current_turn = TurnManager.instance.TurnCounter;
-            rest_countdown = TurnManager.instance.TurnCounter;
+            last_launch_turn = TurnManager.instance.TurnCounter;
             if (emitter != null) emitter.launch(0, 1, Player.instance);
 
             counter = 0;
