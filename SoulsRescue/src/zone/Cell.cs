@@ -60,7 +60,7 @@ namespace welleren.soulsrescue.roguelike.zone
         public Cell[] neighbors = new Cell[8];
         public List<Cell> neighbor_list = new List<Cell>();
         public List<RoomGen> rooms = new List<RoomGen>();
-        public TrollBit broom_id = new TrollBit(256);
+        public TrollBit broom_id = new TrollBit(Dungeon.ROOMMAX);
 
         public bool wall = false;
         public bool floor = false;

@@ -482,7 +482,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
             // Rooms are flood-filled breadth-first. The accumulated bitset marks rooms already
             // taken, so two rooms sharing several doors are not queued forever.
-            TrollBit open_rooms_all_id = new TrollBit(256);
+            TrollBit open_rooms_all_id = new TrollBit(Dungeon.ROOMMAX);
             while (open_rooms.Count > 0)
             {
                 RoomGen open_current = open_rooms[0];
@@ -711,7 +711,7 @@ namespace welleren.soulsrescue.roguelike.zone
             c.block_wayaround = true;
             c.add_light(32, Color.FromNonPremultiplied(255, 255, 255, 255));
 
-            if ( this.id < 4)
+            if ( this.id < Dungeon.LAST_FLOOR_ID)
             {
                 //**** set sortie, escalier bas **********************
                 PointF pos = get_wayaround_cell();
@@ -822,7 +822,7 @@ namespace welleren.soulsrescue.roguelike.zone
         {
             // Floor traps take a fifth of the room count, rounded down; 12 rooms give 2. Each loop
             // also stops after 1000 tries.
-            int deadly_count = (int)(0.20f * gen.rooms.Count);
+            int deadly_count = (int)(Dungeon.TRAPFLOOR_COUNT_PER_ROOM * gen.rooms.Count);
             List<Cell> cells_list = new List<Cell>();
             foreach (Cell c in cells_inuse) cells_list.Add(c);
             int sec = 0;    // security
@@ -884,7 +884,7 @@ namespace welleren.soulsrescue.roguelike.zone
             // A quarter of the room count, rounded down. A wall trap needs three floor cells
             // straight below it; y is drawn below h-3 so those three cells fit on the grid. If no
             // wall qualifies, the loop never ends.
-            int deadly_count = (int)(0.25f * gen.rooms.Count);
+            int deadly_count = (int)(Dungeon.TRAPWALL_COUNT_PER_ROOM * gen.rooms.Count);
             while (deadly_count > 0)
             {
                 int cx = Time.rnd(w);

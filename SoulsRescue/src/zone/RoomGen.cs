@@ -7,7 +7,7 @@ namespace welleren.soulsrescue.roguelike.zone {
 		public int idx = 0;
 		public int w = 0;
 		public int h = 0;
-		public TrollBit broom_id = new TrollBit(256);
+		public TrollBit broom_id = new TrollBit(Dungeon.ROOMMAX);
 		public List<PathPoint> floors = new List<PathPoint>();
 		public List<Cell> floor_cells = new List<Cell>();
 		public List<Cell> doors = new List<Cell>();
