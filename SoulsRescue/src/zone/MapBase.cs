@@ -299,12 +299,12 @@ namespace welleren.soulsrescue.roguelike.zone
             // Half the screen in 16-pixel cells. The window reaches 1 cell past that on the
             // top-left side and 2 on the bottom-right, before clamping; e.g. a 320-pixel scaled
             // width gives 10, so columns cx-11 to cx+12.
-            int sx = (int)(Troll.param.ScaledWidth / 16f / 2.0f) ;
-            int sy = (int)(Troll.param.ScaledHeight/ 16f / 2.0f);
-            this.sx = cx - sx-1;
-            this.sy = cy - sy-1;
-            this.ex = cx + sx+2;
-            this.ey = cy + sy+2;
+            int half_w = (int)(Troll.param.ScaledWidth / 16f / 2.0f) ;
+            int half_h = (int)(Troll.param.ScaledHeight/ 16f / 2.0f);
+            this.sx = cx - half_w-1;
+            this.sy = cy - half_h-1;
+            this.ex = cx + half_w+2;
+            this.ey = cy + half_h+2;
 
             if (this.sx < 0) this.sx = 0;
             if (this.ex > w-1) this.ex = w-1;
