@@ -744,14 +744,14 @@ namespace welleren.soulsrescue.roguelike.zone
 
             Dictionary<int, TurnEntity> locs = new Dictionary<int, TurnEntity>();
             int[] category_count = new int[7];
-            int ec = 0;
-            int l = 0;
+            int monster_total = 0;
+            int to_place = 0;
             for (int j = 0; j < 3; j++)
             {
                 for (int i = 0; i < 6; i++)
                 {
-                    l = (int)((float)count[j] * proc[j][i] / 100);
-                    while (l > 0)
+                    to_place = (int)(count[j] * proc[j][i] / 100);
+                    while (to_place > 0)
                     {
                         int cx = Time.rnd(w);
                         int cy = Time.rnd(h);
@@ -776,8 +776,8 @@ namespace welleren.soulsrescue.roguelike.zone
                         Monster.set_monster((Monster)e, this.id, level[j]);
                         locs.Add(k, e);
                         category_count[((Monster)e).Category-1]++;
-                        l--;
-                        ec++;
+                        to_place--;
+                        monster_total++;
                     }
                 }
             }
@@ -793,8 +793,8 @@ namespace welleren.soulsrescue.roguelike.zone
                     rand_mobs_cells.AddRange(r.floor_cells);
             }
 
-            l = 1;
-            while (l > 0)
+            to_place = 1;
+            while (to_place > 0)
             {
                 Cell c = rand_mobs_cells[Time.rnd(rand_mobs_cells.Count)];
                 int k = c.X * 100 + c.Y;
@@ -813,10 +813,10 @@ namespace welleren.soulsrescue.roguelike.zone
                 Monster.set_monster((Monster)e, this.id, this.id+2);
                 locs.Add(k, e);
                 category_count[((Monster)e).Category-1]++;
-                l--;
-                ec++;
+                to_place--;
+                monster_total++;
             }
-            Console.WriteLine("total monster count: " + ec);
+            Console.WriteLine("total monster count: " + monster_total);
         }
         public virtual void set_trapsfloor()
         {
