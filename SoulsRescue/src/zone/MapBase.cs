@@ -948,21 +948,21 @@ namespace welleren.soulsrescue.roguelike.zone
                     }
 
                     List<Interactive> loi = c.get_interactive();
-                    int flag = 0;
+                    int shelf_tile = 0;
                     foreach(Interactive it in loi)
                     {
                         if ( it is Shelf)
                         {
                             Shelf s = it as Shelf;
-                            if (s.State == 1) flag = 1;
-                            else if (s.State == 0) flag = 2;
+                            if (s.State == 1) shelf_tile = 1;
+                            else if (s.State == 0) shelf_tile = 2;
                             break;
                         }
 
                     }
-                    if (flag == 2)
+                    if (shelf_tile == 2)
                         c.classic_tile = new ClassicTile(shelf00, Color.Black, Color.YellowGreen, c);
-                    else if (flag == 1)
+                    else if (shelf_tile == 1)
                         c.classic_tile = new ClassicTile(shelf00, c);
                 }
             }
