@@ -354,11 +354,11 @@ namespace welleren.soulsrescue.roguelike.zone
 				{
 					// Atan2 gives -180 to 180. Adding 360 and taking mod 360 maps the angle to 0
 					// to 359, so the angle field stays below 1000.
-					int t = (int)(Math.Atan2(cy - e.CY, cx - e.CX) * 180 / Math.PI);
-					t += 360;
-					t = t % 360;
+					int angle = (int)(Math.Atan2(cy - e.CY, cx - e.CX) * 180 / Math.PI);
+					angle += 360;
+					angle = angle % 360;
 
-					int index = (pf.result.Count * 1000000) + (t * 1000) + cpt;
+					int index = (pf.result.Count * 1000000) + (angle * 1000) + cpt;
 
 					val.Add(index, e);					
 				}
