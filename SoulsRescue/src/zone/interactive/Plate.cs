@@ -86,7 +86,7 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 				// Gives 1 to 3 monsters, placed on successive free neighbours. There can be fewer
 				// if not enough neighbours qualify.
 				int nb_mob = Time.rnd(3) + 1;
-				int p = 0;
+				int spawned = 0;
 				// mob
 				foreach (Cell cell in this.cell.neighbor_list)
 				{
@@ -103,8 +103,8 @@ namespace welleren.soulsrescue.roguelike.zone.interactive
 					Monster.set_monster((Monster)new_mob, cell.Z, Time.rnd(3) + cell.Z);
 					new_mob.update();
 
-					p++;
-					if (p < nb_mob) continue;
+					spawned++;
+					if (spawned < nb_mob) continue;
 
 					break;
 				}
