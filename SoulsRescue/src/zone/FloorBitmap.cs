@@ -108,7 +108,6 @@ namespace welleren.soulsrescue.roguelike.zone
 			// cells_inuse has to be filled from the cell flags before the rooms are grown.
 			generate();
 
-			List<PointF> floors = new List<PointF>();
 			List<PointF> inqueue = new List<PointF>();
 			PointF p = null;
 			int floor_index = 0;
