@@ -94,7 +94,7 @@ namespace welleren.soulsrescue.roguelike.light
             // rt.end; that order must stay.
             sb.begin(); // no blendstate (use the defined blend state in spritebuffer
 
-            draw_lights();
+            draw_fogs();
 
             sb.end(); // send data
 
@@ -125,7 +125,7 @@ namespace welleren.soulsrescue.roguelike.light
         }
 
         /******************************************************************************/
-        public void add_light(Sprite fog)
+        public void add_fog(Sprite fog)
         {
             fogs.Add(fog);
         }
@@ -137,7 +137,7 @@ namespace welleren.soulsrescue.roguelike.light
         }
 
         /******************************************************************************/
-        void draw_lights()
+        void draw_fogs()
         {
             foreach(Sprite s in fogs)
             {
