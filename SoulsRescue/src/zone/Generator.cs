@@ -69,15 +69,15 @@ namespace welleren.soulsrescue.roguelike.zone
             int m_d = direction % 2;
             if (corridor)
             {
-                int cc = Time.rnd(5) + 3;
+                int corridor_len = Time.rnd(5) + 3;
                 if (m_d == 0)
                 {
                     m_w = 3;
-                    m_h = cc;
+                    m_h = corridor_len;
                 }
                 else
                 {
-                    m_w = cc;
+                    m_w = corridor_len;
                     m_h = 3;
                 }
             }
