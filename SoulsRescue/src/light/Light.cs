@@ -22,8 +22,8 @@ namespace welleren.soulsrescue.roguelike.light
         protected float wcy = 0;
 
         protected int mode = 0;
-        protected float counter1 = 0;
-        protected float counter2 = 0;
+        protected float pulse_phase = 0;
+        protected float reroll_countdown = 0;
         protected float value1 = 0;
         protected float alphav = 0;
 
@@ -61,11 +61,11 @@ namespace welleren.soulsrescue.roguelike.light
             init(Sprite.get_m("ls.light_big"));
             set_wh(rayon*2, rayon*2);
 
-            // Only modes 1 and 2 use counter2 in update; this constructor also seeds it for mode
+            // Only modes 1 and 2 use reroll_countdown in update; this constructor also seeds it for mode
             // 3.
             if(mode == 1 || mode == 2 || mode == 3)
             {
-                counter2 = Time.rnd(200)/100f;
+                reroll_countdown = Time.rnd(200)/100f;
             }
 
             LayerID = 20;
@@ -85,7 +85,7 @@ namespace welleren.soulsrescue.roguelike.light
 
             if(mode == 1 || mode == 2)
             {
-                counter2 = Time.rnd(200)/100f;
+                reroll_countdown = Time.rnd(200)/100f;
             }
 
             LayerID = 20;
@@ -102,19 +102,19 @@ namespace welleren.soulsrescue.roguelike.light
                 // itself never reads it.
                 if(mode < 3)
                 {
-                    counter2 -= Time.elapsedf;
-                    if(counter2 <= 0)
+                    reroll_countdown -= Time.elapsedf;
+                    if(reroll_countdown <= 0)
                     {
                         value1 = Time.rnd(600)/100f+2.0f;
-                        counter2 = Time.rnd(200)/100f;
+                        reroll_countdown = Time.rnd(200)/100f;
                     }
                 }
 
-                counter1 += Time.elapsedf*2;
+                pulse_phase += Time.elapsedf*2;
 
-                // v runs from 0 to 1 with a period of about pi seconds because counter1 advances
+                // v runs from 0 to 1 with a period of about pi seconds because pulse_phase advances
                 // twice as fast as time.
-                float v = (float)(Math.Cos(counter1) + 1.0f)*0.5f;
+                float v = (float)(Math.Cos(pulse_phase) + 1.0f)*0.5f;
 
                 // Mode 1 swings the radius from 0.75 to 1.25 of the base; mode 2 from 0.9 to 1.0.
                 if(mode == 1) rayon = v*base_rayon*0.5f + base_rayon*0.75f;
