@@ -49,7 +49,7 @@ namespace welleren.soulsrescue.roguelike.light
             // to avoid any problems and write buffer with the same state
 
             // now we can init the display (depends from the window size)
-            TrollTexture tex = new TrollTexture((Texture2D)rt.Texture);
+            TrollTexture tex = new TrollTexture(rt.Texture);
             // from an alpha char we can use it as sprite model (can be auto managed using xml)
 
             SpriteModel model = new SpriteModel(tex, 0, 0, Troll.param.WindowsWidth, Troll.param.WindowsHeight);
