@@ -39,7 +39,7 @@ namespace welleren.soulsrescue.roguelike.zone
 		/// </summary>
 		public override bool fill()
 		{
-			gen = new welleren.soulsrescue.roguelike.zone.GeneratorDungeon(cells, cells1d, w, h);
+			gen = new GeneratorDungeon(cells, cells1d, w, h);
 
 			bool result = generate(0);
 

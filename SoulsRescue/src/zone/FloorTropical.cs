@@ -42,7 +42,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
 		public override bool fill()
 		{
-			gen = new welleren.soulsrescue.roguelike.zone.GeneratorDungeon(cells, cells1d, w, h);
+			gen = new GeneratorDungeon(cells, cells1d, w, h);
 
 			bool result = generate(0);
 
