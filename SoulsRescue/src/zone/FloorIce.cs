@@ -221,9 +221,9 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
                 if (add_deco)
                 {
-                    Sprite m2 = fc.add_sprite(m1, 1, 0);
+                    Sprite prop = fc.add_sprite(m1, 1, 0);
                     if (Time.rnd100() > 50)
-                        m2.FlipH = true;
+                        prop.FlipH = true;
                     for (int y = fc.Y; y < fc.Y + sh; y++)
                     {
                         for (int x = fc.X; x < fc.X + sw; x++)

@@ -106,10 +106,10 @@ namespace welleren.soulsrescue.roguelike.zone
             if (Time.rnd100() > 80)
             {
                 SpriteModel m = sl_walllight.get_rm();
-                Sprite m2 = c.add_sprite(m, 6, 0);
-                m2.WY -= 14;
+                Sprite wall_light = c.add_sprite(m, 6, 0);
+                wall_light.WY -= 14;
                 // The extra sprite ends up 18 pixels up in total, 14 then 4.
-                m2.WY -= 4.0f;
+                wall_light.WY -= 4.0f;
                 Light lm = c.add_light(32, Color.White);
                 lm.Mode = 10;
                 lm.set_pos(c.X * 16 + 8, c.Y * 16 + 8 - 16);
@@ -253,9 +253,9 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
                 if (add_deco)
                 {
-                    Sprite m2 = fc.add_sprite(m1, 1, 0);
+                    Sprite prop = fc.add_sprite(m1, 1, 0);
                     if (Time.rnd100() > 50)
-                        m2.FlipH = true;
+                        prop.FlipH = true;
                     // r1 picks one footprint cell by row-major index; r2 counts cells, so exactly
                     // one overlay is added, on that cell.
                     int c = sh * sw;
