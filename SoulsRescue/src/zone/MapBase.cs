@@ -822,11 +822,11 @@ namespace welleren.soulsrescue.roguelike.zone
         {
             // Floor traps take a fifth of the room count, rounded down; 12 rooms give 2. Each loop
             // also stops after 1000 tries.
-            int deadly_count = (int)(Dungeon.TRAPFLOOR_COUNT_PER_ROOM * gen.rooms.Count);
+            int to_place = (int)(Dungeon.TRAPFLOOR_COUNT_PER_ROOM * gen.rooms.Count);
             List<Cell> cells_list = new List<Cell>();
             foreach (Cell c in cells_inuse) cells_list.Add(c);
             int sec = 0;    // security
-            while (deadly_count > 0 && sec < 1000)
+            while (to_place > 0 && sec < 1000)
             {
                 // 1000 tries at most; -1 when no cell fits, and sec counts the miss.
                 PointF p = get_wayaround_cell(null, 1000);
@@ -837,13 +837,13 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
                 Cell c = this[(int)p.x, (int)p.y];
                 TrapFloor t = new TrapFloor(trapsfloor0.get_rm(), c);
-                deadly_count--;
+                to_place--;
                 sec++;
             }
 
             sec = 0;
-            deadly_count = 5;
-            while (deadly_count > 0 && sec < 1000)
+            to_place = 5;
+            while (to_place > 0 && sec < 1000)
             {
                 PointF p = get_wayaround_cell(null, 1000);
                 if (p.x == -1)
@@ -853,15 +853,15 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
                 Cell c = this[(int)p.x, (int)p.y];
                 TrapDeadly t = new TrapDeadly(trapsdeadly0, c);
-                deadly_count--;
+                to_place--;
                 sec++;
             }
-            Console.WriteLine("deadly_count: " + deadly_count);
+            Console.WriteLine("deadly_count: " + to_place);
 
 
             sec = 0;
-            deadly_count = 10;
-            while (deadly_count > 0 && sec < 1000)
+            to_place = 10;
+            while (to_place > 0 && sec < 1000)
             {
                 PointF p = get_wayaround_cell(null, 1000);
                 if (p.x == -1)
@@ -871,10 +871,10 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
                 Cell c = this[(int)p.x, (int)p.y];
                 Plate t = new Plate(slab0.get_rm(), c);
-                deadly_count--;
+                to_place--;
                 sec++;
             }
-            Console.WriteLine("slab_count: " + deadly_count);
+            Console.WriteLine("slab_count: " + to_place);
 
 
         }
@@ -884,8 +884,8 @@ namespace welleren.soulsrescue.roguelike.zone
             // A quarter of the room count, rounded down. A wall trap needs three floor cells
             // straight below it; y is drawn below h-3 so those three cells fit on the grid. If no
             // wall qualifies, the loop never ends.
-            int deadly_count = (int)(Dungeon.TRAPWALL_COUNT_PER_ROOM * gen.rooms.Count);
-            while (deadly_count > 0)
+            int to_place = (int)(Dungeon.TRAPWALL_COUNT_PER_ROOM * gen.rooms.Count);
+            while (to_place > 0)
             {
                 int cx = Time.rnd(w);
                 int cy = Time.rnd(h-3);
@@ -896,7 +896,7 @@ namespace welleren.soulsrescue.roguelike.zone
                 if (c.neighbors[2].neighbors[2] == null || !c.neighbors[2].neighbors[2].floor) continue;
                 if (c.neighbors[2].neighbors[2].neighbors[2] == null || !c.neighbors[2].neighbors[2].neighbors[2].floor) continue;
                 set_trapwall(c);
-                deadly_count--;
+                to_place--;
             }
         }
 
