@@ -457,19 +457,19 @@ namespace welleren.soulsrescue.roguelike.zone
         {
             if (gen == null) return;
             //**** on récupère la room à "ouvrir"
-            RoomGen scroom = null;
+            RoomGen first_room = null;
             List<RoomGen> open_rooms = new List<RoomGen>();
             foreach (RoomGen room in gen.rooms)
             {
                 if (bitarray.and(room.broom_id))
                 {
-                    scroom = room;
+                    first_room = room;
                     break;
                 }
             }
-            if (scroom != null)
+            if (first_room != null)
             {
-                open_rooms.Add(scroom);
+                open_rooms.Add(first_room);
             }
 
             // Every in-use cell is reset first, so a room shut off by a closed door goes back to
