@@ -502,7 +502,6 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
             }
 
-            int rc = 0;
             for (int i=0; i<cells_inuse_count ; i++)
             {
                 Cell cell = cells_inuse[i];
@@ -511,7 +510,6 @@ namespace welleren.soulsrescue.roguelike.zone
                 {
                     cell.discovered = true;
                     cell.void_alpha_goal = 0;
-                    rc++;
                 }
                 else
                 {
