@@ -326,8 +326,7 @@ namespace welleren.soulsrescue.roguelike.zone
         /// </summary>
         public virtual bool generate(int room_count=0)
         {
-            bool ok=false;
-            ok = gen.generate(ref start_x, ref start_y, room_count);
+            bool ok = gen.generate(ref start_x, ref start_y, room_count);
             if (!ok)
             {
                 Log.print("Gen not ok : " + id, false);
@@ -700,9 +699,8 @@ namespace welleren.soulsrescue.roguelike.zone
         public virtual void set_stairs()
         {
             Cell c = this[start_x, start_y];
-            String sname = sprite_name;
-            SpriteModel sm = SpriteLibrary.get(sname, "stairup0", -1).model;
-            SpriteModel smdown = SpriteLibrary.get(sname, "stairdown0", -1).model;
+            SpriteModel sm = SpriteLibrary.get(sprite_name, "stairup0", -1).model;
+            SpriteModel smdown = SpriteLibrary.get(sprite_name, "stairdown0", -1).model;
             //**** set entrée, escalier haut **********************
             Interactive it = new Stair(sm, true, c);
             Sprite s = c.add_sprite(it, 2, 0, true, 0, false);
