@@ -110,7 +110,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
 			List<PointF> inqueue = new List<PointF>();
 			PointF p = null;
-			int floor_index = 0;
+			int room_index = 0;
 
 			// Flood fill: each seed not yet reached starts a new room id and spreads through 4-way
 			// floor neighbours. Walls and doors next to the room get its id but are not expanded
@@ -125,9 +125,9 @@ namespace welleren.soulsrescue.roguelike.zone
 					continue;
 				}
 				inqueue.Add(pt);
-				RoomGen rg1 = new RoomGen(floor_index, 0, 0);
-				rg1.broom_id[floor_index] = true;
-				rooms.Add((ulong)floor_index, rg1);
+				RoomGen rg1 = new RoomGen(room_index, 0, 0);
+				rg1.broom_id[room_index] = true;
+				rooms.Add((ulong)room_index, rg1);
 				while (inqueue.Count > 0)
 				{
 					p = inqueue[0];
@@ -146,13 +146,13 @@ namespace welleren.soulsrescue.roguelike.zone
 						// room-edge walls from walls no room touches.
 						n.done = true;
 
-						n.broom_id[floor_index] = true;
+						n.broom_id[room_index] = true;
 						if (!n.rooms.Contains(rg1))
 							n.rooms.Add(rg1);
 					}
 				}
 
-				floor_index++;
+				room_index++;
 			}
 
 			// add floors and walls to each room
