@@ -221,7 +221,7 @@ namespace welleren.soulsrescue.roguelike.zone.model
             return true;
         }
 
-        public void apply(Generator gen, RoomGen room, Cell[][] m, int sx, int sy, int dx, int dy)
+        public void apply(Generator gen, RoomGen room, Cell[][] m, int sx, int sy, int door_x, int door_y)
         {
             for (int j = 0; j < h; j++)
             {
@@ -246,7 +246,7 @@ namespace welleren.soulsrescue.roguelike.zone.model
                         gen.floors.Add(p);
                         room.floors.Add(p);
                     }
-                    else if (x == dx && y == dy)
+                    else if (x == door_x && y == door_y)
                     {
                         c.type = 3;
                         c.any_door = true;
@@ -259,7 +259,7 @@ namespace welleren.soulsrescue.roguelike.zone.model
                         gen.walls.Add(p);
                         // Unchosen door tiles are recorded in binds only when they share neither a
                         // row nor a column with the chosen door.
-                        if (x != dx && y != dy)
+                        if (x != door_x && y != door_y)
                             gen.binds.Add(p);
                     }
 
