@@ -43,7 +43,7 @@ namespace welleren.soulsrescue.roguelike.light
             // to avoid any problems and write buffer with the same state
 
             // now we can init the display
-            TrollTexture tex = new TrollTexture((Texture2D)rt.Texture);
+            TrollTexture tex = new TrollTexture(rt.Texture);
             // from an alpha char we can use it as sprite model (can be auto managed using xml)
 
             SpriteModel model = new SpriteModel(tex, 0, 0, 1024, 1024);
@@ -94,7 +94,7 @@ namespace welleren.soulsrescue.roguelike.light
             // rt.end; that order must stay.
             sb.begin(); // no blendstate (use the defined blend state in spritebuffer
 
-            draw_lights();
+            draw_fogs();
 
             sb.end(); // send data
 
@@ -125,7 +125,7 @@ namespace welleren.soulsrescue.roguelike.light
         }
 
         /******************************************************************************/
-        public void add_light(Sprite fog)
+        public void add_fog(Sprite fog)
         {
             fogs.Add(fog);
         }
@@ -137,7 +137,7 @@ namespace welleren.soulsrescue.roguelike.light
         }
 
         /******************************************************************************/
-        void draw_lights()
+        void draw_fogs()
         {
             foreach(Sprite s in fogs)
             {

@@ -87,29 +87,29 @@ namespace welleren.soulsrescue.roguelike.zone
             {
                 if (c.neighbors[2].wall || c.neighbors[2].any_door)
                 {
-                    Sprite wall = c.add_sprite(ac[0].model, 5, 1);
+                    Sprite wall = c.add_sprite(sl_wall[0].model, 5, 1);
                     wall.WY -= 16.0f;
                 }
                 else
                 {
-                    Sprite wall = c.add_sprite(ac.get_rm(), 5, 1);
+                    Sprite wall = c.add_sprite(sl_wall.get_rm(), 5, 1);
                     wall.WY -= 16.0f;
                 }
             }
             else
             {
-                Sprite wall = c.add_sprite(ac.get_rm(), 5, 1);
+                Sprite wall = c.add_sprite(sl_wall.get_rm(), 5, 1);
                 wall.WY -= 16.0f;
             }
             // About one wall in five gets an extra sprite, a white light in mode 10 and sometimes
             // flies.
             if (Time.rnd100() > 80)
             {
-                SpriteModel m = ad.get_rm();
-                Sprite m2 = c.add_sprite(m, 6, 0);
-                m2.WY -= 14;
+                SpriteModel m = sl_walllight.get_rm();
+                Sprite wall_light = c.add_sprite(m, 6, 0);
+                wall_light.WY -= 14;
                 // The extra sprite ends up 18 pixels up in total, 14 then 4.
-                m2.WY -= 4.0f;
+                wall_light.WY -= 4.0f;
                 Light lm = c.add_light(32, Color.White);
                 lm.Mode = 10;
                 lm.set_pos(c.X * 16 + 8, c.Y * 16 + 8 - 16);
@@ -132,7 +132,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
         public override void set_doors(Cell c)
         {
-            c.add_sprite(ae.get_rm(), 0, 0);
+            c.add_sprite(sl_floor.get_rm(), 0, 0);
             set_shadow(c);
             c.door = new Door(c, this);
         }
@@ -140,13 +140,13 @@ namespace welleren.soulsrescue.roguelike.zone
         public override void set_floors(Cell c)
         {
             // Floor tiles are chosen using the lucks_floor weights rather than uniformly.
-            c.add_sprite(ae.get_rm(lucks_floor), 0, 0);
+            c.add_sprite(sl_floor.get_rm(lucks_floor), 0, 0);
             set_shadow(c);
             // About one floor in five (rnd100 above 80) gets a small decoration; info1 of 0 marks
             // one that loops its idle animation.
             if (Time.rnd100() > 80)
             {
-                SpriteLibrary.SpriteLibraryInfo lri = af.get_r();
+                SpriteLibrary.SpriteLibraryInfo lri = sl_deco.get_r();
                 Sprite spr = c.add_sprite(lri.model, 2, 0);
                 if (lri.info1 == 0)
                     spr.set_default_animation("idle", true);
@@ -253,9 +253,9 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
                 if (add_deco)
                 {
-                    Sprite m2 = fc.add_sprite(m1, 1, 0);
+                    Sprite prop = fc.add_sprite(m1, 1, 0);
                     if (Time.rnd100() > 50)
-                        m2.FlipH = true;
+                        prop.FlipH = true;
                     // r1 picks one footprint cell by row-major index; r2 counts cells, so exactly
                     // one overlay is added, on that cell.
                     int c = sh * sw;

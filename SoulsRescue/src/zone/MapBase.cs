@@ -32,10 +32,10 @@ namespace welleren.soulsrescue.roguelike.zone
         public int StairDownY { get { return stair_down_y; } }
 
         public int level = 1;
-        protected SpriteLibrary.SpritesList ac = null;
-        protected SpriteLibrary.SpritesList ad = null;
-        protected SpriteLibrary.SpritesList ae = null;
-        protected SpriteLibrary.SpritesList af = null;
+        protected SpriteLibrary.SpritesList sl_wall = null;
+        protected SpriteLibrary.SpritesList sl_walllight = null;
+        protected SpriteLibrary.SpritesList sl_floor = null;
+        protected SpriteLibrary.SpritesList sl_deco = null;
         protected SpriteLibrary.SpritesList trapswall0 = null;
         protected SpriteLibrary.SpritesList trapsfloor0 = null;
         protected SpriteLibrary.SpritesList trapsdeadly0 = null;
@@ -299,12 +299,12 @@ namespace welleren.soulsrescue.roguelike.zone
             // Half the screen in 16-pixel cells. The window reaches 1 cell past that on the
             // top-left side and 2 on the bottom-right, before clamping; e.g. a 320-pixel scaled
             // width gives 10, so columns cx-11 to cx+12.
-            int sx = (int)(Troll.param.ScaledWidth / 16f / 2.0f) ;
-            int sy = (int)(Troll.param.ScaledHeight/ 16f / 2.0f);
-            this.sx = cx - sx-1;
-            this.sy = cy - sy-1;
-            this.ex = cx + sx+2;
-            this.ey = cy + sy+2;
+            int half_w = (int)(Troll.param.ScaledWidth / 16f / 2.0f) ;
+            int half_h = (int)(Troll.param.ScaledHeight/ 16f / 2.0f);
+            this.sx = cx - half_w-1;
+            this.sy = cy - half_h-1;
+            this.ex = cx + half_w+2;
+            this.ey = cy + half_h+2;
 
             if (this.sx < 0) this.sx = 0;
             if (this.ex > w-1) this.ex = w-1;
@@ -326,8 +326,7 @@ namespace welleren.soulsrescue.roguelike.zone
         /// </summary>
         public virtual bool generate(int room_count=0)
         {
-            bool ok=false;
-            ok = gen.generate(ref start_x, ref start_y, room_count);
+            bool ok = gen.generate(ref start_x, ref start_y, room_count);
             if (!ok)
             {
                 Log.print("Gen not ok : " + id, false);
@@ -457,19 +456,19 @@ namespace welleren.soulsrescue.roguelike.zone
         {
             if (gen == null) return;
             //**** on récupère la room à "ouvrir"
-            RoomGen scroom = null;
+            RoomGen first_room = null;
             List<RoomGen> open_rooms = new List<RoomGen>();
             foreach (RoomGen room in gen.rooms)
             {
                 if (bitarray.and(room.broom_id))
                 {
-                    scroom = room;
+                    first_room = room;
                     break;
                 }
             }
-            if (scroom != null)
+            if (first_room != null)
             {
-                open_rooms.Add(scroom);
+                open_rooms.Add(first_room);
             }
 
             // Every in-use cell is reset first, so a room shut off by a closed door goes back to
@@ -482,7 +481,7 @@ namespace welleren.soulsrescue.roguelike.zone
 
             // Rooms are flood-filled breadth-first. The accumulated bitset marks rooms already
             // taken, so two rooms sharing several doors are not queued forever.
-            TrollBit open_rooms_all_id = new TrollBit(256);
+            TrollBit open_rooms_all_id = new TrollBit(Dungeon.ROOMMAX);
             while (open_rooms.Count > 0)
             {
                 RoomGen open_current = open_rooms[0];
@@ -502,7 +501,6 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
             }
 
-            int rc = 0;
             for (int i=0; i<cells_inuse_count ; i++)
             {
                 Cell cell = cells_inuse[i];
@@ -511,7 +509,6 @@ namespace welleren.soulsrescue.roguelike.zone
                 {
                     cell.discovered = true;
                     cell.void_alpha_goal = 0;
-                    rc++;
                 }
                 else
                 {
@@ -684,10 +681,10 @@ namespace welleren.soulsrescue.roguelike.zone
         public virtual void load_library()
         {
 
-            ac = SpriteLibrary.get_list(sprite_name, "wall0");
-            ad = SpriteLibrary.get_list(sprite_name, "walllight0");
-            ae = SpriteLibrary.get_list(sprite_name, "floor0");
-            af = SpriteLibrary.get_list(sprite_name, "deco0");
+            sl_wall = SpriteLibrary.get_list(sprite_name, "wall0");
+            sl_walllight = SpriteLibrary.get_list(sprite_name, "walllight0");
+            sl_floor = SpriteLibrary.get_list(sprite_name, "floor0");
+            sl_deco = SpriteLibrary.get_list(sprite_name, "deco0");
 
             trapswall0 = SpriteLibrary.get_list(sprite_name, "trapswall0");
             trapsfloor0 = SpriteLibrary.get_list(sprite_name, "trapsfloor0");
@@ -702,16 +699,15 @@ namespace welleren.soulsrescue.roguelike.zone
         public virtual void set_stairs()
         {
             Cell c = this[start_x, start_y];
-            String sname = sprite_name;
-            SpriteModel sm = SpriteLibrary.get(sname, "stairup0", -1).model;
-            SpriteModel smdown = SpriteLibrary.get(sname, "stairdown0", -1).model;
+            SpriteModel sm = SpriteLibrary.get(sprite_name, "stairup0", -1).model;
+            SpriteModel smdown = SpriteLibrary.get(sprite_name, "stairdown0", -1).model;
             //**** set entrée, escalier haut **********************
             Interactive it = new Stair(sm, true, c);
             Sprite s = c.add_sprite(it, 2, 0, true, 0, false);
             c.block_wayaround = true;
             c.add_light(32, Color.FromNonPremultiplied(255, 255, 255, 255));
 
-            if ( this.id < 4)
+            if ( this.id < Dungeon.LAST_FLOOR_ID)
             {
                 //**** set sortie, escalier bas **********************
                 PointF pos = get_wayaround_cell();
@@ -744,14 +740,14 @@ namespace welleren.soulsrescue.roguelike.zone
 
             Dictionary<int, TurnEntity> locs = new Dictionary<int, TurnEntity>();
             int[] category_count = new int[7];
-            int ec = 0;
-            int l = 0;
+            int monster_total = 0;
+            int to_place = 0;
             for (int j = 0; j < 3; j++)
             {
                 for (int i = 0; i < 6; i++)
                 {
-                    l = (int)((float)count[j] * proc[j][i] / 100);
-                    while (l > 0)
+                    to_place = (int)(count[j] * proc[j][i] / 100);
+                    while (to_place > 0)
                     {
                         int cx = Time.rnd(w);
                         int cy = Time.rnd(h);
@@ -776,8 +772,8 @@ namespace welleren.soulsrescue.roguelike.zone
                         Monster.set_monster((Monster)e, this.id, level[j]);
                         locs.Add(k, e);
                         category_count[((Monster)e).Category-1]++;
-                        l--;
-                        ec++;
+                        to_place--;
+                        monster_total++;
                     }
                 }
             }
@@ -793,8 +789,8 @@ namespace welleren.soulsrescue.roguelike.zone
                     rand_mobs_cells.AddRange(r.floor_cells);
             }
 
-            l = 1;
-            while (l > 0)
+            to_place = 1;
+            while (to_place > 0)
             {
                 Cell c = rand_mobs_cells[Time.rnd(rand_mobs_cells.Count)];
                 int k = c.X * 100 + c.Y;
@@ -813,20 +809,20 @@ namespace welleren.soulsrescue.roguelike.zone
                 Monster.set_monster((Monster)e, this.id, this.id+2);
                 locs.Add(k, e);
                 category_count[((Monster)e).Category-1]++;
-                l--;
-                ec++;
+                to_place--;
+                monster_total++;
             }
-            Console.WriteLine("total monster count: " + ec);
+            Console.WriteLine("total monster count: " + monster_total);
         }
         public virtual void set_trapsfloor()
         {
             // Floor traps take a fifth of the room count, rounded down; 12 rooms give 2. Each loop
             // also stops after 1000 tries.
-            int deadly_count = (int)(0.20f * gen.rooms.Count);
+            int to_place = (int)(Dungeon.TRAPFLOOR_COUNT_PER_ROOM * gen.rooms.Count);
             List<Cell> cells_list = new List<Cell>();
             foreach (Cell c in cells_inuse) cells_list.Add(c);
             int sec = 0;    // security
-            while (deadly_count > 0 && sec < 1000)
+            while (to_place > 0 && sec < 1000)
             {
                 // 1000 tries at most; -1 when no cell fits, and sec counts the miss.
                 PointF p = get_wayaround_cell(null, 1000);
@@ -837,13 +833,13 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
                 Cell c = this[(int)p.x, (int)p.y];
                 TrapFloor t = new TrapFloor(trapsfloor0.get_rm(), c);
-                deadly_count--;
+                to_place--;
                 sec++;
             }
 
             sec = 0;
-            deadly_count = 5;
-            while (deadly_count > 0 && sec < 1000)
+            to_place = 5;
+            while (to_place > 0 && sec < 1000)
             {
                 PointF p = get_wayaround_cell(null, 1000);
                 if (p.x == -1)
@@ -853,15 +849,15 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
                 Cell c = this[(int)p.x, (int)p.y];
                 TrapDeadly t = new TrapDeadly(trapsdeadly0, c);
-                deadly_count--;
+                to_place--;
                 sec++;
             }
-            Console.WriteLine("deadly_count: " + deadly_count);
+            Console.WriteLine("deadly_count: " + to_place);
 
 
             sec = 0;
-            deadly_count = 10;
-            while (deadly_count > 0 && sec < 1000)
+            to_place = 10;
+            while (to_place > 0 && sec < 1000)
             {
                 PointF p = get_wayaround_cell(null, 1000);
                 if (p.x == -1)
@@ -871,10 +867,10 @@ namespace welleren.soulsrescue.roguelike.zone
                 }
                 Cell c = this[(int)p.x, (int)p.y];
                 Plate t = new Plate(slab0.get_rm(), c);
-                deadly_count--;
+                to_place--;
                 sec++;
             }
-            Console.WriteLine("slab_count: " + deadly_count);
+            Console.WriteLine("slab_count: " + to_place);
 
 
         }
@@ -884,8 +880,8 @@ namespace welleren.soulsrescue.roguelike.zone
             // A quarter of the room count, rounded down. A wall trap needs three floor cells
             // straight below it; y is drawn below h-3 so those three cells fit on the grid. If no
             // wall qualifies, the loop never ends.
-            int deadly_count = (int)(0.25f * gen.rooms.Count);
-            while (deadly_count > 0)
+            int to_place = (int)(Dungeon.TRAPWALL_COUNT_PER_ROOM * gen.rooms.Count);
+            while (to_place > 0)
             {
                 int cx = Time.rnd(w);
                 int cy = Time.rnd(h-3);
@@ -896,7 +892,7 @@ namespace welleren.soulsrescue.roguelike.zone
                 if (c.neighbors[2].neighbors[2] == null || !c.neighbors[2].neighbors[2].floor) continue;
                 if (c.neighbors[2].neighbors[2].neighbors[2] == null || !c.neighbors[2].neighbors[2].neighbors[2].floor) continue;
                 set_trapwall(c);
-                deadly_count--;
+                to_place--;
             }
         }
 
@@ -948,21 +944,21 @@ namespace welleren.soulsrescue.roguelike.zone
                     }
 
                     List<Interactive> loi = c.get_interactive();
-                    int flag = 0;
+                    int shelf_tile = 0;
                     foreach(Interactive it in loi)
                     {
                         if ( it is Shelf)
                         {
                             Shelf s = it as Shelf;
-                            if (s.State == 1) flag = 1;
-                            else if (s.State == 0) flag = 2;
+                            if (s.State == 1) shelf_tile = 1;
+                            else if (s.State == 0) shelf_tile = 2;
                             break;
                         }
 
                     }
-                    if (flag == 2)
+                    if (shelf_tile == 2)
                         c.classic_tile = new ClassicTile(shelf00, Color.Black, Color.YellowGreen, c);
-                    else if (flag == 1)
+                    else if (shelf_tile == 1)
                         c.classic_tile = new ClassicTile(shelf00, c);
                 }
             }
