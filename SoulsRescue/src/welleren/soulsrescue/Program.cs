@@ -31,16 +31,16 @@ partial class Program {
         // MonoGame reads the display mode through the game's window, so the game is made first;
         // it reads param only when it runs.
         game = new TrollGame(param);
-        DisplayMode problem = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
+        DisplayMode desktop_mode = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
         //default show best config for window
         load_option();
-        if (win_w == 0) win_w = problem.Width;
-        if (win_h == 0) win_h = problem.Height;
+        if (win_w == 0) win_w = desktop_mode.Width;
+        if (win_h == 0) win_h = desktop_mode.Height;
         // Fullscreen always uses the desktop mode and ignores the saved window size.
         if (fullscreen) {
             param.FullScreen     = fullscreen;
-            param.WindowsWidth  = problem.Width;
-            param.WindowsHeight = problem.Height;
+            param.WindowsWidth  = desktop_mode.Width;
+            param.WindowsHeight = desktop_mode.Height;
         } else {
             param.WindowsWidth = win_w;
             param.WindowsHeight = win_h;
@@ -48,7 +48,7 @@ partial class Program {
         SoundLibrary.set_volume(sound_volume, music_volume);
         // Integer division gives a whole pixel scale over a 640-wide base: 1280 gives 2, 1920
         // gives 3, and any width under 640 gives 1.
-        Troll.scale = Math.Max(1, (int)param.WindowsWidth / 640);
+        Troll.scale = Math.Max(1, param.WindowsWidth / 640);
         Troll.min_scale = 1;
         Troll.uiscale = Math.Max(1, param.WindowsWidth / 640);
         // Sprite bounds are in unscaled pixels, so a 1920x1080 window at scale 3 gives 640x360.
