@@ -71,10 +71,10 @@ class SoundLibrary {
     /// Maps 0 to 10 settings to 0 to 1 volumes, so 7 gives 0.7 and negatives give 0; values above
     /// 10 pass through above 1.
     /// </summary>
-    public static void set_volume(int v1, int v2) {
-        if (v1 > 0) sound_volume = v1 / 10f;
+    public static void set_volume(int sound_level, int music_level) {
+        if (sound_level > 0) sound_volume = sound_level / 10f;
         else sound_volume = 0f;
-        if (v2 > 0) music_volume = v2 / 10f;
+        if (music_level > 0) music_volume = music_level / 10f;
         else music_volume = 0f;
         MediaPlayer.Volume = music_volume;
     }
@@ -86,8 +86,6 @@ class SoundLibrary {
     /// </summary>
     private static SoundEffect load_sound(string name, string full_filename, bool force_music = false) {
         SoundEffect se = null;
-        string extension = Path.GetExtension(full_filename).ToLower();
-        string filename  = Path.GetFileNameWithoutExtension(full_filename);
         if (!force_music) {
             FileStream fs = new FileStream(full_filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             se = SoundEffect.FromStream(fs);
