@@ -55,10 +55,10 @@ class SpriteLibrary {
         public SpriteModel get_rm(float[] lucks) {
             SpriteModel sm = null;
             while (sm == null) {
-                int id0 = Time.rnd(Count);
-                float d0 = lucks[id0] * 1000f;
-                int  d00 = Time.rnd(1000);
-                if (d00 < d0) sm = base[id0].model;
+                int idx = Time.rnd(Count);
+                float threshold = lucks[idx] * 1000f;
+                int  roll = Time.rnd(1000);
+                if (roll < threshold) sm = base[idx].model;
             }
             return sm;
         }
