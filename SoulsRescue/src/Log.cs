@@ -21,11 +21,11 @@ namespace welleren.soulsrescue.roguelike
         /// The text is split on '█' into segments stored together, so one entry can hold several
         /// parts.
         /// </summary>
-        public static void print(string l, bool error_sound = false)
+        public static void print(string text, bool error_sound = false)
         {
             LogInfo info = new LogInfo();
             info.date = DateTime.Now;
-            info.text = l.Split('█');
+            info.text = text.Split('█');
             logs.Add(info);
             last_log_date = info.date;
             if(error_sound)SoundLibrary.play("error", 1f, 0f, 0f);
