@@ -106,7 +106,6 @@ namespace welleren.soulsrescue.roguelike
 
 		private void set_ambient(Color color)
 		{
-			float factor = 0.25f;
 			this.BackgroundColor = Color.Black;
 		}
 
