@@ -123,7 +123,7 @@ namespace welleren.soulsrescue.roguelike
         public override void update()
         {
             if (welleren.troll.gui.Gui.instance != null)
-                welleren.troll.gui.Gui.instance.set_mouse_xy((int)(this.MouseX / Troll.uiscale), (int)(this.MouseY / Troll.uiscale));
+                welleren.troll.gui.Gui.instance.set_mouse_xy(this.MouseX / Troll.uiscale, this.MouseY / Troll.uiscale);
 
             if (!TrollGame.instance.IsActive) return;
             // Held movement repeats once per countdown: each move sets it to 0.2 s and it is
@@ -231,7 +231,7 @@ namespace welleren.soulsrescue.roguelike
                 {
                     var win = Gui.instance["winshortcut"] as WinShortcut;
                     var type = win.get_type(action_code - (int)USERINPUT.SHORTCUT_1);
-                    bool used = Player.instance.use_shortcut(type);
+                    Player.instance.use_shortcut(type);
                     win.check_qty();
                 }
             }
@@ -399,7 +399,7 @@ namespace welleren.soulsrescue.roguelike
             if (!TrollGame.instance.IsActive) return;
             // The wheel zooms the map only when no GUI control consumed it; scrolling up zooms
             // out.
-            if(!Gui.instance.mouse_wheel((int)(x / Troll.uiscale), (int)(y / Troll.uiscale), scroll))
+            if(!Gui.instance.mouse_wheel(x / Troll.uiscale, y / Troll.uiscale, scroll))
             if (Gui.instance.Mode == MODE_GAME)
             {
                 if (scroll > 0) Troll.set_scale(Troll.scale - 1);
@@ -415,20 +415,20 @@ namespace welleren.soulsrescue.roguelike
             {
                 // Mouse coordinates are divided by the UI scale for the GUI and by the map scale
                 // for the scene, since they zoom separately.
-                if (!Gui.instance.mouse_down((int)(x / Troll.uiscale), (int)(y / Troll.uiscale), buttons))
-                    if (Gui.instance.Mode == MODE_GAME) SceneGame.instance.mouse_down((int)(x / Troll.scale), (int)(y / Troll.scale), buttons);
+                if (!Gui.instance.mouse_down(x / Troll.uiscale, y / Troll.uiscale, buttons))
+                    if (Gui.instance.Mode == MODE_GAME) SceneGame.instance.mouse_down(x / Troll.scale, y / Troll.scale, buttons);
             }
         }
         public override void mouse_move(int x, int y, int buttons)
         {
             if (Gui.instance != null)
-                Gui.instance.mouse_move((int)(x / Troll.uiscale), (int)(y / Troll.uiscale), buttons);
+                Gui.instance.mouse_move(x / Troll.uiscale, y / Troll.uiscale, buttons);
         }
         public override void mouse_up(int x, int y, int buttons)
         {
             if (!TrollGame.instance.IsActive) return;
             if(Player.instance == null || Player.instance.select_mode == 0)
-                Gui.instance.mouse_up((int)(x / Troll.uiscale), (int)(y / Troll.uiscale), buttons);
+                Gui.instance.mouse_up(x / Troll.uiscale, y / Troll.uiscale, buttons);
         }
 
         public void check_keyboard_text()
