@@ -388,7 +388,7 @@ namespace welleren.soulsrescue.roguelike.gui
             }
             string str  = strb.ToString();
             str = str.Substring(0, str.Length - 1);
-            Recipe recipe = Recipe.get2(str);
+            Recipe recipe = Recipe.get_by_elements(str);
             return recipe;
         }
 

@@ -57,7 +57,7 @@ namespace welleren.soulsrescue.roguelike.item
         /// Key is a ';'-separated list of recipe keys; returns the first registered recipe that
         /// accepts exactly that list from the current bag.
         /// </summary>
-        public static Recipe get2(string key)
+        public static Recipe get_by_elements(string key)
         {
             string[] key_splitted = key.Split(';');
 
@@ -78,7 +78,7 @@ namespace welleren.soulsrescue.roguelike.item
             foreach (Recipe rec in recipes.Values)
             {
                 if (known == false || rec.learned == true)
-                    if (rec.rtype == type || (int)type == 0 || type == RecipeType.all)
+                    if (rec.rtype == type || type == RecipeType.none || type == RecipeType.all)
                         all.Add(rec);
             }
 
@@ -259,9 +259,7 @@ namespace welleren.soulsrescue.roguelike.item
 
         public Item get_item()
         {
-            Item item = new Item(type, qty);
-
-            return item;
+            return new Item(type, qty);
         }
 
         /// <summary>
