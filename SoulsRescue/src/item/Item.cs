@@ -100,7 +100,7 @@ namespace welleren.soulsrescue.roguelike.item
 				{
 					// field_key has the form "player.<attribute>"; other prefixes and unknown
 					// attributes are ignored.
-					case 1: // consumabled on player useage.
+					case (int)ItemDesc.EItemFXType.stat: // consumabled on player useage.
 						if (field_key != null)
 						{
 							string[] fk = field_key.Split('.');
@@ -118,10 +118,10 @@ namespace welleren.soulsrescue.roguelike.item
 						}
 						break;
 					case 2:
-						bool spell_noentry_holder = Spell.cast_spell(desc);
+						bool cast_ok = Spell.cast_spell(desc);
 						// A failed cast overrides any earlier result with 0, even after an equip
 						// or a drink.
-						if (!spell_noentry_holder)
+						if (!cast_ok)
 							consumption_or_trigger = 0;
 						break;
 				}
