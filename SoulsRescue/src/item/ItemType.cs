@@ -66,13 +66,13 @@ namespace welleren.soulsrescue.roguelike.item
                     {
                         if (item_type.item_desc.item_type == (int)EItemType.weapon ||
                             item_type.item_desc.item_type == (int)EItemType.armor ||
-                            item_type.item_desc.item_type == 14)
+                            item_type.item_desc.item_type == (int)type.bow)
                         {
                             if (item_type.item_desc.level >= min_level && item_type.item_desc.level <= max_level)
                                 all.Add(item_type);
                         }
                         else
-                            if (item_type.item_desc.item_type == 13)
+                            if (item_type.item_desc.item_type == (int)type.ring)
                             {
                                 all.Add(item_type);
                             }
@@ -602,7 +602,7 @@ namespace welleren.soulsrescue.roguelike.item
 
                         ItemDesc id = new ItemDesc();
 
-                        id.item_type = 14;
+                        id.item_type = (int)type.bow;
                         id.item_utype = variant;
 
                         id.image_zone = image_zone;
@@ -731,7 +731,7 @@ namespace welleren.soulsrescue.roguelike.item
 
                     ItemDesc id = new ItemDesc();
 
-                    id.item_type = 13;
+                    id.item_type = (int)type.ring;
 
                     id.image_zone = image_zone;
                     id.image_icon = image_icon;
