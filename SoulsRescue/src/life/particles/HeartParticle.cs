@@ -114,8 +114,8 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			x += emitter.position.X;
 			y += emitter.position.Y;
 
-			position.X = (float)x;
-			position.Y = (float)y;
+			position.X = x;
+			position.Y = y;
 
 			base.update();
 		}

@@ -82,7 +82,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			else if (life > alpha_descr)
 			{
 				float dist =  (life - alpha_descr);
-				a = 1f - (dist / ((float)max_life - alpha_descr));
+				a = 1f - (dist / (max_life - alpha_descr));
 			}
 			else
 			{
@@ -160,7 +160,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			else if (life > alpha_descr)
 			{
 				float dist =  (life - alpha_descr);
-				a = 1f - (dist / ((float)max_life - alpha_descr));
+				a = 1f - (dist / (max_life - alpha_descr));
 			}
 			else
 			{

@@ -53,15 +53,15 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			angle2 = emitter.rnd.Next(360);
 
 			// Uses start_pos from the previous spawn, before start_pos is updated below.
-			position.X = start_pos.X + (float)Math.Cos((double)angle2) * radius;
-			position.Y = start_pos.Y + (float)Math.Sin((double)angle2) * radius - 8.0f;
+			position.X = start_pos.X + (float)Math.Cos(angle2) * radius;
+			position.Y = start_pos.Y + (float)Math.Sin(angle2) * radius - 8.0f;
 
 			base_radius = radius;
 
 			life = 100;
 			base.max_life = 100;
 
-			speed = (float)(emitter.rnd.Next(200) / 100.0f) + 1.0f;
+			speed = (emitter.rnd.Next(200) / 100.0f) + 1.0f;
 			sens = (int)((emitter.rnd.Next(2) - 0.5f) * 2.0f);
 
 			start_pos = position_base;
@@ -77,8 +77,8 @@ namespace welleren.soulsrescue.roguelike.life.particles
 
 			if (state == 1)
 			{
-				position.X = start_pos.X + (float)Math.Cos((double)angle2) * radius;
-				position.Y = start_pos.Y + (float)Math.Sin((double)angle2) * radius - 8.0f;
+				position.X = start_pos.X + (float)Math.Cos(angle2) * radius;
+				position.Y = start_pos.Y + (float)Math.Sin(angle2) * radius - 8.0f;
 				speed = (emitter.rnd.Next(100)) + 50;
 			}
 
@@ -97,9 +97,9 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			{
 				angle2 += Time.elapsedf * speed * sens;
 
-				radius = ((float)Math.Cos((double)angle2) + 1.0f) * 0.5f * base_radius;
-				position.X = start_pos.X + (float)Math.Cos((double)angle2) * radius;
-				position.Y = start_pos.Y + (float)Math.Sin((double)angle2) * radius - 8.0f;
+				radius = ((float)Math.Cos(angle2) + 1.0f) * 0.5f * base_radius;
+				position.X = start_pos.X + (float)Math.Cos(angle2) * radius;
+				position.Y = start_pos.Y + (float)Math.Sin(angle2) * radius - 8.0f;
 
 				double dist = (emitter.start_x - position.X) * (emitter.start_x - position.X) + (emitter.start_y - position.Y) * (emitter.start_y - position.Y);
 				dist = Math.Sqrt(dist);

@@ -38,10 +38,10 @@ namespace welleren.soulsrescue.roguelike.life.particles
 
 			speed = (float)emitter.rnd.Next(200) / 100 + 1;
 			size = (float)Time.rnd(500) / 1000 + 0.1f;
-			g = (float)(emitter.rnd.Next(75) / 100f + 0.25f);
+			g = emitter.rnd.Next(75) / 100f + 0.25f;
 			// Red and blue are at most half of green, so the tint always leans green.
-			r = g * (float)(emitter.rnd.Next(50) / 100f);
-			b = g * (float)(emitter.rnd.Next(50) / 100f);
+			r = g * (emitter.rnd.Next(50) / 100f);
+			b = g * (emitter.rnd.Next(50) / 100f);
 			a = 1f;
 			
 			angle2 = emitter.rnd.Next(10000) / 1000f;

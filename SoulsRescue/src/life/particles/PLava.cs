@@ -45,7 +45,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			life = 100;
 			base.max_life = 100;
 
-			speed = (float)(emitter.rnd.Next(200) / 100.0f) + 1.0f;
+			speed = (emitter.rnd.Next(200) / 100.0f) + 1.0f;
 			angle2 = emitter.rnd.Next(360);
 
 			// Maps Next(2) of 0 or 1 to -1 or +1, so about half the particles turn the other way.
@@ -79,10 +79,10 @@ namespace welleren.soulsrescue.roguelike.life.particles
 
 			// Radius follows cos(angle2), so the vertical swing flattens and flips sign across
 			// each turn.
-			radius = (float)Math.Cos((double)angle2) * 0.5f * base_radius;
+			radius = (float)Math.Cos(angle2) * 0.5f * base_radius;
 
-			position.X = position_base.X + (float)Math.Cos((double)angle2) * base_radius;
-			position.Y = position_base.Y + (float)Math.Sin((double)angle2) * radius + yoffset;
+			position.X = position_base.X + (float)Math.Cos(angle2) * base_radius;
+			position.Y = position_base.Y + (float)Math.Sin(angle2) * radius + yoffset;
 
 			yoffset -= Time.elapsedf * speed * 8.0f;
 			if (yoffset < -16.0f)

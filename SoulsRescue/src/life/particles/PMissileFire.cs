@@ -55,7 +55,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			life = 100;
 			base.max_life = 100;
 
-			speed = (float)(emitter.rnd.Next(200) / 100.0f) + 1.0f;
+			speed = (emitter.rnd.Next(200) / 100.0f) + 1.0f;
 			sens = (int)((emitter.rnd.Next(2) - 0.5f) * 2.0f);
 
 			start_pos = position_base;
@@ -69,10 +69,10 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			a = color_a[i];
 
 			// Same radius formula as update, so the first frame starts on the path.
-			radius = ((float)Math.Cos((double)angle2) + 1.0f) * 0.5f * base_radius;
+			radius = ((float)Math.Cos(angle2) + 1.0f) * 0.5f * base_radius;
 
-			position.X = start_pos.X + (float)Math.Cos((double)angle2) * radius;
-			position.Y = start_pos.Y + (float)Math.Sin((double)angle2) * radius - 8.0f;
+			position.X = start_pos.X + (float)Math.Cos(angle2) * radius;
+			position.Y = start_pos.Y + (float)Math.Sin(angle2) * radius - 8.0f;
 
 			// Embers after impact spread 4 units either side and rise at 50-149 units per second.
 			if (state == 1)
@@ -87,9 +87,9 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			{
 				angle2 += Time.elapsedf * speed * sens;
 
-				radius = ((float)Math.Cos((double)angle2) + 1.0f) * 0.5f * base_radius;
-				position.X = start_pos.X + (float)Math.Cos((double)angle2) * radius;
-				position.Y = start_pos.Y + (float)Math.Sin((double)angle2) * radius - 8.0f;
+				radius = ((float)Math.Cos(angle2) + 1.0f) * 0.5f * base_radius;
+				position.X = start_pos.X + (float)Math.Cos(angle2) * radius;
+				position.Y = start_pos.Y + (float)Math.Sin(angle2) * radius - 8.0f;
 
 				// Fast decay, at 512 per second times speed, keeps the flame trail short.
 				life -= Time.elapsedf * speed * 512;

@@ -58,7 +58,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			life = 100;
 			base.max_life = 100;
 
-			speed = (float)(emitter.rnd.Next(200) / 100.0f) + 1.0f;
+			speed = (emitter.rnd.Next(200) / 100.0f) + 1.0f;
 			sens = (int)((emitter.rnd.Next(2) - 0.5f) * 2.0f);
 
 			start_pos = position_base;
@@ -77,9 +77,9 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			{
 				angle2 += Time.elapsedf * speed * sens;
 
-				radius = ((float)Math.Cos((double)angle2) + 1.0f) * 0.5f * base_radius;
-				position.X = start_pos.X + (float)Math.Cos((double)angle2) * radius;
-				position.Y = start_pos.Y + (float)Math.Sin((double)angle2) * radius;
+				radius = ((float)Math.Cos(angle2) + 1.0f) * 0.5f * base_radius;
+				position.X = start_pos.X + (float)Math.Cos(angle2) * radius;
+				position.Y = start_pos.Y + (float)Math.Sin(angle2) * radius;
 
 				// Decays at 100 per second times speed, more slowly than the fire and arrow
 				// trails.
@@ -106,8 +106,8 @@ namespace welleren.soulsrescue.roguelike.life.particles
 				// Life 100 runs out in about 0.2 s here, so the burst pushes outward for roughly
 				// 0.1 s, then pulls back in.
 				life -= Time.elapsedf * 512;
-				position.X = start_pos.X + (float)Math.Cos((double)angle2) * radius;
-				position.Y = start_pos.Y + (float)Math.Sin((double)angle2) * radius;
+				position.X = start_pos.X + (float)Math.Cos(angle2) * radius;
+				position.Y = start_pos.Y + (float)Math.Sin(angle2) * radius;
 
 				if (life < 30)
 				{

@@ -58,7 +58,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			life = 100;
 			base.max_life = 100;
 
-			speed = (float)(emitter.rnd.Next(200) / 100.0f) + 1.0f;
+			speed = (emitter.rnd.Next(200) / 100.0f) + 1.0f;
 			sens = (int)((emitter.rnd.Next(2) - 0.5f) * 2.0f);
 
 			start_pos = position_base;
@@ -77,9 +77,9 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			{
 				angle2 += Time.elapsedf * speed * sens;
 
-				radius = ((float)Math.Cos((double)angle2) + 1.0f) * 0.5f * base_radius;
-				position.X = start_pos.X + (float)Math.Cos((double)angle2) * radius;
-				position.Y = start_pos.Y + (float)Math.Sin((double)angle2) * radius;
+				radius = ((float)Math.Cos(angle2) + 1.0f) * 0.5f * base_radius;
+				position.X = start_pos.X + (float)Math.Cos(angle2) * radius;
+				position.Y = start_pos.Y + (float)Math.Sin(angle2) * radius;
 
 				life -= Time.elapsedf * speed * 100;
 				if (life < 0)
@@ -104,8 +104,8 @@ namespace welleren.soulsrescue.roguelike.life.particles
 				// After impact, life 100 runs out in about 0.2 s, giving a short outward then
 				// inward burst.
 				life -= Time.elapsedf * 512;
-				position.X = start_pos.X + (float)Math.Cos((double)angle2) * radius;
-				position.Y = start_pos.Y + (float)Math.Sin((double)angle2) * radius;
+				position.X = start_pos.X + (float)Math.Cos(angle2) * radius;
+				position.Y = start_pos.Y + (float)Math.Sin(angle2) * radius;
 
 				// Alpha falls at 20 per second, so a particle vanishes in about 0.05 s once life
 				// is below 30.

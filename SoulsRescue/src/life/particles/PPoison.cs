@@ -39,9 +39,9 @@ namespace welleren.soulsrescue.roguelike.life.particles
 
 			speed = (float)emitter.rnd.Next(200) / 100 + 1;
 			size = (float)Time.rnd(500) / 1000 + 0.1f;
-			g = (float)(emitter.rnd.Next(75) / 100f + 0.25f);
-			r = g * (float)(emitter.rnd.Next(50) / 100f);
-			b = g * (float)(emitter.rnd.Next(50) / 100f);
+			g = emitter.rnd.Next(75) / 100f + 0.25f;
+			r = g * (emitter.rnd.Next(50) / 100f);
+			b = g * (emitter.rnd.Next(50) / 100f);
 			a = 1f;
 			
 			angle2 = emitter.rnd.Next(10000) / 1000f;

@@ -38,10 +38,10 @@ namespace welleren.soulsrescue.roguelike.life.particles
 
 			speed = (float)emitter.rnd.Next(200) / 100 + 1;
 			size = (float)Time.rnd(500) / 1000 + 0.1f;
-			b = (float)(emitter.rnd.Next(75) / 100f + 0.25f);
+			b = emitter.rnd.Next(75) / 100f + 0.25f;
 			// Red and green are a part of blue, so each particle is a shade of blue.
-			r = b * (float)(emitter.rnd.Next(50) / 100f);
-			g = b * (float)(emitter.rnd.Next(50) / 100f);
+			r = b * (emitter.rnd.Next(50) / 100f);
+			g = b * (emitter.rnd.Next(50) / 100f);
 			a = 1f;
 			
 			angle2 = emitter.rnd.Next(10000) / 1000f;
