@@ -43,7 +43,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 			life = 100;
 			max_life = 100;
 
-			// Overwritten below at 54, so the final speed is 20 to 21.27.
+			// Overwritten below, so the final speed is 20 to 21.27.
 			speed = (float)emitter.rnd.Next(200) / 100 + 1;
 			size = 8f;
 			
@@ -57,7 +57,7 @@ namespace welleren.soulsrescue.roguelike.life.particles
 				sens = -1;
 			else
 				sens = +1;
-			// Grid index 0..20; line 70 maps it to an offset of -120..+120 around the emitter.
+			// Grid index 0..20; update maps it to an offset of -120..+120 around the emitter.
 			x = emitter.rnd.Next(21);
 			y = emitter.rnd.Next(21);
 		}
