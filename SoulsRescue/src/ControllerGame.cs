@@ -180,7 +180,7 @@ namespace welleren.soulsrescue.roguelike
             switch (action_code)
             {
                 case (int)USERINPUT.SCREENSHOT:
-                    (SceneGame.instance as Scene).screenshot();
+                    SceneGame.instance.screenshot();
                     Log.print("screenshot done"); 
                     break;
                 case (int)USERINPUT.SCREENSHOT_MAP:
