@@ -388,7 +388,7 @@ namespace welleren.soulsrescue.roguelike.gui
             }
             string str  = strb.ToString();
             str = str.Substring(0, str.Length - 1);
-            return Recipe.get2(str);
+            return Recipe.get_by_elements(str);
         }
 
         /// <summary>
