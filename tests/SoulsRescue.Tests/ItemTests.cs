@@ -1,4 +1,4 @@
-// Items, bag, equipment, shortcuts and crafting (issue 9): each job through keys and clicks as the
+// Items, bag, equipment, shortcuts and crafting: each job through keys and clicks as the
 // player gives them, in the running game.
 using welleren.troll;
 using welleren.troll.gui;

@@ -1,4 +1,4 @@
-// Menu, options, settings and the view keys (issue 6): each job as the player reaches it, through the game's controller.
+// Menu, options, settings and the view keys: each job as the player reaches it, through the game's controller.
 using System;
 using System.IO;
 using System.Linq;
